@@ -1,0 +1,16 @@
+using UnityEngine;
+
+using Session;
+using UnityEngine.SocialPlatforms.GameCenter;
+
+public class ShowGCLeaderBoards : MonoBehaviour 
+{
+    private void OnClick()
+    {
+        if (PlayGameServices.isSignedIn() && !string.IsNullOrEmpty(Quest.GetLeaderboardIdForGoogle(ChallengeContext.CurrentChallenge.LeaderBoardID())))
+        {
+            PlayGameServices.setAchievementToastSettings(GPGToastPlacement.Top, 50);
+            PlayGameServices.showLeaderboard(Quest.GetLeaderboardIdForGoogle(ChallengeContext.CurrentChallenge.LeaderBoardID()), GPGLeaderboardTimeScope.AllTime);
+        }
+    }
+}

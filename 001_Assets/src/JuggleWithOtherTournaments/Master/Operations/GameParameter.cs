@@ -1,0 +1,73 @@
+namespace Master.Operations
+{
+    public enum GameParameter : byte
+    {
+        ERR = 0,
+        DBG = 1,
+        GameId = byte.MaxValue, // 0xFF
+        ActorNr = 254, // 0xFE
+        TargetActorNr = 253, // 0xFD
+        Actors = 252, // 0xFC
+        Properties = 251, // 0xFB
+        Broadcast = 250, // 0xFA
+        ActorProperties = 249, // 0xF9
+        GameProperties = 248, // 0xF8
+        Cache = 247, // 0xF7
+        ReceiverGroup = 246, // 0xF6
+        Data = 245, // 0xF5
+        Code = 244, // 0xF4
+        Flush = 243, // 0xF3
+        CallGUID = 103, // 0x67
+        ActorRaceStateProps = 104, // 0x68
+        Data1 = 150, // 0x96
+        Data2 = 151, // 0x97
+        Data3 = 152, // 0x98
+        Data4 = 153, // 0x99
+        Data5 = 154, // 0x9A
+        Data6 = 155, // 0x9B
+        Data7 = 156, // 0x9C
+        Data8 = 157, // 0x9D
+        Data9 = 158, // 0x9E
+        Data10 = 159, // 0x9F
+        Data11 = 160, // 0xA0
+        Data12 = 161, // 0xA1
+        Data13 = 162, // 0xA2
+        Data14 = 163, // 0xA3
+        Data15 = 164, // 0xA4
+        Data16 = 165, // 0xA5
+        Data17 = 166, // 0xA6
+        Data18 = 167, // 0xA7
+        Data19 = 168, // 0xA8
+        Data20 = 169, // 0xA9
+        Data21 = 170, // 0xAA
+        Data22 = 171, // 0xAB
+        Data23 = 172, // 0xAC
+        Data24 = 173, // 0xAD
+        Data25 = 174, // 0xAE
+        Data26 = 175, // 0xAF
+        Data27 = 176, // 0xB0
+        Data28 = 177, // 0xB1
+        Data29 = 178, // 0xB2
+        Data30 = 179, // 0xB3
+        Data31 = 180, // 0xB4
+        Data32 = 181, // 0xB5
+        Data33 = 182, // 0xB6
+        Data34 = 183, // 0xB7
+        Data35 = 184, // 0xB8
+        Data36 = 185, // 0xB9
+        Data37 = 186, // 0xBA
+        Data38 = 187, // 0xBB
+        Data39 = 188, // 0xBC
+        Data40 = 189, // 0xBD
+        Data41 = 190, // 0xBE
+        Data42 = 191, // 0xBF
+        Data43 = 192, // 0xC0
+        Data44 = 193, // 0xC1
+        Data45 = 194, // 0xC2
+        Data46 = 195, // 0xC3
+        Data47 = 196, // 0xC4
+        Data48 = 197, // 0xC5
+        Data49 = 198, // 0xC6
+        Data50 = 199 // 0xC7
+    }
+}

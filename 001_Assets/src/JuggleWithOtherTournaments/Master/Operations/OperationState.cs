@@ -1,0 +1,11 @@
+namespace Master.Operations
+{
+	public enum OperationState
+	{
+		None,
+		WaitingToBeServiced,
+		RequestSent,
+		ServiceSuccessful,
+		ServiceError
+	}
+}

@@ -1,0 +1,12 @@
+namespace Master.Operations
+{
+	public enum RaceStateType
+	{
+		LicensedQuickRace,
+		CustomQuickRace,
+		SingleplayerRace,
+		LicensedTimeTrial,
+		CustomTimeTrial,
+		GhostRace
+	}
+}

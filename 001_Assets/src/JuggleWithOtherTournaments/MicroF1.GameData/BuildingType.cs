@@ -1,0 +1,10 @@
+namespace MicroF1.GameData
+{
+    public enum BuildingType : byte
+    {
+        Commercial,
+        Research,
+        Production,
+        RaceCrew
+    }
+}

@@ -1,0 +1,11 @@
+namespace MicroF1.GameData
+{
+    public enum ConversionLinkType : byte
+    {
+        None,
+        GetPoints,
+        BuyItNowItem,
+        FullShop,
+        MiniShop,
+    }
+}

@@ -1,0 +1,10 @@
+namespace MicroF1.GameData
+{
+    public enum ConversionRewardType : byte
+    {
+        Item,
+        Gold,
+        DevelopmentPoints,
+        TeamPoints,
+    }
+}

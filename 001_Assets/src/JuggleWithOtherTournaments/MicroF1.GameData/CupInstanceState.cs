@@ -1,0 +1,9 @@
+namespace MicroF1.GameData
+{
+    public enum CupInstanceState : byte
+    {
+        InProgress,
+        ResultsCalculating,
+        Finished,
+    }
+}

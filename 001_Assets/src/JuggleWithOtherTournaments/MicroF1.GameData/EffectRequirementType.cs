@@ -1,0 +1,9 @@
+namespace MicroF1.GameData
+{
+    public enum EffectRequirementType
+    {
+        FinishingPosition,
+        RaceTargetMet,
+        FastestLap
+    }
+}

@@ -1,0 +1,7 @@
+namespace MicroF1.GameData.HashtableFields
+{
+    public enum BoostFields : byte
+    {
+        TimeSpan = 174, // 0xAE
+    }
+}

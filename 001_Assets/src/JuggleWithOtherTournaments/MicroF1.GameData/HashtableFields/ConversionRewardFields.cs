@@ -1,0 +1,11 @@
+namespace MicroF1.GameData.HashtableFields
+{
+    public enum ConversionRewardFields : byte
+    {
+        ConversionOfferID,
+        ConversionOfferRewardID,
+        ConversionRewardType,
+        RewardValue,
+        ItemID,
+    }
+}

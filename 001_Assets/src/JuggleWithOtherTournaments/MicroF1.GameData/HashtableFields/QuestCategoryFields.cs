@@ -1,0 +1,9 @@
+namespace MicroF1.GameData.HashtableFields
+{
+    public enum QuestCategoryFields : byte
+    {
+        DBID,
+        CategoryName,
+        Colour,
+    }
+}

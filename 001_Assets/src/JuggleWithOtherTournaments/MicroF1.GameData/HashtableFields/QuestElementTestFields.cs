@@ -1,0 +1,11 @@
+namespace MicroF1.GameData.HashtableFields
+{
+    public enum QuestElementTestFields : byte
+    {
+        QuestElementID,
+        QuestElementTestID,
+        OperandType,
+        OperandValue,
+        Test,
+    }
+}

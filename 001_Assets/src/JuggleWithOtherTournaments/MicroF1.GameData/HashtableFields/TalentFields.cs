@@ -1,0 +1,7 @@
+namespace MicroF1.GameData.HashtableFields
+{
+    public enum TalentFields : byte
+    {
+        TalentType = 172, // 0xAC
+    }
+}

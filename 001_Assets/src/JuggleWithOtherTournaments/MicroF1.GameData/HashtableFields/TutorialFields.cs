@@ -1,0 +1,11 @@
+namespace MicroF1.GameData.HashtableFields
+{
+    public enum TutorialFields : int
+    {
+        Context,
+        ContextOrder,
+        Data,
+        FriendlyName,
+        QuestID,
+    }
+}

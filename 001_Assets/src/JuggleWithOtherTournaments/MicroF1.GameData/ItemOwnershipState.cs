@@ -1,0 +1,9 @@
+namespace MicroF1.GameData
+{
+    public enum ItemOwnershipState : byte
+    {
+        NotOwned,
+        InProgress,
+        Owned
+    }
+}

@@ -1,0 +1,7 @@
+namespace MicroF1.GameData
+{
+    public enum ItemTrackerType : byte
+    {
+        Built,
+    }
+}

@@ -1,0 +1,29 @@
+namespace MicroF1.GameData
+{
+    public enum QuestOperand : short
+    {
+        Gold,
+        TeamLevel,
+        Item,
+        Quest,
+        CarCPI,
+        Tutorial,
+        ItemType,
+        ItemSubType,
+        PerformanceClass,
+        ItemBuiltCount,
+        TeamPoints,
+        RaceType,
+        RacePosition,
+        RaceLapTime,
+        RaceTrack,
+        RaceLicensedTeam,
+        RaceGetObjective,
+        RaceGetFastestLap,
+        RaceRaceClass,
+        RaceBeatLicensedTeam,
+        CupID,
+        CupRank,
+        ChallengeGoal,
+    }
+}

@@ -1,0 +1,9 @@
+namespace MicroF1.GameData
+{
+    public enum QuestState : byte
+    {
+        None,
+        Active,
+        Completed,
+    }
+}

@@ -1,0 +1,9 @@
+namespace MicroF1.GameData
+{
+    public enum QuestType : byte
+    {
+        Achievement,
+        Quest,
+        LicensedCard,
+    }
+}

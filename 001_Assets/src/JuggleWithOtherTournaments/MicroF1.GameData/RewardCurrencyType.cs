@@ -1,0 +1,8 @@
+namespace MicroF1.GameData
+{
+    public enum RewardCurrencyType
+    {
+        Gold = 1,
+        XP
+    }
+}

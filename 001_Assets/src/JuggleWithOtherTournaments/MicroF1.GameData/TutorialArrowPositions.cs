@@ -1,0 +1,14 @@
+namespace MicroF1.GameData
+{
+    public enum TutorialArrowPositions
+    {
+        TopLeftLeft,
+        TopLeftUp,
+        TopRightRight,
+        TopRightUp,
+        BottomLeftLeft,
+        BottomLeftDown,
+        BottomRightRight,
+        BottomRightDown,
+    }
+}

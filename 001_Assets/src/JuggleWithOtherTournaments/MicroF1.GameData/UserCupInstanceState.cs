@@ -1,0 +1,8 @@
+namespace MicroF1.GameData
+{
+    public enum UserCupInstanceState : byte
+    {
+        InProgress,
+        Completed,
+    }
+}

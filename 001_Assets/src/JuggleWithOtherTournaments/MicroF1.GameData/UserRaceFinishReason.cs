@@ -1,0 +1,10 @@
+namespace MicroF1.GameData
+{
+	public enum UserRaceFinishReason : byte
+	{
+		Finished,
+		Retired,
+		Disqualified,
+		RaceAbandoned
+	}
+}

@@ -1,0 +1,15 @@
+using Master.Operations;
+
+namespace MF1ServerOperations
+{
+    public class RaceSetStartTimeEvent : GamePackageEx
+    {
+        public RaceSetStartTimeEvent()
+            : base((byte)GameEventCode.SetRaceStartTime, true, true, true)
+        {
+        }
+
+        [EventParameter(Code = 150, IsOptional = false)]
+        public int RaceStartTime { get; set; }
+    }
+}

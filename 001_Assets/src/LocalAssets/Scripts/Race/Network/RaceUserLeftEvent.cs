@@ -1,0 +1,12 @@
+using Master.Operations;
+
+namespace MF1ServerOperations
+{
+    public class RaceUserLeftEvent : GamePackageEx
+    {
+        public RaceUserLeftEvent()
+            : base((byte)GameEventCode.UserLeft, true, true, true)
+        {
+        }
+    }
+}

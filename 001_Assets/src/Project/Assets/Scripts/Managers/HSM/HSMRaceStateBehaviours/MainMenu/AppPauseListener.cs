@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class AppPauseListener : HSMStateBehaviour 
+{
+	void OnApplicationPause(bool paused) 
+	{
+		BackKeyEnums.m_menuState = menuState.PAUSE_MENU;
+		base.StateRequestExit(0);
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LicensedTeamIndex : ScriptableObject
+{
+    public LicensedTeamAsset[] LicensedTeams;
+}

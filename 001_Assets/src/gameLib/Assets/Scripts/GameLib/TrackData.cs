@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TrackData : MonoBehaviour
+{
+	public WaypointController waypoints;
+	public Transform[] startGrid;
+}

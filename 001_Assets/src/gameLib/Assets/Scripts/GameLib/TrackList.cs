@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TrackList : ScriptableObject
+{
+	public TrackDefinition[] Tracks;
+}

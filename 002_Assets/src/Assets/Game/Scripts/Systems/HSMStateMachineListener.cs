@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class HSMStateMachineListener : MonoBehaviour
+{
+	public virtual void OnStateEnter( HSMState state ) {}
+	public virtual void OnStateExit( HSMState state ) {}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+[System.Serializable]
+public abstract class QuestReward : QuestElement
+{
+    public abstract void GrantRewards(IConstUserQuest userData);    
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Lordatec.Serialization
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class JsonSerializableAttribute : Attribute
+    {
+
+    }
+}

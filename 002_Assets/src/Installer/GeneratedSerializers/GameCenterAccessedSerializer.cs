@@ -1,0 +1,70 @@
+using Newtonsoft.Json;
+using System.Text;
+using Generated;
+
+
+
+
+
+namespace Generated
+{
+    public static class GameCenterAccessedSerializer
+    {
+        public static void Serialize (GameCenterAccessed x, StringBuilder sb, bool embedType)
+        {
+            if (embedType)
+            {
+                sb.Append ("\"GameCenterAccessed\":");
+            }
+            if (x == null)
+            {
+                sb.Append ("null");
+                return;
+            }
+            sb.Append ("{");
+            sb.Append ("\"TotalStarsEarned\" : ");
+            if (x.TotalStarsEarned != null)
+            {
+                sb.AppendFormat ("\"{0}\"", x.TotalStarsEarned);
+            }
+            else
+            {
+                sb.Append ("null");
+            }
+            sb.Append (",");
+            sb.Append ("\"Timestamp\" : ");
+            if (x.Timestamp != null)
+            {
+                sb.AppendFormat ("\"{0}\"", x.Timestamp);
+            }
+            else
+            {
+                sb.Append ("null");
+            }
+            sb.Append ("}");
+        }
+
+        public static GameCenterAccessed Deserialize (Newtonsoft.Json.JsonTextReader reader)
+        {
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.None)
+            {
+                reader.Read ();
+            }
+            if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
+            {
+                return null;
+            }
+
+            var __r = new GameCenterAccessed ();
+
+            reader.Read ();
+            reader.Read ();
+            __r.TotalStarsEarned = reader.Value.ToString ();
+            reader.Read ();
+            reader.Read ();
+            __r.Timestamp = reader.Value.ToString ();
+            reader.Read ();
+            return __r;
+        }
+    }
+}

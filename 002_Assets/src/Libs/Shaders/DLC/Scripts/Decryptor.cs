@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Decryptor : MonoBehaviour
+{
+	
+	public int Size;
+	public byte[] Hash;
+
+}

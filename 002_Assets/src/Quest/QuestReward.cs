@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IConstQuestReward
+{
+	void GrantRewards(IConstUserQuest userData);
+};

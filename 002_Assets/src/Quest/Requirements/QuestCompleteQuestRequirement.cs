@@ -1,0 +1,21 @@
+using UnityEngine;
+
+[System.Serializable]
+public class QuestCompleteQuestRequirement : QuestCompletionRequirement
+{
+	[SerializeField] Quest m_questToComplete;
+	
+	public override bool UpdateQuestProgress(IQuestDataSource dataSource, UserQuest questData)
+	{
+		return false;
+	}
+	
+	public override bool GetCompleted(IQuestDataSource dataSource, IConstUserQuest questData)
+	{
+		IQuestProgressDataSource progressSource = dataSource as IQuestProgressDataSource;
+
+		DebugUtils.FatalAssert(progressSource != null, "Quest Progress Data Source provided is either null or is not of the correct type!");
+
+		return progressSource.GetQuestState(m_questToComplete) == Quest.QuestState.Complete;
+	}
+};
