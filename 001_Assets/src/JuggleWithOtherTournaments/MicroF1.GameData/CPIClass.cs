@@ -6,5 +6,6 @@ namespace MicroF1.GameData
         B = 20, // 0x14
         C = 10, // 0x0A
         U = 0, // 0x00
+        F = U, // the name CPICalc uses
     }
 }

@@ -10,6 +10,16 @@ namespace MicroF1.GameData
         AirIntake,
         GearBox,
         KERS,
-        Suspension
+        Suspension,
+
+        // the names CPICalc uses
+        EngineFront = Engine,
+        WingFront = FrontWing,
+        WingRear = RearWing,
+        Gearbox = GearBox,
+        SuspensionFront = Suspension,
+        SuspensionRear,
+        Electronics,
+        Tyres
     }
 }

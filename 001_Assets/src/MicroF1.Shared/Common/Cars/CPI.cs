@@ -1,4 +1,3 @@
-using Photon.Chat;
 
 
 namespace MicroF1.GameData

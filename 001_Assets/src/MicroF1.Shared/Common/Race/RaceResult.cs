@@ -4,7 +4,6 @@ using System;
 using Shared.Race;
 using Shared;
 
-using Photon.Chat;
 using MicroF1.GameData;
 
 namespace Master.Operations

@@ -2,7 +2,6 @@ using System.Collections;
 
 using Shared.Race;
 
-using Photon.Chat;
 
 namespace Master.Operations
 {

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// The start: opens scene 0 and runs the frame loop at a fixed step until Application.Quit or --frames N.
+/// Stands in for the device: lines on standard input (click, key, type, wait, screen) reach the game.
+/// </summary>
+public static class Program
+{
+    private static float s_waitUntil;
+
+    public static int Main(string[] args)
+    {
+        int frames = -1;
+        for (int i = 0; i < args.Length - 1; i++)
+        {
+            if (args[i] == "--frames")
+            {
+                frames = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
+            }
+        }
+
+        // piped lines are a script read in step with the game; typed lines arrive in real time
+        bool scripted = Console.IsInputRedirected;
+        ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
+        if (!scripted)
+        {
+            Thread reader = new Thread(() => { string l; while ((l = Console.ReadLine()) != null) { typed.Enqueue(l); } });
+            reader.IsBackground = true;
+            reader.Start();
+        }
+
+        Scenes.Register();
+        Host.LoadScene(Scenes.First, false);
+        for (int frame = 0; !Host.QuitRequested && (frames < 0 || frame < frames); frame++)
+        {
+            // the device's lines reach the game once it has left scene 0
+            string line;
+            while (Application.loadedLevel > 0 && Time.time >= s_waitUntil && (scripted ? (line = Console.In.ReadLine()) != null : typed.TryDequeue(out line)))
+            {
+                Device(line.Trim());
+            }
+            Host.RunFrame();
+            if (!scripted)
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(Host.FrameStep));
+            }
+        }
+        Host.Quit();
+        return 0;
+    }
+
+    private static void Device(string line)
+    {
+        string[] words = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        string rest = words.Length > 1 ? words[1] : string.Empty;
+        switch (words.Length > 0 ? words[0] : string.Empty)
+        {
+            case "":
+                break;
+            case "click":
+                GameObject target = GameObject.Find(rest);
+                if (target != null)
+                {
+                    target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                }
+                else
+                {
+                    Console.WriteLine("click: no active object named " + rest);
+                }
+                break;
+            case "key":
+                string[] key = rest.Split(' ');
+                float seconds = key.Length > 1 ? float.Parse(key[1], CultureInfo.InvariantCulture) : 0f;
+                Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key[0], true), seconds);
+                break;
+            case "type":
+                Host.TypeText(rest + "\n");
+                break;
+            case "wait":
+                s_waitUntil = Time.time + float.Parse(rest, CultureInfo.InvariantCulture);
+                break;
+            default:
+                Console.WriteLine("unknown device line: " + line);
+                break;
+        }
+    }
+}

@@ -1,0 +1,106 @@
+// Stand-in for Unity's Application: levels are the scenes that the host registered; Quit asks the host to stop.
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        internal static int s_loadedLevel = -1;
+        internal static string s_loadedLevelName = string.Empty;
+
+        public static void LoadLevel(string name)
+        {
+            Host.RequestLevel(name, false);
+        }
+
+        public static void LoadLevel(int index)
+        {
+            Host.RequestLevel(Host.SceneName(index), false);
+        }
+
+        public static void LoadLevelAdditive(string name)
+        {
+            Host.RequestLevel(name, true);
+        }
+
+        public static int loadedLevel
+        {
+            get { return s_loadedLevel; }
+        }
+
+        public static string loadedLevelName
+        {
+            get { return s_loadedLevelName; }
+        }
+
+        public static bool CanStreamedLevelBeLoaded(string levelName)
+        {
+            return Host.HasScene(levelName);
+        }
+
+        public static void Quit()
+        {
+            Host.QuitRequested = true;
+        }
+
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.Android; }
+        }
+
+        public static bool isWebPlayer
+        {
+            get { return false; }
+        }
+
+        public static string absoluteURL
+        {
+            get { return string.Empty; }
+        }
+
+        public static string dataPath
+        {
+            get { return Path.GetDirectoryName(Host.ResourcesPath); }
+        }
+
+        public static string streamingAssetsPath
+        {
+            get { return Path.Combine(dataPath, "StreamingAssets"); }
+        }
+
+        public static string persistentDataPath
+        {
+            get { return Host.PersistentDataPath; }
+        }
+
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.NotReachable; }
+        }
+
+        public static SystemLanguage systemLanguage
+        {
+            get { return SystemLanguage.English; }
+        }
+
+        public static void OpenURL(string url)
+        {
+            Debug.Log("OpenURL " + url);
+        }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2
+    }
+}

@@ -1,0 +1,47 @@
+// Stand-in for Unity's Keyframe: only the members that the game's scripts call.
+using System;
+
+namespace UnityEngine
+{
+    // One key of an AnimationCurve: a value at a time, with the slopes on either side of it.
+    [Serializable]
+    public struct Keyframe
+    {
+        private float m_Time;
+        private float m_Value;
+        private float m_InTangent;
+        private float m_OutTangent;
+
+        public Keyframe(float time, float value)
+        {
+            m_Time = time;
+            m_Value = value;
+            m_InTangent = 0f;
+            m_OutTangent = 0f;
+        }
+
+        public float time
+        {
+            get { return m_Time; }
+            set { m_Time = value; }
+        }
+
+        public float value
+        {
+            get { return m_Value; }
+            set { m_Value = value; }
+        }
+
+        public float inTangent
+        {
+            get { return m_InTangent; }
+            set { m_InTangent = value; }
+        }
+
+        public float outTangent
+        {
+            get { return m_OutTangent; }
+            set { m_OutTangent = value; }
+        }
+    }
+}

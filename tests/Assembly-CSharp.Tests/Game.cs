@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as Player does, in a fresh world, and captures what it prints.
+/// </summary>
+public sealed class Game : IDisposable
+{
+    private readonly StringWriter m_output = new StringWriter();
+    private readonly TextWriter m_console = Console.Out;
+
+    public Game()
+    {
+        Host.Reset();
+        Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "F1ChallengeTests", Guid.NewGuid().ToString("N"));
+        Console.SetOut(m_output);
+        Scenes.Register();
+        Host.LoadScene(Scenes.First, false);
+    }
+
+    public string Output
+    {
+        get { return m_output.ToString(); }
+    }
+
+    public void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Host.RunFrame();
+        }
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(m_console);
+        Host.Reset();
+    }
+}
