@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -11,13 +13,6 @@ public static class Scenes
     public static void Register()
     {
         Host.RegisterScene(First, () => new GameObject("EmptyScene", typeof(EmptyScene)));
-        Host.RegisterScene(CoreObjects, BuildCoreObjects);
-    }
-
-    private static void BuildCoreObjects()
-    {
-        new GameObject("ApplicationStartupLogic", typeof(ApplicationStartupLogic));
-        new GameObject("Console", typeof(ConsoleScript));
-        new GameObject("AssertPopupManager", typeof(AssertPopupManager));
+        Host.RegisterScene(CoreObjects, () => Host.BuildScene(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", CoreObjects + ".json"))));
     }
 }

@@ -10,17 +10,14 @@ namespace UnityEngine
 
         public static void LoadLevel(string name)
         {
-            Host.RequestLevel(name, false);
+            Host.RequestLevel(name, null);
         }
 
-        public static void LoadLevel(int index)
+        public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
         {
-            Host.RequestLevel(Host.SceneName(index), false);
-        }
-
-        public static void LoadLevelAdditive(string name)
-        {
-            Host.RequestLevel(name, true);
+            AsyncOperation operation = new AsyncOperation();
+            Host.RequestLevel(levelName, operation);
+            return operation;
         }
 
         public static int loadedLevel

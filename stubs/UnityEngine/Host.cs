@@ -45,8 +45,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_keysLastFrame = new HashSet<KeyCode>();
         private static int s_batchDepth;
         private static int s_assetDepth;
-        private static string s_pendingLevel;
-        private static bool s_pendingAdditive;
+        private static readonly List<KeyValuePair<string, AsyncOperation>> s_pendingLevels = new List<KeyValuePair<string, AsyncOperation>>();
         private static string s_typedText = string.Empty;
 
         /// <summary>Seconds of game time that one frame lasts.</summary>
@@ -68,20 +67,24 @@ namespace UnityEngine
             s_scenes.Add(new KeyValuePair<string, Action>(name, build));
         }
 
+        /// <summary>Builds a scene from its file: a JSON array of root objects in the prefab form of AssetReader.</summary>
+        public static void BuildScene(string json)
+        {
+            foreach (Newtonsoft.Json.Linq.JObject root in Newtonsoft.Json.Linq.JArray.Parse(json))
+            {
+                AssetReader.BuildPrefab(root);
+            }
+        }
+
         internal static bool HasScene(string name)
         {
             return s_scenes.Any(s => s.Key == name);
         }
 
-        internal static string SceneName(int index)
+        /// <summary>Loads the level at the end of the frame; an additive load carries an operation that is then done.</summary>
+        internal static void RequestLevel(string name, AsyncOperation additive)
         {
-            return index >= 0 && index < s_scenes.Count ? s_scenes[index].Key : index.ToString();
-        }
-
-        internal static void RequestLevel(string name, bool additive)
-        {
-            s_pendingLevel = name;
-            s_pendingAdditive = additive;
+            s_pendingLevels.Add(new KeyValuePair<string, AsyncOperation>(name, additive));
         }
 
         /// <summary>Loads a scene now, as the player does with scene 0 at start.</summary>
@@ -165,11 +168,14 @@ namespace UnityEngine
                 s_destroyQueue.Remove(d);
                 DestroyNow(d.Key);
             }
-            if (s_pendingLevel != null)
+            foreach (KeyValuePair<string, AsyncOperation> level in s_pendingLevels.ToList())
             {
-                string level = s_pendingLevel;
-                s_pendingLevel = null;
-                LoadScene(level, s_pendingAdditive);
+                s_pendingLevels.Remove(level);
+                LoadScene(level.Key, level.Value != null);
+                if (level.Value != null)
+                {
+                    level.Value.m_isDone = true;
+                }
             }
         }
 
@@ -201,7 +207,7 @@ namespace UnityEngine
             s_scenes.Clear();
             s_keysHeld.Clear();
             s_keysLastFrame.Clear();
-            s_pendingLevel = null;
+            s_pendingLevels.Clear();
             s_typedText = string.Empty;
             QuitRequested = false;
             FixedStep = null;
@@ -793,7 +799,7 @@ namespace UnityEngine
                 {
                     r.AfterFixedUpdate = true;
                 }
-                else if (current != null && !(current is YieldInstruction && !(current is Coroutine)))
+                else if (current is Coroutine || (current != null && current.GetType().GetProperty("isDone") != null))
                 {
                     r.WaitFor = current;
                 }

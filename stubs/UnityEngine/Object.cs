@@ -5,12 +5,20 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public enum HideFlags
+    {
+        None = 0,
+        HideAndDontSave = 61
+    }
+
     public class Object
     {
         private static int s_nextId;
         private readonly int m_id = ++s_nextId;
         private string m_name = string.Empty;
         internal bool m_destroyed;
+
+        public HideFlags hideFlags { get; set; }
 
         public virtual string name
         {

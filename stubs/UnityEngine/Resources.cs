@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources: reads the files under Host.ResourcesPath (text and bytes as TextAsset).
+// Stand-in for Unity's Resources: reads the asset files under Host.ResourcesPath (see AssetReader for their forms).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,8 +48,9 @@ namespace UnityEngine
                 .Select(LoadFile).Where(o => o != null && systemTypeInstance.IsInstanceOfType(o)).ToArray();
         }
 
-        public static void UnloadUnusedAssets()
+        public static AsyncOperation UnloadUnusedAssets()
         {
+            return new AsyncOperation { m_isDone = true };
         }
 
         private static Object LoadFile(string file)
@@ -57,7 +58,7 @@ namespace UnityEngine
             Object asset;
             if (!s_cache.TryGetValue(file, out asset) || !asset)
             {
-                asset = new TextAsset { m_bytes = File.ReadAllBytes(file), name = Path.GetFileNameWithoutExtension(file) };
+                asset = AssetReader.Read(file, File.ReadAllBytes(file));
                 s_cache[file] = asset;
             }
             return asset;

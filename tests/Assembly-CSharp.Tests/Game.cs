@@ -13,13 +13,22 @@ public sealed class Game : IDisposable
     private readonly StringWriter m_output = new StringWriter();
     private readonly TextWriter m_console = Console.Out;
 
-    public Game()
+    public Game() : this(true)
+    {
+    }
+
+    /// <summary>A fresh world; started, it has opened scene 0 as Player does.</summary>
+    public Game(bool start)
     {
         Host.Reset();
+        Host.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "F1ChallengeTests", Guid.NewGuid().ToString("N"));
         Console.SetOut(m_output);
         Scenes.Register();
-        Host.LoadScene(Scenes.First, false);
+        if (start)
+        {
+            Host.LoadScene(Scenes.First, false);
+        }
     }
 
     public string Output

@@ -17,3 +17,26 @@ public class StartTests
         }
     }
 }
+
+public class FlowTests
+{
+    [Fact]
+    public void TheFlowBootsThroughItsStatesInOrderToTheMenu()
+    {
+        using (Game game = new Game())
+        {
+            game.Frames(150);
+
+            string[] expected = { "enter Root/Boot/SetApplicationState", "enter Root/Boot/PauseTime", "enter Root/Boot/Splash",
+                "exit Root/Boot/Splash", "enter Root/Boot/UnloadUnusedAssets", "enter Root/Boot/FrameSkip", "exit Root/Boot", "enter Root/FrontEnd/Menu" };
+            int at = 0;
+            foreach (string step in expected)
+            {
+                at = game.Output.IndexOf("HSM " + step, at);
+                Assert.True(at >= 0, step);
+            }
+            Assert.Equal("FrontEnd", ApplicationEventsListener.CurrentSessionState);
+            Assert.DoesNotContain("ASSERT", game.Output);
+        }
+    }
+}

@@ -382,7 +382,7 @@ public class BundleCache : MonoBehaviour
         #endregion
     }
 
-    public enum DownloaderStates { WaitForManifest, WaitForDownloader, WaitForBundleToLoad, FinalizeDwonload, Done };
+    public enum DownloaderStates { WaitForManifest, WaitForDownloader, WaitForBundleToLoad, FinalizeDwonload, Done, Idle };
 
     public enum ErrorCode { OK, DownloadError, Timeout, DecryptionError = 4 }
 

@@ -3,6 +3,8 @@ using UnityEngine;
 public class HSMController : MonoBehaviour
 {
 	private HSMState m_stateRoot;
+
+	private int? m_exitPoint;
 	
 	[SerializeField]
 	private HSMLoader m_loader;
@@ -23,7 +25,7 @@ public class HSMController : MonoBehaviour
 	{
 		get
 		{
-			return m_stateRoot.LastExitPoint;
+			return m_exitPoint;
 		}
 	}
 
@@ -61,6 +63,7 @@ public class HSMController : MonoBehaviour
 			m_stateRoot.UpdateTransitions(true);
 			if (m_stateRoot.TransitionPending)
 			{
+				m_exitPoint = m_stateRoot.PendingExitPoint;
 				m_stateRoot.PendingExitPoint = null;
 				m_stateRoot.gameObject.SetActive(false);
 			}

@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine.Rendering;
 
 public class F1SceneIndex : MonoBehaviour 
 {

@@ -103,6 +103,11 @@ public abstract class HSMStateBehaviour : MonoBehaviour, IHSMStateBehaviour
 		return m_state;
 	}
 	
+	protected bool StateRequestExit()
+	{
+		return StateRequestExit(HsmExitReason.Normal);
+	}
+
 	protected bool StateRequestExit(int linkPoint)
 	{
 	    if(m_state != null)

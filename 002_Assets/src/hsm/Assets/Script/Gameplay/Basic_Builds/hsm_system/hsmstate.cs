@@ -226,13 +226,13 @@ public class HSMState : MonoBehaviour, IPointCollection, IPointPositionHolder
 				refList.Add(childRef);
 			}
 
-			if (m_definition.SceneLink != string.Empty)
+			if (!string.IsNullOrEmpty(m_definition.SceneLink))
 			{
 				m_sceneReference = GetSceneReference(m_definition.SceneLink, context);
 				m_sceneLoadBehaviour = m_definition.SceneLoadMethodType;
 			}
 
-			if (m_definition.LogicLink != string.Empty)
+			if (!string.IsNullOrEmpty(m_definition.LogicLink))
 			{
 				m_logicReference = GetLogicReference(m_definition.LogicLink, context);
 			}

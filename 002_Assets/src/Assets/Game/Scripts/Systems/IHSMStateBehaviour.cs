@@ -1,0 +1,4 @@
+// IHSMStateBehaviour - the logic bound to a state block
+public interface IHSMStateBehaviour
+{
+}

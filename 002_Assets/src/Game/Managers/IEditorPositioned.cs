@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace HSMEditor
+{
+	public interface IEditorPositioned
+	{
+		Vector2 Position { get; set; }
+	}
+}
