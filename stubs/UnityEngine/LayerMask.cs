@@ -7,11 +7,12 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        // Unity's built-in layers; the game's own layers live in the project settings, which the
-        // stand-in does not have, so their names are unknown to it.
+        // Unity's built-in layers, then the game's own (its project settings are not in the repo: these are the
+        // layer names that its scripts ask for, from user layer 8 on).
         private static readonly string[] s_builtinLayerNames =
         {
-            "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI"
+            "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+            "Track", "LocalCars", "RemoteCars", "HighresCar", "CameraFadeHighRes", "Minimap", "InputPointer"
         };
 
         private int m_Mask;
