@@ -19,5 +19,7 @@ public static class Scenes
         new GameObject("ApplicationStartupLogic", typeof(ApplicationStartupLogic));
         new GameObject("Console", typeof(ConsoleScript));
         new GameObject("AssertPopupManager", typeof(AssertPopupManager));
+        new GameObject("FlurryLogger", typeof(FlurryLogger));
+        new GameObject("ApplicationEventsListener", typeof(ApplicationEventsListener));
     }
 }

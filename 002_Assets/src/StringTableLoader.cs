@@ -93,6 +93,7 @@ public class StringTableLoader : MonoBehaviour
     {
       StringTableLoader.m_instance = this;
       Localiser.Instance.SetLanguage(Application.systemLanguage);
+      this.m_currentLanguage = Localiser.Instance.Language;
       this.LoadTables(Localiser.Instance);
       this.m_lastFlashTime = 0.0f;
       this.DisplayInvalidText = false;

@@ -239,7 +239,7 @@ public sealed class Localiser
     if (stringID != null)
     {
       string text = this.GetString(stringID);
-      if (text != this.m_invalidString || text != stringID)
+      if (text != this.m_invalidString && text != stringID)
         text = string.Format((IFormatProvider) this.CurrentCulture, text, args);
       return text;
     }

@@ -124,6 +124,8 @@ using System.Text;
 		{
 		}
 
+// Left out of the build: a stale repeat of Generated.GeneratedSerializer (GeneratedSerializer.cs is the live one).
+#if BACKUP_SERIALIZER
 namespace Generated
 {
 	using Object = System.Object;
@@ -1110,3 +1112,4 @@ namespace Generated
 		}
 	}
 }
+#endif

@@ -1,0 +1,9 @@
+using Lordatec.Serialization;
+
+[JsonSerializable]
+public class AppQuitEvent : BaseEvent
+{
+    public string CurrentApplicationState;
+    public string TimeSinceSessionStart;
+    public string SubID;
+}

@@ -1,0 +1,7 @@
+using Lordatec.Serialization;
+
+[JsonSerializable]
+public class GameCenterAccessed : BaseEvent
+{
+    public string TotalStarsEarned;
+}

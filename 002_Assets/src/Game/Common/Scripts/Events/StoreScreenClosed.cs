@@ -1,0 +1,8 @@
+using Lordatec.Serialization;
+
+[JsonSerializable]
+public class StoreScreenClosed : BaseEvent
+{
+    public string ShopType;
+    public string MadeAPurchase;
+}

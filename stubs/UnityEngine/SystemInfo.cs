@@ -1,0 +1,21 @@
+// Stand-in for Unity's SystemInfo: the machine's identity and operating system.
+using System;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier
+        {
+            get { return Convert.ToHexStringLower(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))); }
+        }
+
+        public static string operatingSystem
+        {
+            get { return RuntimeInformation.OSDescription; }
+        }
+    }
+}
