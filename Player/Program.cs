@@ -63,13 +63,13 @@ public static class Program
                 break;
             case "click":
                 GameObject target = GameObject.Find(rest);
-                if (target != null)
-                {
-                    target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-                }
-                else
+                if (target == null)
                 {
                     Console.WriteLine("click: no active object named " + rest);
+                }
+                else if (!UICamera.Tap(target))
+                {
+                    Console.WriteLine("click: " + rest + " is switched off");
                 }
                 break;
             case "key":
@@ -79,6 +79,17 @@ public static class Program
                 break;
             case "type":
                 Host.TypeText(rest + "\n");
+                break;
+            case "screen":
+                foreach (UIWidget widget in UnityEngine.Object.FindObjectsOfType<UIWidget>())
+                {
+                    UILabel label = widget as UILabel;
+                    UISprite sprite = widget as UISprite;
+                    if (widget.enabled && (label != null || sprite != null))
+                    {
+                        Console.WriteLine(label != null ? label.text : sprite.spriteName);
+                    }
+                }
                 break;
             case "wait":
                 s_waitUntil = Time.time + float.Parse(rest, CultureInfo.InvariantCulture);

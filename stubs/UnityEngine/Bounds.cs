@@ -16,6 +16,16 @@ namespace UnityEngine
             m_Extents = size * 0.5f;
         }
 
+        public Vector3 min
+        {
+            get { return m_Center - m_Extents; }
+        }
+
+        public Vector3 max
+        {
+            get { return m_Center + m_Extents; }
+        }
+
         // Grows the box just enough to hold the point.
         public void Encapsulate(Vector3 point)
         {

@@ -23,6 +23,11 @@ namespace UnityEngine
             set { m_gameObject.name = value; }
         }
 
+        public Camera camera
+        {
+            get { return GetComponent<Camera>(); }
+        }
+
         public string tag
         {
             get { return m_gameObject.tag; }

@@ -1,0 +1,29 @@
+// Stand-in for Unity's Animation: nothing moves; it keeps the state of each clip that is played.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animation : Behaviour
+    {
+        private readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationState state;
+                if (!m_states.TryGetValue(name, out state))
+                {
+                    state = new AnimationState();
+                    m_states[name] = state;
+                }
+                return state;
+            }
+        }
+
+        public void Play(string animation)
+        {
+            this[animation].enabled = true;
+        }
+    }
+}
