@@ -149,7 +149,10 @@ namespace UnityEngine
                     }
                 }
             }
-            return found.ToArray();
+            // as Unity does, the array is of the type asked for
+            Object[] result = (Object[])Array.CreateInstance(type.IsSubclassOf(typeof(Object)) ? type : typeof(Object), found.Count);
+            found.CopyTo(result);
+            return result;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
