@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using Common;
 using MF1ServerOperations;
-using Network;
-using Network.Operations;
-using Network.Sata;
 
 namespace MF1ServerOperations
 {

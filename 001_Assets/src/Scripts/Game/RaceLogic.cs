@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Master.Operations;
 using Shared.Race;
-using Master.Operations.Events;
-using MiniJSON;
 
 public class RaceLogic
 {

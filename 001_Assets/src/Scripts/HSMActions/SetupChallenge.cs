@@ -80,7 +80,7 @@ public class SetupDemoChallenge : HSMStateBehaviour
                 if (ghostInfo.Ghost != null)
                 {
                     ghostInfo = ghostInfo.Clone(); //<--- Makes sure adding ghost does not cause tightly bound field
-                    int id = m_serverLogic.AddUser(ghostInfo.Ghost.Name, (byte)(ghostInfo.Ghost.GridPosition - 1), Ghost.GostType.CLOUD_GHOST);
+                    int id = m_serverLogic.AddUser(ghostInfo.Ghost.Name, (byte)(ghostInfo.Ghost.GridPosition - 1));
                     if (ChallengeContext.CurrentChallenge.StartType == Challenge.StartTypeDefinition.GhostRunoff &&
                         i == ChallengeContext.CurrentChallenge.GhostIndex)
                     {

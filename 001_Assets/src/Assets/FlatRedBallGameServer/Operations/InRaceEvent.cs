@@ -4,7 +4,6 @@ namespace MF1ServerOperations
     using System.Collections.Generic;
     using Master.Operations;
     using MF1ServerOperations;
-    using Network.Operations;
     public class InRaceEvent : GamePackageEx
     {
         [EventParameterAttribute(Code = 150, IsOptional = false)]

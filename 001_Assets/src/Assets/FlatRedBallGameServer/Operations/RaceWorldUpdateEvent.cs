@@ -5,8 +5,6 @@ namespace MF1ServerOperations
     using Master.Operations;
     using MF1ServerOperations;
     using MF1ServerOperations.GameOperations;
-    using Network.Operations;
-    using Network.Sataserver;
     public class RaceWorldUpdateEvent : GamePackageEx
     {
         public RaceWorldUpdateEvent() : base(Master.Operations.GameEventCode.RaceWorldUpdate, false, true, false)

@@ -4,8 +4,6 @@ namespace MF1ServerOperations
     using Master.Operations;
     using MF1ServerOperations;
     using MF1ServerOperations.GameOperations;
-    using Network;
-    using Network.Operations;
     public class UserPropertiesChangedEvent : GamePackageEx
     {
         public UserPropertiesChangedEvent() : base(Master.Operations.GameEventCode.UserPropertiesUpdate, true, true) { }

@@ -122,6 +122,7 @@ public static class RaceContext
     {
         RaceStartTime = DateTime.MinValue;
         InitialStars  = 0;
+        OvertakesCount = 0;
         StarsThisRun  = 0;
         RetryCount    = 0;
         QuitPressed   = false;

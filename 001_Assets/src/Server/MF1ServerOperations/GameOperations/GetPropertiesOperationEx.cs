@@ -4,10 +4,6 @@ namespace MF1ServerOperations.GameOperations
     using System.Collections.Generic;
     using Master.Operations;
     using MF1ServerOperations;
-    using Network;
-    using Network.Client.Operations;
-    using Network.Operations;
-    using Network.Sataserver;
 
     public class GetPropertiesOperationEx : GameOperationEx
     {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
-using MF1ServerOperations.InRaceEvent;
+using static MF1ServerOperations.InRaceEvent;
 using MF1ServerOperations.Shared.Race;
-using MF1ServerOperations.Shared.Utilities;
+using Half = MF1ServerOperations.Shared.Utilities.Half;
 
 public class ClientRacer : NormalCarData
 {

@@ -14,7 +14,7 @@ namespace MF1ServerOperations
         }
 
         public RacePositionUpdateEvent()
-            : base((byte)GameEventCode.PositionUpdate, false, true, false)
+            : base(GameEventCode.PositionUpdate, false, true, false)
         { }
 
         [EventParameter(Code = 150, IsOptional = false)]

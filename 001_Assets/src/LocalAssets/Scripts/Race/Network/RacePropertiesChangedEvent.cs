@@ -5,7 +5,7 @@ namespace MF1ServerOperations
     public class RacePropertiesChangedEvent : GamePackageEx
     {
         public RacePropertiesChangedEvent()
-            : base((byte)GameEventCode.PropertiesUpdate, true, true, true)
+            : base(GameEventCode.PropertiesUpdate, true, true, true)
         {
             NumberOfLaps = -1;
             TrackNumber = -1;

@@ -8,7 +8,7 @@ namespace MF1ServerOperations
     public class RaceSetReadyEvent : GamePackageEx
     {
         public RaceSetReadyEvent()
-            : base((byte)GameEventCode.SetReady, true, true, true)
+            : base(GameEventCode.SetReady, true, true, true)
         {
         }
     }

@@ -5,7 +5,7 @@ namespace MF1ServerOperations
     public class RaceSetStartTimeEvent : GamePackageEx
     {
         public RaceSetStartTimeEvent()
-            : base((byte)GameEventCode.SetRaceStartTime, true, true, true)
+            : base(GameEventCode.SetRaceStartTime, true, true, true)
         {
         }
 

@@ -5,7 +5,7 @@ namespace MF1ServerOperations
     public class RaceUserJoinedEvent : GamePackageEx
     {
         public RaceUserJoinedEvent()
-            : base((byte)GameEventCode.UserJoined, true, true, true)
+            : base(GameEventCode.UserJoined, true, true, true)
         {
         }
 

@@ -5,7 +5,7 @@ namespace MF1ServerOperations
     public class RaceUserLeftEvent : GamePackageEx
     {
         public RaceUserLeftEvent()
-            : base((byte)GameEventCode.UserLeft, true, true, true)
+            : base(GameEventCode.UserLeft, true, true, true)
         {
         }
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Master.Operations;
-using MF1ServerOperations.Shared.Utilities;
+using Half = MF1ServerOperations.Shared.Utilities.Half;
 
 namespace MF1ServerOperations
 {
@@ -20,7 +20,7 @@ namespace MF1ServerOperations
         }
 
         public RacerStateUpdateEvent()
-            : base((byte)GameEventCode.PositionUpdate, false, true, false)
+            : base(GameEventCode.PositionUpdate, false, true, false)
         { }
 
         [EventParameter(Code = 150, IsOptional = false)]

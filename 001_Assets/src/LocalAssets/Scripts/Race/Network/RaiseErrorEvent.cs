@@ -14,7 +14,7 @@ namespace MF1ServerOperations
             LoadToRaceTiemoutDisconnect     = 5008
         }
 
-        public RaiseErrorEvent() : base((byte)GameEventCode.RaiseErrorEvent, true, true) {}
+        public RaiseErrorEvent() : base(GameEventCode.RaiseErrorEvent, true, true) {}
 
         [EventParameter(Code = 150, IsOptional = false)]
         public ErrorTypes ErrorType { get; set; }

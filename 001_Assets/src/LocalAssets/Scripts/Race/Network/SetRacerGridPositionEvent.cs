@@ -5,7 +5,7 @@ namespace MF1ServerOperations
     public class SetRacerGridPositionEvent : GamePackageEx
     {
         public SetRacerGridPositionEvent()
-            : base((byte)GameEventCode.SetRacerGridPosition, true, true, true)
+            : base(GameEventCode.SetRacerGridPosition, true, true, true)
         {
         }
 

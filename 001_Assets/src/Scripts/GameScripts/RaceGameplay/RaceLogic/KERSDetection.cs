@@ -1,6 +1,6 @@
 using UnityEngine;
 using MF1ServerOperations;
-using MF1ServerOperations.InRaceEvent;
+using static MF1ServerOperations.InRaceEvent;
 using System.Collections.Generic;
 using MF1ServerOperations.Shared.Race;
 

@@ -1,4 +1,4 @@
-using MF1ServerOperations.InRaceEvent;
+using static MF1ServerOperations.InRaceEvent;
 using MF1ServerOperations.Shared.Race;
 using Master.Operations;
 using UnityEngine;
@@ -126,12 +126,12 @@ public class GhostRaceLogic : MonoBehaviour
 			racer.LapTimes = new int[GameSession.RaceState.LapCount.Value];
 			Hashtable userProperties = racer.UserProperties;
 			
-			userProperties.Add((byte)UserProperties.ModelIndex, 159);
+			userProperties.Add((byte)UserProperties.CarID, 159);
 			
 			if (racer == m_localRacer)
 			{
-				userProperties.Add((byte)UserProperties.Colour, (byte) 1);
-				userProperties.Add((byte) UserProperties.PersonalBestLapMS, m_localUserPersonalBest);
+				userProperties.Add((byte)UserProperties.ColorSwatchID, 1);
+				userProperties.Add((byte) UserProperties.PersonalBest, m_localUserPersonalBest);
 				m_localUserGridPosition = FindEmptyGridPos();
 				userProperties.Add((byte) UserProperties.GridStartPosition, m_localUserGridPosition);
 				racer.User.KERSAmount = 0;
@@ -227,11 +227,11 @@ public class GhostRaceLogic : MonoBehaviour
 			}
 			else
 			{
-				racer.UserProperties[(byte) UserProperties.PersonalBestLapMS] = m_localUserPersonalBest;
+				racer.UserProperties[(byte) UserProperties.PersonalBest] = m_localUserPersonalBest;
 			}
 
-			racer.CarStateFlags = EntityStateFlags.None;
-			racer.UserProperties[(byte) UserProperties.EntityStateFlags] = racer.CarStateFlags;
+			racer.CarStateFlags = (int)CarStateFlags.None;
+			racer.UserProperties[(byte) UserProperties.ForcedCarState] = racer.CarStateFlags;
 			racer.HavePropertiesUpdated = true;
 		}
 
@@ -289,7 +289,7 @@ public class GhostRaceLogic : MonoBehaviour
 					if (GameSession.Users.LocalUser.State == EUserState.Loading || GameSession.Users.LocalUser.State == EUserState.Loaded)
 					{
 						m_raceState = ERaceStates.Loading;
-						m_raceProperties.Add((byte) RaceProperties.State, (byte) m_raceState);
+						m_raceProperties.Add((byte) RaceStateProperties.State, (byte) m_raceState);
 					}
 					break;
 
@@ -297,7 +297,7 @@ public class GhostRaceLogic : MonoBehaviour
 					if (m_running && GameSession.Users.LocalUser.State == EUserState.Loaded)
 					{
 						m_raceState = ERaceStates.ReadyToStart;
-						m_raceProperties.Add((byte) RaceProperties.State, (byte) m_raceState);
+						m_raceProperties.Add((byte) RaceStateProperties.State, (byte) m_raceState);
 
 						m_localUserCarLap = GameSession.Users.LocalUser.CarPointer.GetComponent<CarLap>();
 						m_localUserCarBody = GameSession.Users.LocalUser.CarPointer.rigidbody;
@@ -331,7 +331,7 @@ public class GhostRaceLogic : MonoBehaviour
 					{
 						m_raceState = ERaceStates.Racing;
 
-						m_raceProperties.Add((byte) RaceProperties.State, (byte) m_raceState);
+						m_raceProperties.Add((byte) RaceStateProperties.State, (byte) m_raceState);
 
 						for (int i = 0; i < m_racers.Count; i++)
 						{
@@ -368,7 +368,7 @@ public class GhostRaceLogic : MonoBehaviour
 
 									m_raceState = ERaceStates.Done;
 
-									m_raceProperties.Add((byte) RaceProperties.State, (byte) m_raceState);
+									m_raceProperties.Add((byte) RaceStateProperties.State, (byte) m_raceState);
 
 									racer.User.EndRace();
 								}
@@ -407,8 +407,8 @@ public class GhostRaceLogic : MonoBehaviour
 						null);
 					
 					racer.HavePropertiesUpdated = false;
-					racer.UserProperties.Remove((byte) UserProperties.EntityStateFlags);
-					racer.UserProperties.Remove((byte) UserProperties.RaceState);
+					racer.UserProperties.Remove((byte) UserProperties.ForcedCarState);
+					racer.UserProperties.Remove((byte) UserProperties.UserRaceState);
 				}
 				
 				if (racer.IsGhost)
@@ -546,7 +546,7 @@ public class GhostRaceLogic : MonoBehaviour
 		newUser.CarPointer = null;
 
 		ClientRacer racer = new ClientRacer(newUser);
-		racer.UserProperties.Add((byte) UserProperties.DisplayName, name);
+		racer.UserProperties.Add((byte) UserProperties.Username, name);
 		racer.UserProperties.Add((byte) UserProperties.GridStartPosition, position);
 		racer.HavePropertiesUpdated = true;
 		racer.IsGhost = true;
@@ -562,7 +562,8 @@ public class GhostRaceLogic : MonoBehaviour
 
 	public void AddRaceLogicModule(RaceLogic logicModule)
 	{
-		m_logicModules.Add(logicModule);
+		// Modules run in UpdatePriority order, lowest first (as HSM states do), in the order added within a priority.
+		m_logicModules.Insert(m_logicModules.FindLastIndex(m => m.UpdatePriority <= logicModule.UpdatePriority) + 1, logicModule);
 	}
 
 	private void OnDestroy()

@@ -7,6 +7,17 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+// A car's state as the car's control, physics and audio see it.
+public interface ICarState
+{
+    CarStateFlags CarState { get; set; }
+    DRSState DRSAvailable { get; set; }
+    bool DRSInUse { get; set; }
+    bool KERSInUse { get; set; }
+    float KERSAmount { get; set; }
+    bool IsLocalUser { get; }
+}
+
 public class UserState : ICarState, IUserState
 {
     public UserState()
@@ -339,7 +350,7 @@ public class UserState : ICarState, IUserState
 
                 if (normalCarData.Timestamp > m_previousTimestamp)
                 {
-                    float scale = (normalCarData.Timestamp - m_previousTimestamp) / 1000.0f;
+                    float scale = 1000.0f / (normalCarData.Timestamp - m_previousTimestamp);
 
                     normalCarData.VelX = (point.x - m_previousPosition.x) * scale;
                     normalCarData.VelY = (point.y - m_previousPosition.y) * scale;
@@ -803,7 +814,7 @@ public class UserState : ICarState, IUserState
         }
     }
 
-    private CarStateFlags m_carStateFlags = CarStateFlags.Normal;
+    private CarStateFlags m_carStateFlags = CarStateFlags.None;
 
     public bool DRSInUse
     {

@@ -1,4 +1,4 @@
-using System;using System.Globalization;using System.Linq;using MF1ServerOperations;using MF1ServerOperations.InRaceEvent;using MF1ServerOperations.Shared.Race;
+using System;using System.Globalization;using System.Linq;using MF1ServerOperations;using static MF1ServerOperations.InRaceEvent;using MF1ServerOperations.Shared.Race;
 using System.Collections;
 using System.Collections.Generic;
 using MicroF1;
@@ -439,7 +439,7 @@ public class GameSessionImpl : IGameSession
 						
 						// Set the appropriate flags!
 						user.CarState |= CarStateFlags.DisableCollision;
-						remoteCarData.CarStateFlags |= (int)(CarStateFlags.DriverIncapacitated);
+						remoteCarData.CarStateFlags |= (int)(CarStateFlags.DisableControl);
 						
 						// Update the position.
 						user.SetToNormalisedTrackPosition(localPlayer.CarPointer, remoteCarData);

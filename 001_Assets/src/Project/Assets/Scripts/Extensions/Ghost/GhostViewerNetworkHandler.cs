@@ -4,7 +4,7 @@ using System.Collections;
 using Master.Client;
 using Master.Operations;
 using MF1ServerOperations;
-using MF1ServerOperations.InRaceEvent;
+using static MF1ServerOperations.InRaceEvent;
 
 using MF1ServerOperations.Shared.Race;
 

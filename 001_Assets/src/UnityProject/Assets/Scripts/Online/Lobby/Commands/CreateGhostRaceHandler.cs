@@ -1,4 +1,4 @@
-using MF1ServerOperations.InRaceEvent;
+using static MF1ServerOperations.InRaceEvent;
 using MF1ServerOperations.Shared.Race;
 using Master.Operations;
 using Master.Shared;

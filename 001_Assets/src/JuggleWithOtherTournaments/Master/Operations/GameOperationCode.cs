@@ -1,0 +1,8 @@
+namespace Master.Operations
+{
+	public enum GameOperationCode : byte
+	{
+		GetProperties,
+		SetProperties,
+	}
+}
