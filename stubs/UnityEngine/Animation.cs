@@ -21,6 +21,12 @@ namespace UnityEngine
             }
         }
 
+        public bool Play()
+        {
+            // the default clip: nothing moves in the stand-in
+            return true;
+        }
+
         public void Play(string animation)
         {
             this[animation].enabled = true;

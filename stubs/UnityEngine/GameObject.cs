@@ -45,6 +45,11 @@ namespace UnityEngine
             get { return this; }
         }
 
+        public Rigidbody rigidbody
+        {
+            get { return GetComponent<Rigidbody>(); }
+        }
+
         public string tag { get; set; }
 
         public int layer { get; set; }

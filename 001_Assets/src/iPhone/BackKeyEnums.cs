@@ -1,5 +1,4 @@
 using UnityEngine;
-using SharedWithServerTypes;
 
 public class BackKeyEnums:MonoBehaviour
 {

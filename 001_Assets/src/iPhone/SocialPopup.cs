@@ -1,6 +1,5 @@
 using System;
 using Elvevik.Social;
-using SharedWithServerTypes;
 using UnityEngine;
 
 public class TwitterDisable : MonoBehaviour

@@ -11,7 +11,9 @@ public class ModalSystem : MonoBehaviour
 		TransitionOn,
 		OnScreen,
 		TransitionOff,
-		Finished
+		Finished,
+		RUNNING = OnScreen,
+		GONE = Finished
 	};
 	
 	public enum ModalPriority
@@ -20,7 +22,16 @@ public class ModalSystem : MonoBehaviour
 		Spinner,
 		Credits,
 		UserDialog,
-		Screen
+		Screen,
+		// the names 001 uses, in the same order: the lower the value, the nearer the front
+		URGENT = Error,
+		Critical = Error,
+		High = Spinner,
+		Dialog = Credits,
+		MessageBox = UserDialog,
+		Priority3 = UserDialog,
+		Priority4 = Screen,
+		BELOW_LOADING_SCREEN = Screen
 	};
 	
 	
@@ -289,14 +300,14 @@ public class ModalSystem : MonoBehaviour
 	
 	#region Instance API
 
-	public static IClientModalInstance ShowModalDialog(GameObject instantiateBase, ModalPriority priority, object showData, Action<IClientModalInstance> dismissDelegate)
+	public static IClientModalInstance ShowModalDialog(GameObject instantiateBase, ModalPriority priority, object showData = null, Action<IClientModalInstance> dismissDelegate = null)
 	{
 		ModalInstance newInstance = ModalInstance.CreateModalFromInstantiateBase(instantiateBase, priority, showData, dismissDelegate);
 		s_instance.AddModalInstance(newInstance);
 		return newInstance;
 	}
 
-    public static IClientModalInstance ShowModalDialog(PrefabResource instantiateBase, ModalPriority priority, object showData, Action<IClientModalInstance> dismissDelegate)
+    public static IClientModalInstance ShowModalDialog(PrefabResource instantiateBase, ModalPriority priority, object showData = null, Action<IClientModalInstance> dismissDelegate = null)
     {
         ModalInstance newInstance = ModalInstance.CreateModalFromInstantiateBase(instantiateBase, priority, showData, dismissDelegate);
         s_instance.AddModalInstance(newInstance);
@@ -322,7 +333,7 @@ public class ModalSystem : MonoBehaviour
 		// Find the layer mask, should just be one bit set.
 		// The loop is to support multiple layers if we ever need it
 		int layerMask = 0;
-		for (int mask = m_camera.camera.cullingMask; mask != 0; mask >>= 1)
+		for (int mask = m_camera.camera.cullingMask; mask != 0; mask = (int)((uint)mask >> 1))
 		{
 			++layerMask;
 		}

@@ -6,7 +6,7 @@ public class HSMProgressEventHook : MonoBehaviour
 {
     public System.Action<GameObject, GameObject, object> OnProgress { get; set; }
 
-    public void Progress(GameObject progressSource, object userdata)
+    public void Progress(GameObject progressSource, object userdata = null)
     {
         if (OnProgress != null)
         {

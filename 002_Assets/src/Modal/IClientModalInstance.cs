@@ -1,0 +1,9 @@
+// IClientModalInstance - what the code that shows a modal sees of it
+public interface IClientModalInstance
+{
+	ModalSystem.ModalState State { get; }
+
+	UIRoot UIRoot { get; }
+
+	object ProvidedDismissData { get; }
+}
