@@ -1,7 +1,7 @@
 // The stand-in's own reader of asset files (not a Unity name): the plainest text forms of Unity's serialized assets.
 //   *.prefab  JSON GameObject: {"name", "active", "tag", "layer", "position", "rotation" (euler), "scale",
 //             "components": [{"type", "enabled", "fields": {...}}], "children": [...]}
-//   *.asset   JSON ScriptableObject: {"type", "fields": {...}}
+//   *.asset   JSON ScriptableObject or other asset object (e.g. Material): {"type", "fields": {...}}
 //   others    TextAsset (text and bytes)
 // A field that holds an Object is a string: "#" the prefab's root, "#Child/Grandchild" an object inside the prefab,
 // with ":Type" for one of its components; any other string is a Resources path.
@@ -35,7 +35,8 @@ namespace UnityEngine
                     }
                 case ".asset":
                     JObject json = JObject.Parse(Encoding.UTF8.GetString(bytes));
-                    ScriptableObject asset = ScriptableObject.CreateInstance(Host.FindType((string)json["type"]));
+                    Type type = Host.FindType((string)json["type"]);
+                    Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
                     asset.name = name;
                     SetFields(asset, json["fields"] as JObject, ResolvePath);
                     return asset;

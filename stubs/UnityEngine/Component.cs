@@ -29,6 +29,11 @@ namespace UnityEngine
             set { m_gameObject.tag = value; }
         }
 
+        public Camera camera
+        {
+            get { return m_gameObject.camera; }
+        }
+
         public Component GetComponent(Type type)
         {
             return m_gameObject.GetComponent(type);

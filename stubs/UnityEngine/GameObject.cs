@@ -49,6 +49,11 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
+        public Camera camera
+        {
+            get { return GetComponent<Camera>(); }
+        }
+
         public bool activeSelf
         {
             get { return m_activeSelf; }

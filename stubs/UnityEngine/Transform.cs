@@ -175,6 +175,15 @@ namespace UnityEngine
             }
         }
 
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 dir = worldPosition - position;
+            if (dir != Vector3.zero)
+            {
+                rotation = Quaternion.LookRotation(dir, worldUp);
+            }
+        }
+
         public void LookAt(Transform target)
         {
             LookAt(target.position);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,8 @@ public sealed class Game : IDisposable
         Host.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "F1ChallengeTests", Guid.NewGuid().ToString("N"));
         Console.SetOut(m_output);
+        // A fresh process has no performance settings yet (ScaledPerformanceManager keeps them in a static).
+        typeof(ScaledPerformanceManager).GetField("s_currentSettings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Scenes.Register();
         if (start)
         {

@@ -31,7 +31,7 @@ public class CameraFrameBlender : CameraFrameProvider
             m_output.FOV = Mathf.Lerp(frame1.FOV, frame2.FOV, BlendRatio);
             m_output.Radius = Mathf.Lerp(frame1.Radius, frame2.Radius, BlendRatio);
             m_output.Rotation = Quaternion.Slerp(frame1.Rotation, frame2.Rotation, BlendRatio);
-            m_output.Target = Vector3.Slerp(frame1.Target, frame2.Target, BlendRatio);
+            m_output.Target = Vector3.Lerp(frame1.Target, frame2.Target, BlendRatio);
         }
 
         return m_output;

@@ -1,0 +1,6 @@
+// The device tiers that ScaledPerformanceManager maps to their ScaledPerformanceSettings.
+public enum ScaledPerformanceTarget
+{
+    Standard,
+    LowSpec
+}

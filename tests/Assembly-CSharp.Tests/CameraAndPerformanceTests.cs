@@ -1,0 +1,99 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class CameraAndPerformanceTests
+{
+    private static void Load(string json)
+    {
+        Host.RegisterScene("Test", () => Host.BuildScene(json));
+        Host.LoadScene("Test", true);
+    }
+
+    [Fact]
+    public void LinearTransitionIsHalfwayAtHalfItsTimeAndInstantIsThereAtOnce()
+    {
+        using (Game game = new Game(false))
+        {
+            CameraController controller = new GameObject("Cam", typeof(Camera), typeof(CameraController)).GetComponent<CameraController>();
+            CameraFrame from = CameraFrame.Create(Vector3.zero, Quaternion.identity, 40f, 10f);
+            CameraFrame to = CameraFrame.Create(new Vector3(10f, 0f, 0f), Quaternion.identity, 60f, 20f);
+            int finished = 0;
+            controller.TransitionFinished += t => finished++;
+            controller.SetFrame(from);
+            controller.SetFrame(to, new CameraController.Transition { Method = CameraController.Transition.TransitionMethod.Linear, Time = 1f });
+            game.Frames(15);
+
+            Assert.Equal(50f, controller.GetFrame().FOV, 3);
+            Assert.Equal(15f, controller.GetFrame().Radius, 3);
+            Assert.Equal(5f, controller.GetFrame().Target.x, 3);
+            Assert.Equal(50f, controller.camera.fieldOfView, 3);
+            Assert.Equal(0, finished);
+
+            controller.SetFrame(from, new CameraController.Transition { Method = CameraController.Transition.TransitionMethod.Instant });
+            game.Frames(1);
+
+            Assert.Equal(40f, controller.camera.fieldOfView);
+            Assert.Equal(from.GetCameraPosition(), controller.camera.transform.position);
+            Assert.Equal(1, finished);
+        }
+    }
+
+    [Fact]
+    public void TouchControllerClampsTheOrbitElevation()
+    {
+        using (Game game = new Game(false))
+        {
+            Load("[ { 'name': 'Orbit', 'components': [ { 'type': 'OrbitCameraFrameProvider' }, { 'type': 'OrbitCameraTouchController', " +
+                "'fields': { 'm_orbitCamera': '#:OrbitCameraFrameProvider', 'm_decelSpeed': {} } } ] } ]");
+            OrbitCameraFrameProvider orbit = Object.FindObjectOfType<OrbitCameraFrameProvider>();
+            orbit.ElevationAngle = 90f;
+            game.Frames(1);
+            Assert.Equal(75f, orbit.ElevationAngle);
+
+            orbit.ElevationAngle = -30f;
+            game.Frames(1);
+            Assert.Equal(-10f, orbit.ElevationAngle);
+        }
+    }
+
+    [Fact]
+    public void CameraFadeReachesItsAlphaAtItsTime()
+    {
+        using (Game game = new Game(false))
+        {
+            Host.ResourcesPath = Host.PersistentDataPath;
+            Directory.CreateDirectory(Host.PersistentDataPath);
+            File.WriteAllText(Path.Combine(Host.PersistentDataPath, "Fade.asset"), "{ 'type': 'Material' }");
+            Load("[ { 'name': 'Cam', 'components': [ { 'type': 'CameraFade', 'fields': { 'm_material': 'Fade' } } ] } ]");
+            CameraFade fade = Object.FindObjectOfType<CameraFade>();
+            bool finished = false;
+            fade.FadeFinished += () => finished = true;
+            game.Frames(1);
+            Assert.False(fade.FadeVisible);
+
+            fade.FadeTo(1f, Color.black, 0.5f);
+            game.Frames(8);
+            Assert.InRange(fade.Alpha, 0.4f, 0.6f);
+            Assert.True(fade.FadeVisible);
+            Assert.False(finished);
+
+            game.Frames(8);
+            Assert.Equal(1f, fade.Alpha);
+            Assert.True(finished);
+        }
+    }
+
+    [Fact]
+    public void PerformanceManagerPicksTheSettingsOfTheTier()
+    {
+        using (Game game = new Game())
+        {
+            game.Frames(1);
+
+            Assert.Equal(ScaledPerformanceTarget.Standard, ScaledPerformanceManager.CurrentTarget);
+            Assert.Same(Resources.Load("ScaledPerformance/Standard"), ScaledPerformanceManager.CurrentSettings);
+            Assert.DoesNotContain("ASSERT", game.Output);
+        }
+    }
+}
