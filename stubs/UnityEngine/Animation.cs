@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animation: nothing moves; it keeps the state of each clip that is played.
+// Stand-in for Unity's legacy Animation component: nothing moves; it keeps the state of each clip that is played.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,6 +30,14 @@ namespace UnityEngine
         public void Play(string animation)
         {
             this[animation].enabled = true;
+        }
+
+        public void Stop()
+        {
+            foreach (AnimationState state in m_states.Values)
+            {
+                state.enabled = false;
+            }
         }
     }
 }

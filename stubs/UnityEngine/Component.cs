@@ -23,15 +23,15 @@ namespace UnityEngine
             set { m_gameObject.name = value; }
         }
 
-        public Camera camera
-        {
-            get { return GetComponent<Camera>(); }
-        }
-
         public string tag
         {
             get { return m_gameObject.tag; }
             set { m_gameObject.tag = value; }
+        }
+
+        public Camera camera
+        {
+            get { return m_gameObject.camera; }
         }
 
         public Component GetComponent(Type type)

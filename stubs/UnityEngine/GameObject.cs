@@ -54,6 +54,11 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
+        public Camera camera
+        {
+            get { return GetComponent<Camera>(); }
+        }
+
         public bool activeSelf
         {
             get { return m_activeSelf; }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's MeshRenderer: a Renderer (nothing is drawn).
+// Stand-in for Unity's MeshRenderer: a Renderer of its MeshFilter's mesh.
 namespace UnityEngine
 {
     public class MeshRenderer : Renderer

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture: an image asset that the UI shows (nothing is drawn).
+// Stand-in for Unity's Texture: an image asset; no pixels are kept.
 namespace UnityEngine
 {
     public class Texture : Object
