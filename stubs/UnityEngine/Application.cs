@@ -60,9 +60,10 @@ namespace UnityEngine
             get { return Path.GetDirectoryName(Host.ResourcesPath); }
         }
 
+        // a URL, as on Android (there "jar:file://...!/assets"): <binary dir>/StreamingAssets
         public static string streamingAssetsPath
         {
-            get { return Path.Combine(dataPath, "StreamingAssets"); }
+            get { return "file://" + Path.Combine(dataPath, "StreamingAssets"); }
         }
 
         public static string persistentDataPath

@@ -1,5 +1,6 @@
 // Stand-in for Unity's AssetBundle: a zip archive (or a folder) of asset files in the forms that AssetReader reads;
-// its main asset is the first entry (the first file by name in a folder).
+// its main asset is the first entry (the first file by name in a folder). A "<name>.unity" entry is a scene in the host's
+// scene form that Application can load while the bundle is loaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,13 +13,14 @@ namespace UnityEngine
     {
         private readonly List<KeyValuePair<string, byte[]>> m_files = new List<KeyValuePair<string, byte[]>>();
         private readonly Dictionary<string, Object> m_loaded = new Dictionary<string, Object>();
+        private readonly List<string> m_scenes = new List<string>();
 
         internal static AssetBundle FromFolder(string folder)
         {
             AssetBundle bundle = new AssetBundle();
             foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
             {
-                bundle.m_files.Add(new KeyValuePair<string, byte[]>(Path.GetFileName(file), File.ReadAllBytes(file)));
+                bundle.Add(Path.GetFileName(file), File.ReadAllBytes(file));
             }
             return bundle;
         }
@@ -37,7 +39,7 @@ namespace UnityEngine
                         {
                             s.CopyTo(data);
                         }
-                        bundle.m_files.Add(new KeyValuePair<string, byte[]>(entry.Name, data.ToArray()));
+                        bundle.Add(entry.Name, data.ToArray());
                     }
                 }
                 return bundle;
@@ -99,6 +101,22 @@ namespace UnityEngine
             }
             m_loaded.Clear();
             m_files.Clear();
+            m_scenes.ForEach(Host.ForgetScene);
+            m_scenes.Clear();
+        }
+
+        private void Add(string file, byte[] bytes)
+        {
+            if (Path.GetExtension(file) == ".unity")
+            {
+                string scene = Path.GetFileNameWithoutExtension(file);
+                m_scenes.Add(scene);
+                Host.RegisterScene(scene, () => Host.BuildScene(System.Text.Encoding.UTF8.GetString(bytes)));
+            }
+            else
+            {
+                m_files.Add(new KeyValuePair<string, byte[]>(file, bytes));
+            }
         }
 
         private Object LoadFile(KeyValuePair<string, byte[]> file)

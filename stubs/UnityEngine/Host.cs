@@ -76,6 +76,11 @@ namespace UnityEngine
             }
         }
 
+        internal static void ForgetScene(string name)
+        {
+            s_scenes.RemoveAll(s => s.Key == name);
+        }
+
         internal static bool HasScene(string name)
         {
             return s_scenes.Any(s => s.Key == name);

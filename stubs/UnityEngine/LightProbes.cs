@@ -1,12 +1,18 @@
-// Stand-in for Unity's LightProbes and LightmapSettings: nothing is lit; the probes set are kept.
+// Stand-in for Unity's LightProbes, LightmapData and LightmapSettings: nothing is lit; the probes and lightmaps set are kept.
 namespace UnityEngine
 {
     public sealed class LightProbes : Object
     {
     }
 
+    public sealed class LightmapData
+    {
+    }
+
     public static class LightmapSettings
     {
         public static LightProbes lightProbes { get; set; }
+
+        public static LightmapData[] lightmaps { get; set; }
     }
 }

@@ -66,6 +66,7 @@ public class SceneManager : MonoBehaviour
         }
         else
         {
+            sm_instance = this;
             var indexes = FindObjectsOfType(typeof(F1SceneIndex));
 
             foreach (var indexed in indexes)
@@ -185,10 +186,6 @@ public class SceneManager : MonoBehaviour
 
                     if (m_bundleEntry.Error != null)
                     {
-                        if (m_currentRequest.OnError != null)
-                        {
-                            m_currentRequest.OnError(m_currentRequest, m_bundleEntry.Error);
-                        }
                         goto case States.loadLevel;
                     }
                     else if (m_bundleEntry.IsReady)

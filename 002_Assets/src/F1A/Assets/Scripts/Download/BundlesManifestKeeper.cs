@@ -46,7 +46,7 @@ public class BundlesManifestKeeper : MonoBehaviour
             set { m_version = value; }
         }
 
-        [XmlAttribute("size", typeof(long))]
+        [XmlAttribute("size")]
         public int Size
         {
             get { return m_size; }
@@ -241,7 +241,7 @@ public class BundlesManifestKeeper : MonoBehaviour
     public void ClearBundleDownload(string path)
     {
         BundleData bundleData = null;
-        if (m_manifest.BundlesData.TryGetValue(path, out bundleData))
+        if (m_manifest.BundlesData.TryGetValue(path.ToLower(), out bundleData))
         {
             var urlReferences = bundleData.BundleUrlContent;
             if (urlReferences.BundleWWW != null)
@@ -257,7 +257,7 @@ public class BundlesManifestKeeper : MonoBehaviour
     {
         BundleUrlContent urlReferences = null;
         BundleData bundleData = null;
-        if (m_manifest.BundlesData.TryGetValue(path, out bundleData))
+        if (m_manifest.BundlesData.TryGetValue(path.ToLower(), out bundleData))
         {
             urlReferences = bundleData.BundleUrlContent;
         }
