@@ -2,6 +2,7 @@
 //   *.prefab  JSON GameObject: {"name", "active", "tag", "layer", "position", "rotation" (euler), "scale",
 //             "components": [{"type", "enabled", "fields": {...}}], "children": [...]}
 //   *.asset   JSON ScriptableObject: {"type", "fields": {...}}
+//   *.wav     AudioClip (canonical 44-byte header: its length is the data size over the bytes per second)
 //   others    TextAsset (text and bytes)
 // A field that holds an Object is a string: "#" the prefab's root, "#Child/Grandchild" an object inside the prefab,
 // with ":Type" for one of its components; any other string is a Resources path.
@@ -39,6 +40,8 @@ namespace UnityEngine
                     asset.name = name;
                     SetFields(asset, json["fields"] as JObject, ResolvePath);
                     return asset;
+                case ".wav":
+                    return new AudioClip { name = name, m_length = BitConverter.ToInt32(bytes, 40) / (float)BitConverter.ToInt32(bytes, 28) };
                 default:
                     return new TextAsset { m_bytes = bytes, name = name };
             }

@@ -462,6 +462,11 @@ namespace UnityEngine
             Type type;
             if (!s_types.TryGetValue(name, out type))
             {
+                // Assemblies load when first used: the plug-ins' may not be loaded yet when a scene names one of their types.
+                foreach (AssemblyName reference in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetReferencedAssemblies()).ToList())
+                {
+                    Assembly.Load(reference);
+                }
                 type = AppDomain.CurrentDomain.GetAssemblies()
                     .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
                     .FirstOrDefault(t => t.Name == name || t.FullName == name);

@@ -110,7 +110,7 @@ public class ControlledAudioSource : MonoBehaviour
 
     public void Play(float controlVariable, AudioSource onSource)
     {
-        m_audioSource = onSource;
+        Source = onSource;
 		m_isPlaying = false;
         Play(controlVariable);
     }

@@ -74,6 +74,7 @@ public class Legacy_AmbiencePlayer : MonoBehaviour
 		{
 			DebugUtils.Assert("Must be two audio sources attached to this object (AmbiencePlayer).");
 			m_objectValid = false;
+			return;
 		}
 
 		m_fadeInSource	= m_audioSources[0];
@@ -116,6 +117,7 @@ public class Legacy_AmbiencePlayer : MonoBehaviour
 			if (m_fadingSources == false)
 			{
 				m_timeFading = 0.0f;
+				m_fadingSources = true;
 			}
 
 			FadeSources();

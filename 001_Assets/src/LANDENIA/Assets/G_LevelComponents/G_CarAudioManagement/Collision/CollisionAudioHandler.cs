@@ -48,7 +48,7 @@ public class CollisionAudioHandler : MonoBehaviour
 	/// <param name="collisionType">Kind of collision that occurred. </param>
 	private void CollisionOccurredHandler(Vector3 collisionVelocity, CollisionType collisionType)
 	{
-		if(collisionType == CollisionType.CarCollision && Math.Abs(Time.realtimeSinceStartup - m_timeOfLastImpact) > m_minimumCollisionAudioTime)
+		if(collisionType == CollisionType.CarToCar && Math.Abs(Time.realtimeSinceStartup - m_timeOfLastImpact) > m_minimumCollisionAudioTime)
 		{
 			EventManager.Instance.PostEvent(m_carCollisionEventName, EventAction.PlaySound, m_gameObject);
 			EventManager.Instance.SetParameter(m_carCollisionEventName, m_speedParameterName, m_speedSource.GetSpeedMappedIntoRange(collisionVelocity.magnitude), m_gameObject);
