@@ -30,7 +30,7 @@ public class AudioTests
     {
         using (Game game = new Game())
         {
-            game.Frames(100);
+            game.ToMenu();
             Assert.Contains("Fabric: PlaySound FE_Music on FrontendMusic -> 1 playing, volume 1", game.Output);
 
             AudioManager.MuteMusic(true);

@@ -47,6 +47,16 @@ public sealed class Game : IDisposable
         }
     }
 
+    /// <summary>Runs the flow from boot to the menu, tapping through the loading screen and the first notice.</summary>
+    public void ToMenu()
+    {
+        Frames(150);
+        UICamera.Tap(GameObject.Find("TapToContinueButton"));
+        Frames(3);
+        UICamera.Tap(GameObject.Find("DismissButton"));
+        Frames(3);
+    }
+
     public void Dispose()
     {
         Console.SetOut(m_console);

@@ -26,9 +26,12 @@ public class FlowTests
         using (Game game = new Game())
         {
             game.Frames(150);
+            Assert.DoesNotContain("HSM exit Root/Boot/TapToContinue", game.Output);
+            game.ToMenu();
 
             string[] expected = { "enter Root/Boot/SetApplicationState", "enter Root/Boot/PauseTime", "enter Root/Boot/Splash",
-                "exit Root/Boot/Splash", "enter Root/Boot/UnloadUnusedAssets", "enter Root/Boot/FrameSkip", "exit Root/Boot", "enter Root/FrontEnd/Menu" };
+                "exit Root/Boot/Splash", "enter Root/Boot/ShowLoading", "enter Root/Boot/UnloadUnusedAssets", "exit Root/Boot/TapToContinue",
+                "exit Root/Boot/HideLoading", "exit Root/Boot/GooglePlayInfo", "enter Root/Boot/FrameSkip", "exit Root/Boot", "enter Root/FrontEnd/Menu" };
             int at = 0;
             foreach (string step in expected)
             {
