@@ -255,7 +255,7 @@ namespace UnityEngine
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
                 foreach (GameObject root in Host.AllGameObjects().Where(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy))
                 {
-                    Transform t = root.transform.Find(parts[1]);
+                    Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
                     if (t != null && t.gameObject.activeInHierarchy)
                     {
                         return t.gameObject;

@@ -60,6 +60,16 @@ namespace UnityEngine
         /// <summary>Application.persistentDataPath (PlayerPrefs are kept there).</summary>
         public static string PersistentDataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "PersistentData");
 
+        /// <summary>The network: a web server on this machine (e.g. http://127.0.0.1:8080, from UNITY_WEB_HOST) that takes
+        /// every http request in place of the host named in its URL; none (or one elsewhere) = no network.</summary>
+        public static string WebHost = Environment.GetEnvironmentVariable("UNITY_WEB_HOST");
+
+        internal static Uri WebTarget(string url)
+        {
+            Uri host;
+            return Uri.TryCreate(WebHost, UriKind.Absolute, out host) && host.IsLoopback ? new Uri(host, new Uri(url).PathAndQuery) : null;
+        }
+
         /// <summary>Registers a scene under a name; its index is the order of registration.</summary>
         public static void RegisterScene(string name, Action build)
         {

@@ -1,6 +1,9 @@
-// Stand-in for Unity's WWW: reads file:// URLs at once (a folder reads as an asset bundle); there is no network.
+// Stand-in for Unity's WWW: reads file:// URLs at once (a folder reads as an asset bundle); http requests go, at once,
+// only to the web server on this machine that Host.WebHost names, else fail for want of a network.
 using System;
+using System.Collections;
 using System.IO;
+using System.Net.Http;
 using System.Text;
 
 namespace UnityEngine
@@ -12,13 +15,17 @@ namespace UnityEngine
         private AssetBundle m_assetBundle;
         private string m_error;
 
-        public WWW(string url)
+        public WWW(string url) : this(url, null, null)
+        {
+        }
+
+        public WWW(string url, byte[] postData, Hashtable headers)
         {
             m_url = url;
             string path = url.StartsWith("file://") ? url.Substring("file://".Length) : null;
             if (path == null)
             {
-                m_error = "Could not resolve host: no network";
+                Request(Host.WebTarget(url), postData, headers);
             }
             else if (Directory.Exists(path))
             {
@@ -31,6 +38,33 @@ namespace UnityEngine
             else
             {
                 m_error = "Couldn't open file " + path;
+            }
+        }
+
+        private void Request(Uri target, byte[] postData, Hashtable headers)
+        {
+            if (target == null)
+            {
+                m_error = "Could not resolve host: no network";
+                return;
+            }
+            try
+            {
+                using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
+                {
+                    ByteArrayContent content = postData == null ? null : new ByteArrayContent(postData);
+                    if (content != null && headers != null && headers["Content-Type"] != null)
+                    {
+                        content.Headers.TryAddWithoutValidation("Content-Type", headers["Content-Type"].ToString());
+                    }
+                    HttpResponseMessage response = (content == null ? client.GetAsync(target) : client.PostAsync(target, content)).Result;
+                    m_bytes = response.Content.ReadAsByteArrayAsync().Result;
+                    m_error = response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase;
+                }
+            }
+            catch (AggregateException e)
+            {
+                m_error = e.InnerException.Message;
             }
         }
 

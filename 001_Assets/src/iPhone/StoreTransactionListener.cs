@@ -24,7 +24,7 @@ public class StoreTransactionListener : MonoBehaviour
 	/// </param>
 	private void OnTransactionFinished(Store.Transaction transaction)
 	{
-		if(transaction.Result == Store.TransactionResult.Success)
+		if(transaction.Result == Store.TransactionResult.Succeeded)
 		{
 			UserProfile.GrantItem(transaction.PurchasedProduct.ProductIdentifier);
 		}

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using Elvevik.Analytics;
 using Elvevik.Social;
 using UnityEngine;
 
@@ -153,7 +152,7 @@ public class TakeScreenshotState : HSMStateBehaviour
 		string filename = m_captureImagePath;
 
 		var fullPath = Path.Combine(folder, filename);       
-        FileStream fileStream = new FileStream(fullPath, FileMode.OpenOrCreate, FileAccess.Write);
+        FileStream fileStream = new FileStream(fullPath, FileMode.Create, FileAccess.Write);
         fileStream.Write(bytes, 0, bytes.Length);
 
         if (Debug.isDebugBuild)

@@ -366,7 +366,6 @@ namespace Elvevik.Social
 		{
 			Debug.Log("SaveImageToCameraRollSaveImageToCameraRollSaveImageToCameraRoll ");
 			AsyncHandler<CameraRollHandler>.Fire(new CameraRollHandler(this, shareData, resultCallback, userData));	
-			OnSuccessCallback(false, SocialMethod.Photo, shareData, resultCallback, userData);
 		}
 
 		public void ShareEmail(ShareData shareData, Action<bool, SocialMethod> resultCallback, object userData)
@@ -387,8 +386,6 @@ namespace Elvevik.Social
 			{
 				Debug.Log("MAIL STARTING111"+ m_errorPopup);
 			}
-
-			OnSuccessCallback(true, SocialMethod.Mail, shareData, resultCallback, userData);
 		}
 
 		public void ShareIMessage(ShareData shareData, Action<bool, SocialMethod> resultCallback, object userData)
@@ -397,7 +394,6 @@ namespace Elvevik.Social
 				if ( EtceteraAndroid.isSMSComposerAvailable() )
 				{
 					AsyncHandler<iMessageShareHandler>.Fire(new iMessageShareHandler(this, shareData, resultCallback, userData));
-					OnSuccessCallback(false, SocialMethod.iMessage, shareData, resultCallback, userData);
 				}
 				else if ( m_errorPopup != null )
 				{

@@ -56,7 +56,7 @@ public string ProductIdentifier { get; private set; }
       {
         int globalStars = ChallengeContext.CurrentListOfChallenges.QuerryAllStars();
         int teamStars = 0;
-        if( purchaseableProduct.Type == F1ChallengeProduct.F1ChallengeProductType.Team )
+        if( purchaseableProduct.Type == F1ChallengeProduct.ProductType.UnlockTeamChallenges )
         {
           teamStars = ChallengeContext.CurrentListOfChallenges.QuerryTeamStars( purchaseableProduct.Team );
         }
@@ -218,7 +218,7 @@ public string ProductIdentifier { get; private set; }
   //when a transaction has finished, the transaction variable will list the results.
   void OnTransactionFinished(Store.Transaction trans)
   {
-    if(trans.Result == Store.TransactionResult.Success)
+    if(trans.Result == Store.TransactionResult.Succeeded)
     {
 
       // If the player has made a successful purchase we do not 

@@ -12,4 +12,10 @@ public class SocialShareEvent : BaseEvent
     public string Source;
     public string BonusStarsAwarded;
     public string TotalBonusStars;
+
+    public ShareDialogDissmissed GetShareDialogDissmissedEvent()
+    {
+        return new ShareDialogDissmissed { SubID = SubID, ShareID = ShareID, Result = Result, CurrentApplicationState = CurrentApplicationState,
+            TimeSinceSessionStart = TimeSinceSessionStart, Source = Source, TotalBonusStars = TotalBonusStars };
+    }
 }

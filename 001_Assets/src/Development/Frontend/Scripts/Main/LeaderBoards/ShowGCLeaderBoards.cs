@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Session;
-using UnityEngine.SocialPlatforms.GameCenter;
 
 public class ShowGCLeaderBoards : MonoBehaviour 
 {

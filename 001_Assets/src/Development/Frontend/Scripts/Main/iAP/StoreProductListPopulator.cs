@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Elvevik.iAP;
 
 public class StoreProductListPopulator : MonoBehaviour 
 {
@@ -59,7 +60,7 @@ public class StoreProductListPopulator : MonoBehaviour
                 {
                     panel.name = "001";
                 }
-                else if (product.Type == F1ChallengeProduct.ProductType.TeamChallenges)
+                else if (product.Type == F1ChallengeProduct.ProductType.UnlockTeamChallenges)
                 {
                     panel.name = (2 + counter).ToString("000");
                     counter++;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Elvevik.Analytics;
 using Elvevik.iAP;
 
 public class StoreScreen : HSMUIStateBehaviour, IHSMStateDataContext, IStoreAnalyticsDataContext, IPurchaseDataContext
@@ -51,7 +50,7 @@ public class StoreScreen : HSMUIStateBehaviour, IHSMStateDataContext, IStoreAnal
             {
                 int global = ChallengeContext.CurrentListOfChallenges.QuerryAllStars();
                 int relTeam = 0;
-                if (f1Product.Type == F1ChallengeProduct.ProductType.TeamChallenges)
+                if (f1Product.Type == F1ChallengeProduct.ProductType.UnlockTeamChallenges)
                 {
                     relTeam = ChallengeContext.CurrentListOfChallenges.QuerryTeamStars(f1Product.Team);
                 }
@@ -94,7 +93,7 @@ public class StoreScreen : HSMUIStateBehaviour, IHSMStateDataContext, IStoreAnal
 
     public void OnRestoreButtonPressed()
     {
-        m_restoreProgressor.Progress(m_purchaseProgressor.gameObject);
+        m_restoreProgressor.Progress(m_restoreProgressor.gameObject);
     }
 
 
@@ -135,7 +134,7 @@ public class StoreScreen : HSMUIStateBehaviour, IHSMStateDataContext, IStoreAnal
 
     void OnTransactionFinished(Store.Transaction trans)
     {
-        if (trans.Result == Store.TransactionResult.Purchased)
+        if (trans.Result == Store.TransactionResult.Succeeded)
         {
             m_hasMadeSuccessfulPurchase = true;
             m_lastPurchaseWasSuccessful = true;

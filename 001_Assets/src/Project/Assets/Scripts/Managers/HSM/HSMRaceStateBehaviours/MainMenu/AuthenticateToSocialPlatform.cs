@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Master.Client;
+using IxneFen = OnlineStudio;
 
 public class AuthenticateToSocialPlatform : HSMStateBehaviour 
 {
@@ -99,13 +99,14 @@ public class AuthenticateToSocialPlatform : HSMStateBehaviour
 		PlayerPrefs.SetString("isGPGSCancelled", "true");
 		Debug.Log("devlog:authenticationFailedEvent:AuthenticateToSocialPlatform " + param);
 		m_gPlusSignedIn = false;
+		m_authProcessFinished = true;
     }
 
     private void authenticationSucceededEvent(string param)
     {
 		PlayerPrefs.SetString("isGPGSCancelled", "false");
 		Debug.Log("devlog:authenticationSucceededEvent:AuthenticateToSocialPlatform " + param);
-        List<GPGAchievementMetadata> achievementsTemp = PlayGameServices.getAllAchievementMetadata();
+        achievements = PlayGameServices.getAllAchievementMetadata();
         m_authProcessFinished = true;
         m_authSetupDone = true;
 		m_gPlusSignedIn = true;
@@ -120,7 +121,7 @@ public class AuthenticateToSocialPlatform : HSMStateBehaviour
 		
         if(m_authProcessFinished)
         {
-            Master.Client.UserProfile.OnGameCenterAuthenticated -= AuthenticationFinished; 
+            UserProfile.OnGameCenterAuthenticated -= AuthenticationFinished; 
             base.StateRequestExit(0);
         }
     }

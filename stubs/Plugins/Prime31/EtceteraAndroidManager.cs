@@ -1,0 +1,29 @@
+// Stand-in for Prime31 Etcetera's EtceteraAndroidManager: the events by which the EtceteraAndroid stand-in answers.
+using System;
+
+public static class EtceteraAndroidManager
+{
+    public static event Action photoChooserCancelledEvent;
+    public static event Action<string> photoChooserSucceededEvent;
+    public static event Action<string> promptFinishedWithTextEvent;
+
+    internal static void PhotoChooserFinished(string path)
+    {
+        if (path == null && photoChooserCancelledEvent != null)
+        {
+            photoChooserCancelledEvent();
+        }
+        else if (path != null && photoChooserSucceededEvent != null)
+        {
+            photoChooserSucceededEvent(path);
+        }
+    }
+
+    internal static void PromptFinished(string text)
+    {
+        if (promptFinishedWithTextEvent != null)
+        {
+            promptFinishedWithTextEvent(text);
+        }
+    }
+}
