@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Kingdom;
 using UnityEngine;
 
 public class UnlockCollections : HSMStateBehaviour

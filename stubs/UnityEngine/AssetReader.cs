@@ -39,6 +39,7 @@ namespace UnityEngine
                     Type type = Host.FindType((string)json["type"]);
                     Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
                     asset.name = name;
+                    Resources.Remember(file, asset); // assets may refer to each other
                     SetFields(asset, json["fields"] as JObject, ResolvePath);
                     return asset;
                 case ".wav":

@@ -53,6 +53,11 @@ namespace UnityEngine
             return new AsyncOperation { m_isDone = true };
         }
 
+        internal static void Remember(string file, Object asset)
+        {
+            s_cache[file] = asset;
+        }
+
         private static Object LoadFile(string file)
         {
             Object asset;

@@ -13,6 +13,13 @@ namespace UnityEngine
             get { return Convert.ToHexStringLower(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))); }
         }
 
+        public static string deviceModel
+        {
+            get { return System.IO.File.Exists(c_productName) ? System.IO.File.ReadAllText(c_productName).Trim() : RuntimeInformation.OSArchitecture.ToString(); }
+        }
+
+        private const string c_productName = "/sys/devices/virtual/dmi/id/product_name";
+
         public static string operatingSystem
         {
             get { return RuntimeInformation.OSDescription; }

@@ -51,5 +51,6 @@ public sealed class Game : IDisposable
     {
         Console.SetOut(m_console);
         Host.Reset();
+        Host.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources"); // for tests without a Game
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Elvevik.Audio;
 
 public class SetUserAudioOptions : HSMStateBehaviour
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(QuestManager))]
 public class BindQuestSystemStorage : MonoBehaviour
 {
-    void Start()
+    void Awake()
     {
         QuestManager questManager = GetComponent<QuestManager>();
         questManager.StorageInterface = UserProfile.GetStorageInterface();

@@ -288,7 +288,8 @@ public class UserQuest : IConstUserQuest
                 m_reportedState = ProgressReportedState.Unknown;
                 s_reportingInProgress = true;
                 PlayGameServices.setAchievementToastSettings(GPGToastPlacement.Top, 50);
-                PlayGameServices.incrementAchievement(Quest.GetAchievementIdForGoogle(sourceQuest.m_achievementID), (int)QuestProgress(sourceQuest));
+                PlayGameServices.incrementAchievement(Quest.GetAchievementIdForGoogle(sourceQuest.m_achievementID), (int)progress - (int)m_reportedProgress);
+                m_reportedProgress = progress;
 				if (UnityEngine.Debug.isDebugBuild)
 				{
 					UnityEngine.Debug.Log("DevlogAchievement:sourceQuest.m_achievementID:" + sourceQuest.m_achievementID + " GP:" + Quest.GetAchievementIdForGoogle(sourceQuest.m_achievementID));

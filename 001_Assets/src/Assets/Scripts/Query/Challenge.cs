@@ -315,6 +315,7 @@ public class Challenge : ScriptableObject
     {
         UserProfile.DeleteKey(StorageKey + "_B");
         UserProfile.DeleteKey(StorageKey + "_S");
+        m_savedStars = null;
     }
 
     public void RefreshGUID()

@@ -1,3 +1,4 @@
+using Master.Operations;
 using UnityEngine;
 using System;
 

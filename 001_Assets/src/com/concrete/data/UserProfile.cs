@@ -359,7 +359,7 @@ public class UserProfile : ScriptableObject, IKeyStorageInterface
 
     public static bool UpdateLeaderboard(string leaderBoardId, int personalBest) {
                     if (PlayGameServices.isSignedIn()) {        
-                PlayGameServices.setAchievementToastSettings(GPGToastPlacement.GPGManagerPlacementTop, 50);
+                PlayGameServices.setAchievementToastSettings(GPGToastPlacement.Top, 50);
                 PlayGameServices.submitScore(Quest.GetLeaderboardIdForGoogle(leaderBoardId),personalBest);
                 Debug.Log("TracerLEaderboard:personalBest:"+ personalBest + " GP:" + Quest.GetLeaderboardIdForGoogle(leaderBoardId));
                 return true;

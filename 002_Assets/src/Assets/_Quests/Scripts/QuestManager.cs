@@ -148,7 +148,7 @@ public class QuestManager : MonoBehaviour, IQuestProgressDataSource, IQuestDataS
 
     private System.Predicate<UserQuest> s_clearNonAsyncUQs = delegate(UserQuest uq) { return uq.ReportedState == UserQuest.ProgressReportedState.Reported; };
 
-    public void RegisterDataSource(IQuestDataSource source, Type[] types)
+    public void RegisterDataSource(IQuestDataSource source, params Type[] types)
     {
         DebugUtils.Assert( !m_dataSources.Contains(source), "Attempting to register a data source that is already registered! Type: {0}", source.GetType());
         
@@ -303,7 +303,7 @@ public class QuestManager : MonoBehaviour, IQuestProgressDataSource, IQuestDataS
             Quest       quest       = m_questList[i];
             
             m_questIndex[quest.UniqueID] = quest;
-            if ( !string.IsNullOrEmpty(quest.m_achievementID) ) { m_achievementsIndex [quest.m_achievementID] = quest; }
+            if ( !string.IsNullOrEmpty(quest.m_achievementID) ) { m_achievementsIndex [Quest.GetAchievementIdForGoogle(quest.m_achievementID)] = quest; }
 			for (int j = 0; j < quest.Triggers.Count; ++j)
             {
                 QuestTrigger question = quest.Triggers[j];

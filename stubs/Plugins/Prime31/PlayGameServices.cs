@@ -1,0 +1,63 @@
+// Stand-in for Prime31's Google Play Game Services plug-in: the local player signs in; achievements and scores are kept in PlayerPrefs.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class PlayGameServices
+{
+    private const string c_achievementsKey = "GPG/Achievements";
+    private const string c_scoresKey = "GPG/Scores/";
+    private const string c_cloudKey = "0";
+    private static bool s_signedIn;
+
+    public static bool isSignedIn()
+    {
+        return s_signedIn;
+    }
+
+    // Signs in the local player, then reloads the cloud data, which is the data kept on this machine.
+    public static void authenticate()
+    {
+        s_signedIn = true;
+        GPGManager.RaiseAuthenticationSucceeded(Environment.UserName);
+        GPGManager.RaiseReloadDataForKeySucceeded(c_cloudKey);
+    }
+
+    public static GPGPlayerInfo getLocalPlayerInfo()
+    {
+        return new GPGPlayerInfo { name = Environment.UserName };
+    }
+
+    // Toasts are not shown.
+    public static void setAchievementToastSettings(GPGToastPlacement placement, int offset)
+    {
+    }
+
+    // An incremental achievement of 100 steps.
+    public static void incrementAchievement(string achievementId, int numSteps)
+    {
+        string ids = PlayerPrefs.GetString(c_achievementsKey, string.Empty);
+        if (Array.IndexOf(ids.Split(';'), achievementId) < 0)
+        {
+            PlayerPrefs.SetString(c_achievementsKey, ids + achievementId + ";");
+        }
+        string key = c_achievementsKey + "/" + achievementId;
+        PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + numSteps);
+    }
+
+    public static List<GPGAchievementMetadata> getAllAchievementMetadata()
+    {
+        List<GPGAchievementMetadata> result = new List<GPGAchievementMetadata>();
+        foreach (string id in PlayerPrefs.GetString(c_achievementsKey, string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            double progress = Math.Min(100, PlayerPrefs.GetInt(c_achievementsKey + "/" + id, 0));
+            result.Add(new GPGAchievementMetadata { achievementId = id, progress = progress, state = progress >= 100 ? GPGAchievementMetadata.Unlocked : GPGAchievementMetadata.Revealed });
+        }
+        return result;
+    }
+
+    public static void submitScore(string leaderboardId, long score)
+    {
+        PlayerPrefs.SetString(c_scoresKey + leaderboardId, score.ToString());
+    }
+}
