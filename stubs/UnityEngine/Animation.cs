@@ -1,5 +1,6 @@
 // Stand-in for Unity's legacy Animation component: nothing moves; it keeps the state of each clip that is played.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -30,6 +31,12 @@ namespace UnityEngine
         public void Play(string animation)
         {
             this[animation].enabled = true;
+        }
+
+        // A clip that was played stays playing (nothing moves, so it never reaches its end) until it is stopped.
+        public bool isPlaying
+        {
+            get { return m_states.Values.Any(s => s.enabled); }
         }
 
         public void Stop()

@@ -34,6 +34,11 @@ namespace UnityEngine
             get { return m_gameObject.camera; }
         }
 
+        public Rigidbody rigidbody
+        {
+            get { return m_gameObject.rigidbody; }
+        }
+
         public Component GetComponent(Type type)
         {
             return m_gameObject.GetComponent(type);

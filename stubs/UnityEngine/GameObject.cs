@@ -59,6 +59,16 @@ namespace UnityEngine
             get { return GetComponent<Camera>(); }
         }
 
+        public Renderer renderer
+        {
+            get { return GetComponent<Renderer>(); }
+        }
+
+        public Collider collider
+        {
+            get { return GetComponent<Collider>(); }
+        }
+
         public bool activeSelf
         {
             get { return m_activeSelf; }

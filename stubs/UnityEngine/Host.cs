@@ -468,9 +468,16 @@ namespace UnityEngine
             if (!s_types.TryGetValue(name, out type))
             {
                 // Assemblies load when first used: the plug-ins' may not be loaded yet when a scene names one of their types.
+                // (a reference that the runtime does not ship, e.g. one of a NuGet package's, is passed over)
                 foreach (AssemblyName reference in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetReferencedAssemblies()).ToList())
                 {
-                    Assembly.Load(reference);
+                    try
+                    {
+                        Assembly.Load(reference);
+                    }
+                    catch (System.IO.FileNotFoundException)
+                    {
+                    }
                 }
                 type = AppDomain.CurrentDomain.GetAssemblies()
                     .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })

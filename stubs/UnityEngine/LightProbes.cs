@@ -1,7 +1,11 @@
-// Stand-in for Unity's LightProbes, LightmapData and LightmapSettings: nothing is lit; the probes and lightmaps set are kept.
+// Stand-in for Unity's LightProbes, LightProbeGroup, LightmapData and LightmapSettings: nothing is lit; the probes and lightmaps set are kept.
 namespace UnityEngine
 {
     public sealed class LightProbes : Object
+    {
+    }
+
+    public class LightProbeGroup : Component
     {
     }
 

@@ -10,6 +10,7 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
 
         public int[] triangles { get; set; } = new int[0];
+        public Color[] colors { get; set; } = new Color[0];
 
         // The bounds serve only culling and rendering, which do not happen here.
         public void RecalculateBounds()

@@ -4,5 +4,12 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
+
+        // The filter's own mesh: made on first use.
+        public Mesh mesh
+        {
+            get { return sharedMesh ?? (sharedMesh = new Mesh()); }
+            set { sharedMesh = value; }
+        }
     }
 }

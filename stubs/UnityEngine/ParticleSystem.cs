@@ -6,5 +6,17 @@ namespace UnityEngine
         public bool enableEmission { get; set; } = true;
 
         public bool loop { get; set; } = true;
+        public float emissionRate { get; set; } = 10f;
+
+        // No particles are simulated, so none is ever alive.
+        public int particleCount
+        {
+            get { return 0; }
+        }
+
+        public bool IsAlive(bool withChildren)
+        {
+            return false;
+        }
     }
 }

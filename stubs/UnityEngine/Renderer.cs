@@ -5,9 +5,16 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
 
-        public Material material { get; set; }
+        public Material material;
 
-        public Material sharedMaterial { get; set; }
+        public Material sharedMaterial;
+        public Material[] sharedMaterials = new Material[0];
+
+        public Material[] materials
+        {
+            get { return sharedMaterials; }
+            set { sharedMaterials = value; }
+        }
 
         public bool castShadows { get; set; } = true;
 

@@ -350,7 +350,7 @@ public class CarControl: MonoBehaviour
         m_previousScreenSpaceAimPoint = mousePosition;
 
         // do the computation that converts from an aim point and a set of player button states to the resulting steering
-        ScreenSpaceSteeringImpl(mousePosition, reverseAction, accelerateAction, kersAction, brakeAction);
+        ScreenSpaceSteeringImpl(mousePosition, reverseAction, accelerateAction, brakeAction, kersAction);
     }
 
     private void TouchInputButtonsLazyMethod(bool permitAccel)
@@ -422,7 +422,7 @@ public class CarControl: MonoBehaviour
 
         // do the computation to convert the 'mouse position', sort of an aim point, into a steering position
         m_previousScreenSpaceAimPoint = effectiveMousePosition;
-        ScreenSpaceSteeringImpl(effectiveMousePosition, reverseAction, accelerateAction, kersAction, brakeAction);
+        ScreenSpaceSteeringImpl(effectiveMousePosition, reverseAction, accelerateAction, brakeAction, kersAction);
     }
 
 
@@ -531,7 +531,7 @@ bool GetAimPointFromCarOrientation(out Vector2 result)
             }
             else if (!zone.Deactivated)
             {
-                if (zone.Type == SpeedAssistZone.SpeedAssistTypes.Limiter || zone.Type == SpeedAssistZone.SpeedAssistTypes.BrakeOnce)
+                if (zone.Type == SpeedAssistZone.SpeedAssistTypes.BrakeThenCoast || zone.Type == SpeedAssistZone.SpeedAssistTypes.BrakeOnce)
                 {
                     // The player is not slower than the speed-cap zone's socal "speed limit"
                     if (speedKMH > zone.SpeedKMH)
@@ -548,7 +548,7 @@ bool GetAimPointFromCarOrientation(out Vector2 result)
                     else
                     {
                         // Continuous brake zone, loop forever
-                        if (zone.Type == SpeedAssistZone.SpeedAssistTypes.Limiter)
+                        if (zone.Type == SpeedAssistZone.SpeedAssistTypes.BrakeThenCoast)
                         {
                             zone.SpeedReached = true;
                         }
@@ -612,7 +612,7 @@ bool GetAimPointFromCarOrientation(out Vector2 result)
                     float velocityForwardComponent = Vector3.Dot(rigidbody.velocity, carNose.forward);
 
                     bool movingForward = (velocityForwardComponent > float.Epsilon);
-                    bool movingBackward = (velocityForwardComponent < float.Epsilon);
+                    bool movingBackward = (velocityForwardComponent < -float.Epsilon);
 
                     shouldAutoBrake = (movingForward && reverseAction) || (movingBackward && accelerateAction);
                 }
@@ -763,7 +763,7 @@ bool GetAimPointFromCarOrientation(out Vector2 result)
     {
         bool reverseAction = (ActionManager.Instance.GetAction(InputAction.Reverse) && permitAccel);
         bool accelerateAction = (ActionManager.Instance.GetAction(InputAction.Accelerate) && permitAccel);
-        bool kersAction = (ActionManager.Instance.GetAction(InputAction.Accelerate) && permitAccel);
+        bool kersAction = (ActionManager.Instance.GetAction(InputAction.Boost) && permitAccel);
         bool brakeAction = ((ActionManager.Instance.GetAction(InputAction.Brake) || (m_brakeOnBoth && reverseAction && accelerateAction)) && permitAccel);
 
         Vector2 mousePosition = Input.mousePosition;

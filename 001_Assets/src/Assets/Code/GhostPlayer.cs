@@ -87,7 +87,7 @@ public class GhostPlayer : RaceLogic
 
             for (int i = 0; i < m_targetDiscs.Length; i++)
             {
-                GameObject disc = Instantiate(TargetDiscPrefab) as GameObject;
+                GameObject disc = Object.Instantiate(TargetDiscPrefab) as GameObject;
                 m_targetDiscs[i] = disc.GetComponent<TargetDisc>();
             }
         }
@@ -440,7 +440,7 @@ public class GhostPlayer : RaceLogic
     public void OnReplaceGhostWithPlayer(ClientRacer localRacer)
     {
         NetworkedCarPhysics s_ghostPhysics = m_ghostToFollow.gameObject.GetComponent<NetworkedCarPhysics>();
-        LocalCarPositionSetter s_positionSetter = FindObjectOfType(typeof(LocalCarPositionSetter)) as LocalCarPositionSetter;
+        LocalCarPositionSetter s_positionSetter = Object.FindObjectOfType(typeof(LocalCarPositionSetter)) as LocalCarPositionSetter;
         if (s_ghostPhysics != null)
         {
             m_racerToFollow.SetCarStateFlag(GameData.CarStateFlags.DisableCollision | GameData.CarStateFlags.DisableVisibility, true);

@@ -22,11 +22,11 @@ public class SurroundingAudioController : MonoBehaviour
 
     private bool TryInitialise()
     {
-        if(!m_initialised && GameSession.RaceState.State > RaceStateState.Preparing)
+        if(!m_initialised && GameSession.RaceState.State > Master.Operations.ERaceStates.Loading)
         {
             GhostRaceLogic ghostRaceLogic = FindObjectOfType(typeof(GhostRaceLogic)) as GhostRaceLogic;
 
-            foreach(var user in GameSession.Users)
+            foreach(IUserState user in GameSession.Users)
             {
                 if(!user.IsLocalUser && user.CarPointer != null)
                 {

@@ -26,7 +26,7 @@ public class CarCollisionDetector : MonoBehaviour
 
 
 	[SerializeField] List<string> m_worldCollisionNames;
-    [SerializeField] CarCollisionEngine.ECollisionLayer m_collisionLayer = CarCollisionEngine.ECollisionLayer.Inside;
+    [SerializeField] CarCollisionEngine.ECollisionLayer m_collisionLayer = CarCollisionEngine.ECollisionLayer.ePlayer;
 	
 	public void NotifyCollisionOccurred( Vector3 relativeVelocity)
 	{

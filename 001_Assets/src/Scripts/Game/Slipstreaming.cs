@@ -1,6 +1,4 @@
 using UnityEngine;
-using Shared.Math;
-using Toolbox.Math;
 
 public class Slipstreaming : RaceLogic
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using MicroF1.GameData;
 using System;
 using Master.Operations;
-using Elvevik.Analytics;
 
 public class SetupDemoChallenge : HSMStateBehaviour
 {

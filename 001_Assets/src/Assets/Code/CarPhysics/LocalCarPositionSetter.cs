@@ -22,7 +22,7 @@ public class LocalCarPositionSetter : MonoBehaviour {
 
     public void MoveToBack(float normalizedOffset)
     {
-        float value = (m_lapMonitor.NormalizedDistanceProgress - normalizedOffset) % 1.0f;
+        float value = (1.0f + m_lapMonitor.NormalizedDistanceProgress - normalizedOffset) % 1.0f;
         MoveTo(value);
     }
 

@@ -382,7 +382,7 @@ public class Challenge : ScriptableObject
                     ghostTime = endTime;
                 }
 
-                ghostTime -= ghostInfo.Ghost.MetaData.TrimStart;
+                ghostTime -= ghostInfo.Ghost.ScaledTrimStart;
             }
 
             return ghostTime;

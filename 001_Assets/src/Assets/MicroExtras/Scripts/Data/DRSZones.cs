@@ -205,15 +205,22 @@ public class DRSZones : RaceLogic
                                     }
                                 }
                             }
-
-                            drsData.NormalisedPosition[ 0 ].NormalisedTrackPosition = drsData.NormalisedPosition[ 1 ].NormalisedTrackPosition;
-                            drsData.NormalisedPosition[ 0 ].Timestamp = drsData.NormalisedPosition[ 1 ].Timestamp;
-
-                            drsData.IsValid = true;
                         }
                     }
 
                     processed.Add( drsZone.DRSDetectionPoint );
+                }
+            }
+
+            // Keep this frame's positions for the next, once every detection point has seen them.
+            foreach ( DRSData drsData in m_drsData )
+            {
+                if ( drsData.Racer != null )
+                {
+                    drsData.NormalisedPosition[ 0 ].NormalisedTrackPosition = drsData.NormalisedPosition[ 1 ].NormalisedTrackPosition;
+                    drsData.NormalisedPosition[ 0 ].Timestamp = drsData.NormalisedPosition[ 1 ].Timestamp;
+
+                    drsData.IsValid = true;
                 }
             }
 

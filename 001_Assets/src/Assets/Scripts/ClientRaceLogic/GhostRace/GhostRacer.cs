@@ -179,7 +179,7 @@ public class GhostRacer : ScriptableObject
 		int dummy;
 		int lastPollTime		= FindTimeAtPositionFromData(data, startPosition, out dummy, 0);
 		string buildResult		= string.Format("Crosing Start Line: {0} ({1})\n",
-			lastPollTime, RaceHUD.FormatRaceTime(lastPollTime));
+			lastPollTime, FormatRaceTime(lastPollTime));
 
 		int raceFinishTime		= 0;
 		int totalRaceTime		= 0;
@@ -193,8 +193,8 @@ public class GhostRacer : ScriptableObject
 				raceFinishTime	= time;
 				buildResult		+= string.Format("Lap {0} time: {1} ({2}),\n       finish line crossed at: {3} ({4})\n",
 					lapIdx + 1,
-					raceFinishTime - lastPollTime, RaceHUD.FormatRaceTime(raceFinishTime - lastPollTime),
-					raceFinishTime, RaceHUD.FormatRaceTime(raceFinishTime));
+					raceFinishTime - lastPollTime, FormatRaceTime(raceFinishTime - lastPollTime),
+					raceFinishTime, FormatRaceTime(raceFinishTime));
 
 				totalRaceTime	+= raceFinishTime - lastPollTime;
 				lastPollTime	= raceFinishTime;
@@ -207,12 +207,19 @@ public class GhostRacer : ScriptableObject
 		}
 
 		buildResult				= string.Format("Total Race Time: {0} ({1})\n",
-			raceFinishTime, RaceHUD.FormatRaceTime(raceFinishTime)) + buildResult;
+			raceFinishTime, FormatRaceTime(raceFinishTime)) + buildResult;
 
 		buildResult				= string.Format("Combined laps Time: {0} ({1})\n",
-			totalRaceTime, RaceHUD.FormatRaceTime(totalRaceTime)) + buildResult;
+			totalRaceTime, FormatRaceTime(totalRaceTime)) + buildResult;
 
 		return buildResult;
+	}
+
+	// RaceHUD.FormatRaceTime's form (RaceHUD, the race HUD, waits for the menus, social and back-key code)
+	private static string FormatRaceTime(float milliseconds)
+	{
+		milliseconds = Mathf.Max(milliseconds, 0.0f);
+		return StringExtensions.GarbageFreeStringBuilder.Format<int, int, int>("{0:00}:{1:00}.{2:00}", (int)milliseconds / 60000, (int)(milliseconds / 1000.0f) % 60, (int)(milliseconds % 1000.0f) / 10);
 	}
 
 	public int GetFirstFrameTime()

@@ -92,11 +92,11 @@ public class PositionSorter : RaceLogic
     private void SortAndAssignInitialPositions()
     {
         m_sortedRacers.Sort(new Comparison<SortedRacer>(CompareRacers));
-        int position = 1;
+        int position = m_sortedRacers.Count;
         foreach(SortedRacer r in m_sortedRacers) {
             r.Racer.UserProperties[POSITION_ON_GRID_KEY] = position;
             r.Racer.HavePropertiesUpdated = true;
-            position ++;
+            position --;
         }
     }
     

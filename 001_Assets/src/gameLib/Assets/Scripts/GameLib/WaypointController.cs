@@ -354,7 +354,7 @@ public class WaypointController : MonoBehaviour
 			// Convert Saw wave into triangle wave
 			if( distance < 0.0f )
 			{
-				retVal = distance + ( distance % length );
+				retVal = length + ( distance % length );
 			}
 			else
 			{

@@ -136,7 +136,7 @@ public class NetworkedCar : MonoBehaviour {
 			m_isSaveInProgress = false;
 
 			m_networkTimeAtStart = m_networkUpdateQueue[0].Timestamp;
-			m_networkTimeAtEnd = m_networkUpdateQueue[m_currentListIndex].Timestamp;
+			m_networkTimeAtEnd = m_networkUpdateQueue[m_networkUpdateQueue.Count - 1].Timestamp;
 
 			DebugUtils.LogDebug( "Start Time: " + m_networkTimeAtStart );
 			DebugUtils.LogDebug( "End Time: " + m_networkTimeAtEnd );
@@ -418,7 +418,7 @@ public class NetworkedCar : MonoBehaviour {
 		}
 
 		public void GetPackageAtIndex( int l_Index, out NormalCarData l_Package, out float l_Time ) {
-			if( m_networkUpdateQueue.Count < l_Index || m_isSaveInProgress ) {
+			if( m_networkUpdateQueue.Count <= l_Index || m_isSaveInProgress ) {
 				DebugUtils.LogDebug( "Out of range or save is in progress: GetPackageAtIndex" );
 
 				l_Package = new NormalCarData();

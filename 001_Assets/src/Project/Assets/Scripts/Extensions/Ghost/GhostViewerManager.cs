@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Master.Client;
 using Master.Operations;
 
 using MF1ServerOperations;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using Master.Client;
 using Master.Operations;
 using MF1ServerOperations;
 using static MF1ServerOperations.InRaceEvent;

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using Master.Shared;
+using UnityEngine;
+using Xunit;
+
+public class GhostTests
+{
+    private static GhostFrameData Frame(int time, float x, float trackPosition)
+    {
+        return new GhostFrameData { Time = time, PosX = x, RotW = 1f, VelX = 10f, NormalisedTrackPosition = trackPosition };
+    }
+
+    [Fact]
+    public void AGhostFileIsReadAsItsFramesRebasedToTimeZeroAndScaledByTheTimeScale()
+    {
+        // the gold ghost's file, written as GhostMetaData.ToStream and then the BinaryFormatter frames
+        using (FileStream file = File.OpenRead(Path.Combine(Host.ResourcesPath, "Ghosts", "Laps", "SilverstoneGold.bytes")))
+        {
+            new GhostMetaData(file);
+#pragma warning disable SYSLIB0011
+            List<GhostFrameData> written = (List<GhostFrameData>)new BinaryFormatter().Deserialize(file);
+#pragma warning restore SYSLIB0011
+            GhostRacer ghost = (GhostRacer)Object.Instantiate(Resources.Load("Ghosts/SilverstoneGold"));
+            ghost.LoadGhostData(2f);
+
+            Assert.Equal("SilverstoneGold", ghost.MetaData.GamerTag);
+            Assert.Equal(written.Count, ghost.FrameData.Count);
+            GhostFrameData last = written[written.Count - 1];
+            Assert.Equal((last.Time - written[0].Time) / 2, ghost.FrameData[written.Count - 1].Time);
+            Assert.Equal(last.VelZ * 2f, ghost.FrameData[written.Count - 1].VelZ);
+            Assert.Equal(last.PosX, ghost.FrameData[written.Count - 1].PosX);
+        }
+    }
+
+    [Fact]
+    public void AFrameBetweenTwoFramesIsInterpolatedAcrossTheStartLine()
+    {
+        List<GhostFrameData> frames = new List<GhostFrameData> { Frame(0, 0f, 0.98f), Frame(100, 10f, 0.02f) };
+
+        GhostFrameData frame = GhostRacer.GetFrameAtTime(25, frames, 2f, true);
+
+        Assert.Equal(25, frame.Time);
+        Assert.Equal(2.5f, frame.PosX);
+        Assert.Equal(20f, frame.VelX);
+        Assert.Equal(0.99f, frame.NormalisedTrackPosition, 4);
+    }
+
+    [Fact]
+    public void TheTimeAtHalfALapIsInterpolatedBetweenTheFramesAroundIt()
+    {
+        List<GhostFrameData> frames = new List<GhostFrameData> { Frame(0, 0f, 0.9f), Frame(1000, 0f, 0.3f), Frame(2000, 0f, 0.6f), Frame(3000, 0f, 0.9f) };
+        int next;
+
+        Assert.Equal(1666, GhostRacer.FindTimeAtPositionFromData(frames, 0.5f, out next, 0));
+        Assert.Equal(2, next);
+    }
+}

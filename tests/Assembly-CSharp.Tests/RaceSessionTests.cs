@@ -1,0 +1,119 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Master.Operations;
+using MicroF1.GameData;
+using UnityEngine;
+using Xunit;
+
+public class RaceSessionTests
+{
+    internal static Challenge Alpha01()
+    {
+        return Resources.Load<Challenge>("ChallengeContext/Challenges/alpha_01");
+    }
+
+    [Fact]
+    public void TheRaceFlowSetsUpCountsDownAndRacesTheGhostRoundTheTrackFromItsFrames()
+    {
+        using (Game game = new Game(false))
+        {
+            // the menu that picks a challenge is not built: the challenge is set and the Race state entered directly
+            ChallengeContext.CurrentChallenge = Alpha01();
+            string core = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Scenes.CoreObjects + ".json"));
+            Host.RegisterScene("Race", () => Host.BuildScene(core.Replace("HSM/States/Root", "HSM/States/Race")));
+            Host.LoadScene("Race", false);
+            game.Frames(30);
+
+            Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
+            UserState ghost = GameSession.Users.GetUser(2);
+            Vector3 grid = GameObject.Find("Grid2").transform.position;
+            Assert.Equal(grid, GameSession.Users.LocalUser.CarPointer.transform.position);
+            game.Frames(240);
+
+            Assert.Equal(ERaceStates.Racing, GameSession.RaceState.State);
+            GhostRacer frames = (GhostRacer)Resources.Load("Ghosts/SilverstoneGold");
+            frames.LoadGhostData(1f);
+            float trackPosition = ghost.CarPointer.GetComponent<GhostPlaybackContext>().ClientRacerData.NormalisedTrackPosition;
+            GhostFrameData frame = frames.GetFrameAtTime(frames.FindTimeAtPosition(trackPosition), 1f, true);
+            Assert.InRange(trackPosition, 0.02f, 0.5f);
+            Assert.True(Vector3.Distance(new Vector3(frame.PosX, frame.PosY, frame.PosZ), ghost.CarPointer.transform.position) < 2f);
+            game.Frames(840);
+
+            Assert.Equal(EUserState.Completed, ghost.State);
+            foreach (string state in new[] { "SetupChallenge", "TrackLoader", "SetupRace", "BeginChallengeRace", "Countdown", "SetRaceGreenLight", "WaitForChallengeComplete" })
+            {
+                Assert.Contains("HSM enter Race/" + state, game.Output);
+            }
+            Assert.DoesNotContain("Exception", game.Output);
+        }
+    }
+
+    private class Recorder : RaceLogic
+    {
+        public List<string> Calls;
+        public int Priority;
+
+        public override int UpdatePriority { get { return Priority; } }
+
+        public override void Initialise(ClientRaceDataProvider dataProvider) { Calls.Add("Initialise" + Priority); }
+
+        public override void RaceStart(ClientRaceDataProvider dataProvider) { Calls.Add("RaceStart" + Priority); }
+
+        public override void RaceEnd(ClientRaceDataProvider dataProvider) { Calls.Add("RaceEnd" + Priority); }
+
+        public override void Update(ClientRaceDataProvider dataProvider)
+        {
+            dataProvider.LocalRacer.CurrentLap = (short)(dataProvider.RaceState == ERaceStates.Racing ? 2 : 1);
+        }
+    }
+
+    [Fact]
+    public void GhostRaceLogicRunsItsModulesInPriorityOrderToTheRaceEndAndTheSessionEnds()
+    {
+        using (Game game = new Game(false))
+        {
+            ChallengeContext.CurrentChallenge = Alpha01();
+            new GameObject("GameSession", typeof(GameSession));
+            GameSession.SetupSession(typeof(GhostRaceState));
+            Assert.True(GameSession.IsValid);
+            GameSession.RaceState = GameSession.AvailableRaceState[0];
+            GameSession.RaceState.RequestSetLapCount(1);
+            GameSession.ConnectToGame(null, null);
+            GhostRaceLogic logic = new GameObject("Logic", typeof(GhostRaceLogic)).GetComponent<GhostRaceLogic>();
+            logic.SetNetworkHandler((GhostRaceNetworkHandler)GameSession.NetworkHandler);
+            logic.GhostToFollow = 0;
+            List<string> calls = new List<string>();
+            logic.AddRaceLogicModule(new Recorder { Calls = calls, Priority = 2 });
+            logic.AddRaceLogicModule(new Recorder { Calls = calls, Priority = 1 });
+            logic.Setup();
+            GameSession.Users.LocalUser.CarPointer = new GameObject("Car", typeof(CarLap));
+            GameSession.Users.LocalUser.State = EUserState.Loaded;
+            logic.Run();
+            game.Frames(3);
+            Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
+
+            GameSession.RaceState.GreenLight = true;
+            game.Frames(3);
+
+            Assert.Equal(ERaceStates.Finished, GameSession.RaceState.State);
+            Assert.Equal(new[] { "Initialise1", "Initialise2", "RaceStart1", "RaceStart2", "RaceEnd1", "RaceEnd2" }, calls);
+            Assert.Equal(UserRaceFinishReason.Finished, ((GhostRaceState)GameSession.RaceState).GetResultFor(1).State);
+            GameSession.EndSession();
+            Assert.False(GameSession.IsValid);
+        }
+    }
+
+    [Fact]
+    public void ARaceUpdateSetsTheLapsTrackStateAndStartTime()
+    {
+        GhostRaceState state = new GhostRaceState();
+        state.ApplyRaceUpdate(new Hashtable { { (byte)100, 3 }, { (byte)101, 2 }, { (byte)102, 5000 }, { (byte)103, (byte)ERaceStates.Racing } });
+
+        Assert.Equal(3, state.LapCount);
+        Assert.Equal(2, state.TrackID);
+        Assert.Equal(5000, state.ScheduledRaceStartTime);
+        Assert.Equal(ERaceStates.Racing, state.State);
+    }
+}
