@@ -39,6 +39,11 @@ namespace UnityEngine
             get { return m_gameObject.rigidbody; }
         }
 
+        public Animation animation
+        {
+            get { return m_gameObject.GetComponent<Animation>(); }
+        }
+
         public Component GetComponent(Type type)
         {
             return m_gameObject.GetComponent(type);

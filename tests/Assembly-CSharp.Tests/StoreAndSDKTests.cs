@@ -84,6 +84,24 @@ public class StoreAndSDKTests
     }
 
     [Fact]
+    public void AProductMarkedPaidUnlocksItsTeamsChallenges()
+    {
+        using (Game game = new Game())
+        {
+            game.ToMenu();
+            Challenge beta = Resources.Load<Challenge>("ChallengeContext/Challenges/beta_02");
+            Assert.False(beta.IsUnlocked(0, 0));
+
+            BillingService.MarkPaid("unlock_team_beta_challenges");
+            Store.Instance.PurchaseProduct(Store.Instance.Products.Find(p => p.ProductIdentifier == "unlock_team_beta_challenges"), 1);
+
+            Assert.True(beta.IsUnlocked(0, 0));
+            Assert.False(Resources.Load<Challenge>("ChallengeContext/Challenges/alpha_03").IsUnlocked(0, 0));
+            UserProfile.ClearOwnedItems();
+        }
+    }
+
+    [Fact]
     public void ANativeCallbackIsRelayedToItsReceiverWithTheCallersId()
     {
         using (Game game = new Game(false))

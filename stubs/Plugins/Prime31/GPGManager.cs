@@ -17,6 +17,14 @@ public class GPGManager
         }
     }
 
+    internal static void RaiseAuthenticationFailed(string error)
+    {
+        if (authenticationFailedEvent != null)
+        {
+            authenticationFailedEvent(error);
+        }
+    }
+
     internal static void RaiseReloadDataForKeySucceeded(string key)
     {
         if (reloadDataForKeySucceededEvent != null)

@@ -9,6 +9,7 @@ public static class PlayGameServices
     private const string c_scoresKey = "GPG/Scores/";
     private const string c_cloudKey = "0";
     private static bool s_signedIn;
+    private static bool s_refuseNextSignIn;
 
     public static bool isSignedIn()
     {
@@ -18,9 +19,21 @@ public static class PlayGameServices
     // Signs in the local player, then reloads the cloud data, which is the data kept on this machine.
     public static void authenticate()
     {
+        if (s_refuseNextSignIn)
+        {
+            s_refuseNextSignIn = s_signedIn = false;
+            GPGManager.RaiseAuthenticationFailed("the player turned the sign-in down");
+            return;
+        }
         s_signedIn = true;
         GPGManager.RaiseAuthenticationSucceeded(Environment.UserName);
         GPGManager.RaiseReloadDataForKeySucceeded(c_cloudKey);
+    }
+
+    // Only a test calls this: the player turns the next sign-in down.
+    public static void RefuseNextSignIn()
+    {
+        s_refuseNextSignIn = true;
     }
 
     public static GPGPlayerInfo getLocalPlayerInfo()
@@ -54,6 +67,12 @@ public static class PlayGameServices
             result.Add(new GPGAchievementMetadata { achievementId = id, progress = progress, state = progress >= 100 ? GPGAchievementMetadata.Unlocked : GPGAchievementMetadata.Revealed });
         }
         return result;
+    }
+
+    // The leaderboard is printed: the score kept for it on this machine.
+    public static void showLeaderboard(string leaderboardId, GPGLeaderboardTimeScope timeScope)
+    {
+        Debug.Log("Leaderboard " + leaderboardId + " (" + timeScope + "): " + PlayerPrefs.GetString(c_scoresKey + leaderboardId, "no score"));
     }
 
     public static void submitScore(string leaderboardId, long score)

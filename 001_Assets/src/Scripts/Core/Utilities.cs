@@ -17,6 +17,26 @@ public static class Utilities
         return SystemInfo.deviceModel.StartsWith("iPad") ? DeviceCategory.iPad : DeviceCategory.iPhone;
     }
 
+    /// <summary>The screen's width in NGUI units: the UI is laid out for a screen 768 units high.</summary>
+    public static float NGUIWidth
+    {
+        get { return 768f * Screen.width / Screen.height; }
+    }
+
+    /// <summary>The nearest component of the type on the transform or on one of its parents.</summary>
+    public static Component FindAncestor(Transform t, System.Type type)
+    {
+        for (; t != null; t = t.parent)
+        {
+            Component found = t.GetComponent(type);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
     public static void SetLayerRecursively(GameObject root, int layer)
     {
         root.layer = layer;

@@ -574,7 +574,7 @@ public class ChallengePanel : MonoBehaviour
         }
         else
         {
-            PlayGameServices.setAchievementToastSettings(GPGToastPlacement.TOP, 50); 
+            PlayGameServices.setAchievementToastSettings(GPGToastPlacement.Top, 50); 
             PlayGameServices.showLeaderboard(Quest.GetLeaderboardIdForGoogle(m_challenge.LeaderBoardID()), GPGLeaderboardTimeScope.AllTime);
         }
     }

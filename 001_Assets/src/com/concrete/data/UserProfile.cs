@@ -336,6 +336,7 @@ public class UserProfile : ScriptableObject, IKeyStorageInterface
             else
             {
                 Debug.Log("Tracer:PlayGameServices.authenticate(); user cancelled");
+                GameCenterAuthCallback(false);
             }
 
         }

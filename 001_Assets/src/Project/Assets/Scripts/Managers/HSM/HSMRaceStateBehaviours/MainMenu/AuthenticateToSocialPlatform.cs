@@ -41,7 +41,8 @@ public class AuthenticateToSocialPlatform : HSMStateBehaviour
         m_authSetupDone = false;
 
 		Debug.Log("devlog:Addeing events");
-		PlayGameServices.setAchievementToastSettings(GPGToastPlacement.GPGToastPlacement_TopCenter, 50);
+		PlayGameServices.setAchievementToastSettings(GPGToastPlacement.Top, 50);
+		UserProfile.OnGameCenterAuthenticated += AuthenticationFinished;
 		UserProfile.LoginToSocialPlatform();
 		
 		if (Application.internetReachability != NetworkReachability.NotReachable)
