@@ -21,6 +21,10 @@ public static class Program
             {
                 frames = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
             }
+            else if (args[i] == "--report-level")
+            {
+                DebugUtils.Level = (DebugUtils.ReportLevel)Enum.Parse(typeof(DebugUtils.ReportLevel), args[i + 1], true);
+            }
         }
 
         // piped lines are a script read in step with the game; typed lines arrive in real time
