@@ -34,7 +34,7 @@ public static class Program
         }
 
         Scenes.Register();
-        Host.LoadScene(Scenes.First, false);
+        Host.LoadScene(Array.IndexOf(args, "--ghostviewer") >= 0 ? Scenes.GhostViewer : Scenes.First, false);
         for (int frame = 0; !Host.QuitRequested && (frames < 0 || frame < frames); frame++)
         {
             // the device's lines reach the game once it has left scene 0

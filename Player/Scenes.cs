@@ -3,16 +3,21 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The scenes of the game as the player knows them: scene 0 holds EmptyScene, "01-CoreObjects" the core objects.
+/// The scenes of the game as the player knows them: scene 0 holds EmptyScene, "01-CoreObjects" the core objects;
+/// the ghost viewer (a second program) opens "GhostViewer", which loads "GhostViewerFramework".
 /// </summary>
 public static class Scenes
 {
     public const string First = "00-EmptyScene";
     public const string CoreObjects = "01-CoreObjects";
+    public const string GhostViewer = "GhostViewer";
 
     public static void Register()
     {
         Host.RegisterScene(First, () => new GameObject("EmptyScene", typeof(EmptyScene)));
-        Host.RegisterScene(CoreObjects, () => Host.BuildScene(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", CoreObjects + ".json"))));
+        foreach (string scene in new[] { CoreObjects, GhostViewer, GhostViewer + "Framework" })
+        {
+            Host.RegisterScene(scene, () => Host.BuildScene(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", scene + ".json"))));
+        }
     }
 }

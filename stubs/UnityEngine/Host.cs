@@ -149,6 +149,12 @@ namespace UnityEngine
             s_typedText += text;
         }
 
+        /// <summary>The fingers on the screen from now on (none to lift them all).</summary>
+        public static void Touch(params Touch[] touches)
+        {
+            Input.s_touches = touches;
+        }
+
         /// <summary>Runs one frame of the player loop.</summary>
         public static void RunFrame()
         {
@@ -228,6 +234,7 @@ namespace UnityEngine
             FixedStep = null;
             Time.Reset();
             Input.s_inputString = string.Empty;
+            Input.s_touches = new Touch[0];
         }
 
         private static void UpdateInput()

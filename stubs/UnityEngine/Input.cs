@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: keys and typed text are fed by the host (Host.PressKey, Host.TypeText); no touches.
+// Stand-in for Unity's Input: keys, typed text and touches are fed by the host (Host.PressKey, Host.TypeText, Host.Touch).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +9,7 @@ namespace UnityEngine
         internal static HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         internal static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
         internal static string s_inputString = string.Empty;
+        internal static Touch[] s_touches = new Touch[0];
 
         public static bool GetKey(KeyCode key)
         {
@@ -47,12 +48,12 @@ namespace UnityEngine
 
         public static int touchCount
         {
-            get { return 0; }
+            get { return s_touches.Length; }
         }
 
         public static Touch[] touches
         {
-            get { return new Touch[0]; }
+            get { return (Touch[])s_touches.Clone(); }
         }
 
         public static Touch GetTouch(int index)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using Master.Shared;
@@ -55,5 +56,28 @@ public class GhostTests
 
         Assert.Equal(1666, GhostRacer.FindTimeAtPositionFromData(frames, 0.5f, out next, 0));
         Assert.Equal(2, next);
+    }
+
+    [Fact]
+    public void TheGhostViewerLoadsTheGhostFilesOfItsCommandLineAndLogsTheirLaps()
+    {
+        // the README's ghost viewer command, run as its own program
+        string ghosts = Path.Combine(Host.ResourcesPath, "Ghosts", "Laps", "Silverstone");
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Format("Player.dll --ghostviewer {0}Gold.bytes {0}Silver.bytes --frames 120", ghosts))
+        {
+            WorkingDirectory = System.AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true
+        };
+        using (Process viewer = Process.Start(start))
+        {
+            viewer.StandardInput.Close();
+            string output = viewer.StandardOutput.ReadToEnd();
+            viewer.WaitForExit();
+
+            Assert.Contains("Ghost 3 (SilverstoneGold, track 1, 305 frames):", output);
+            Assert.Contains("Lap 1 time: 28289 (00:28.28)", output);
+            Assert.Contains("Ghost 2 (SilverstoneSilver, track 1, 335 frames):", output);
+            Assert.Contains("Lap 1 time: 30012 (00:30.01)", output);
+            Assert.Contains("Ghost viewer: 2 ghosts on Silverstone", output);
+        }
     }
 }

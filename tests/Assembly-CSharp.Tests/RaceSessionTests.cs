@@ -14,22 +14,28 @@ public class RaceSessionTests
         return Resources.Load<Challenge>("ChallengeContext/Challenges/alpha_01");
     }
 
+    // the menu that picks a challenge is not built yet: the challenge is set and the Race state entered directly
+    internal static void EnterRace()
+    {
+        ChallengeContext.CurrentChallenge = Alpha01();
+        string core = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Scenes.CoreObjects + ".json"));
+        Host.RegisterScene("Race", () => Host.BuildScene(core.Replace("HSM/States/Root", "HSM/States/Race")));
+        Host.LoadScene("Race", false);
+    }
+
     [Fact]
-    public void TheRaceFlowSetsUpCountsDownAndRacesTheGhostRoundTheTrackFromItsFrames()
+    public void TheRaceFlowRacesTheCarDrivenFromTheKeysAndTheGhostRoundTheTrackToTheRaceEnd()
     {
         using (Game game = new Game(false))
         {
-            // the menu that picks a challenge is not built: the challenge is set and the Race state entered directly
-            ChallengeContext.CurrentChallenge = Alpha01();
-            string core = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Scenes.CoreObjects + ".json"));
-            Host.RegisterScene("Race", () => Host.BuildScene(core.Replace("HSM/States/Root", "HSM/States/Race")));
-            Host.LoadScene("Race", false);
+            EnterRace();
             game.Frames(30);
 
             Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
+            GhostRaceState race = (GhostRaceState)GameSession.RaceState;
             UserState ghost = GameSession.Users.GetUser(2);
-            Vector3 grid = GameObject.Find("Grid2").transform.position;
-            Assert.Equal(grid, GameSession.Users.LocalUser.CarPointer.transform.position);
+            GameObject car = GameSession.Users.LocalUser.CarPointer;
+            Assert.Equal(GameObject.Find("Grid2").transform.position, car.transform.position);
             game.Frames(240);
 
             Assert.Equal(ERaceStates.Racing, GameSession.RaceState.State);
@@ -39,12 +45,24 @@ public class RaceSessionTests
             GhostFrameData frame = frames.GetFrameAtTime(frames.FindTimeAtPosition(trackPosition), 1f, true);
             Assert.InRange(trackPosition, 0.02f, 0.5f);
             Assert.True(Vector3.Distance(new Vector3(frame.PosX, frame.PosY, frame.PosZ), ghost.CarPointer.transform.position) < 2f);
-            game.Frames(840);
 
-            Assert.Equal(EUserState.Completed, ghost.State);
-            foreach (string state in new[] { "SetupChallenge", "TrackLoader", "SetupRace", "BeginChallengeRace", "Countdown", "SetRaceGreenLight", "WaitForChallengeComplete" })
+            // Player's "key W 10"; the aim point on the track's input plane steers the car round the oval
+            Host.PressKey(KeyCode.W, 10f);
+            game.Frames(240);
+            Assert.InRange(car.GetComponent<CarPhysicsNew>().Speed, 40f, 90f);
+            Assert.InRange(car.GetComponent<CarLap>().GetNormalizedProgress(), 0.5f, 0.9f);
+            Assert.Contains(SurfaceType.SurfaceID.Tarmac_Surface, car.GetComponent<CarPhysicsNew>().CurrentSurfaceIds);
+            game.Frames(360);
+
+            RaceResult player = race.GetResultFor(1);
+            Assert.Equal(UserRaceFinishReason.Finished, player.State);
+            Assert.Equal(1, player.CompletedLapsCount);
+            Assert.True(player.FinishPosition < race.GetResultFor(2).FinishPosition);
+            Assert.Equal(3, RaceContext.StarsThisRun);
+            Assert.False(GameSession.IsValid);
+            foreach (string state in new[] { "SetupChallenge", "TrackLoader", "SetupRace", "Countdown", "SetRaceGreenLight", "WaitForChallengeComplete", "ShutdownGameSession", "TrackUnloader" })
             {
-                Assert.Contains("HSM enter Race/" + state, game.Output);
+                Assert.Contains("HSM exit Race/" + state, game.Output);
             }
             Assert.DoesNotContain("Exception", game.Output);
         }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MicroF1.GameData;
 
 /// <summary>
 /// Sits under the track (or the ghost viewer's framework) and builds cars: the car's behaviour prefab (physics, control,
@@ -13,7 +14,19 @@ public class CarSpawner : MonoBehaviour
         return SpawnCar(model, carBehaviour, transform.position, transform.rotation, handling, driverId);
     }
 
+    // the ghost viewer's car: the team's model at that level of detail (its prefab name ends in "Lod")
+    public GameObject SpawnCar(LicensedTeam team, int lod, Component carBehaviour, int driverId, CarPhysicsProperties.Data handling)
+    {
+        GameObject model = Instantiate(Resources.Load(team.PrefabName + lod)) as GameObject;
+        return SpawnCar(model, carBehaviour, transform.position, transform.rotation, handling, driverId);
+    }
+
     public GameObject SpawnCar(GameObject model, Component carBehaviour, Vector3 position, Quaternion rotation, CarPhysicsPropertiesAsset handling, int driverId)
+    {
+        return SpawnCar(model, carBehaviour, position, rotation, handling != null ? handling.PhysicsData : null, driverId);
+    }
+
+    private GameObject SpawnCar(GameObject model, Component carBehaviour, Vector3 position, Quaternion rotation, CarPhysicsProperties.Data handling, int driverId)
     {
         GameObject car = Instantiate(carBehaviour.gameObject, position, rotation) as GameObject;
         car.transform.parent = transform;
@@ -26,7 +39,7 @@ public class CarSpawner : MonoBehaviour
         car.SendMessage("AttachModel", model, SendMessageOptions.DontRequireReceiver);
         if (handling != null)
         {
-            car.SendMessage("AttachHandlingModel", handling.PhysicsData, SendMessageOptions.DontRequireReceiver);
+            car.SendMessage("AttachHandlingModel", handling, SendMessageOptions.DontRequireReceiver);
         }
 
         car.SendMessage("AttachWaypoints", FindObjectOfType(typeof(WaypointController)), SendMessageOptions.DontRequireReceiver);
