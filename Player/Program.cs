@@ -90,6 +90,14 @@ public static class Program
                         Console.WriteLine(label != null ? label.text : sprite.spriteName);
                     }
                 }
+                // the 3D view: each car shown by an enabled camera (its layer in the camera's culling mask)
+                foreach (CarModel car in UnityEngine.Object.FindObjectsOfType<CarModel>())
+                {
+                    if (car.Render && Array.Exists(UnityEngine.Object.FindObjectsOfType<Camera>(), c => c.enabled && (c.cullingMask & (1 << car.gameObject.layer)) != 0))
+                    {
+                        Console.WriteLine("car " + car.name);
+                    }
+                }
                 break;
             case "wait":
                 s_waitUntil = Time.time + float.Parse(rest, CultureInfo.InvariantCulture);

@@ -3,11 +3,25 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        SolidColor = 2,
+        Depth = 3,
+        Nothing = 4
+    }
+
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
 
         public int cullingMask { get; set; } = -1;
+
+        public float depth { get; set; }
+
+        public float aspect { get; set; } = (float)Screen.width / Screen.height;
+
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 
         // Unity 4's name for fieldOfView.
         public float fov

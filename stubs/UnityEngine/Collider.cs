@@ -6,6 +6,23 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger;
+
+        // The rigidbody on this object or the nearest parent.
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody body = t.GetComponent<Rigidbody>();
+                    if (body != null)
+                    {
+                        return body;
+                    }
+                }
+                return null;
+            }
+        }
     }
 
     public class BoxCollider : Collider

@@ -6,5 +6,6 @@ namespace UnityEngine
     {
         public GameObject gameObject;
         public Vector3 relativeVelocity;
+        public Collider collider;
     }
 }

@@ -39,6 +39,16 @@ namespace UnityEngine
             get { return m_gameObject.rigidbody; }
         }
 
+        public Renderer renderer
+        {
+            get { return m_gameObject.renderer; }
+        }
+
+        public Light light
+        {
+            get { return m_gameObject.GetComponent<Light>(); }
+        }
+
         public Component GetComponent(Type type)
         {
             return m_gameObject.GetComponent(type);

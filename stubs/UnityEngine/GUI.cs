@@ -42,6 +42,20 @@ namespace UnityEngine
         {
         }
 
+        public static void BeginHorizontal()
+        {
+        }
+
+        public static void EndHorizontal()
+        {
+        }
+
+        // No GUI is drawn here, so the toggle is never clicked.
+        public static bool Toggle(bool value, string text)
+        {
+            return value;
+        }
+
         public static void FlexibleSpace()
         {
         }

@@ -5,6 +5,8 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
 
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
         public static void DrawWireSphere(Vector3 center, float radius)
         {
         }

@@ -45,6 +45,11 @@ namespace UnityEngine
             get { return Vector3.zero; }
         }
 
+        // The device's motion sensors: at rest, pointing north.
+        public static Gyroscope gyro { get; } = new Gyroscope();
+
+        public static Compass compass { get; } = new Compass();
+
         public static int touchCount
         {
             get { return 0; }
@@ -59,6 +64,18 @@ namespace UnityEngine
         {
             return touches[index];
         }
+    }
+
+    public class Gyroscope
+    {
+        public bool enabled { get; set; }
+        public Vector3 rotationRate { get; internal set; }
+    }
+
+    public class Compass
+    {
+        public bool enabled { get; set; }
+        public float magneticHeading { get; internal set; }
     }
 
     public struct Touch

@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
+        private readonly Dictionary<string, Vector4> m_vectors = new Dictionary<string, Vector4>();
 
         public Material()
         {
@@ -62,6 +63,11 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value)
         {
             m_floats[propertyName] = value;
+        }
+
+        public void SetVector(string propertyName, Vector4 value)
+        {
+            m_vectors[propertyName] = value;
         }
 
         // Nothing renders here, so no pass can be made ready for drawing.

@@ -19,5 +19,12 @@ namespace UnityEngine
         public bool castShadows { get; set; } = true;
 
         public bool receiveShadows { get; set; } = true;
+
+        public Vector4 lightmapTilingOffset { get; set; }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get { return transform.localToWorldMatrix; }
+        }
     }
 }

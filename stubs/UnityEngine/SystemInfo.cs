@@ -20,6 +20,12 @@ namespace UnityEngine
 
         private const string c_productName = "/sys/devices/virtual/dmi/id/product_name";
 
+        // Nothing renders here, so there are no render textures.
+        public static bool supportsRenderTextures
+        {
+            get { return false; }
+        }
+
         public static string operatingSystem
         {
             get { return RuntimeInformation.OSDescription; }

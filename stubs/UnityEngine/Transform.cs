@@ -4,6 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum Space
+    {
+        World = 0,
+        Self = 1
+    }
+
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> m_children = new List<Transform>();
@@ -58,6 +64,12 @@ namespace UnityEngine
         public int childCount
         {
             get { return m_children.Count; }
+        }
+
+        // Unity 4's name for childCount.
+        public int GetChildCount()
+        {
+            return m_children.Count;
         }
 
         public Transform GetChild(int index)
@@ -164,6 +176,43 @@ namespace UnityEngine
         public void Rotate(Vector3 eulerAngles)
         {
             m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles);
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
+        {
+            Quaternion turn = Quaternion.Euler(new Vector3(xAngle, yAngle, zAngle));
+            rotation = relativeTo == Space.World ? turn * rotation : rotation * turn;
+        }
+
+        // A turn about an axis in local space.
+        public void Rotate(Vector3 axis, float angle)
+        {
+            m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
+        }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get { return Affine(TransformPoint); }
+        }
+
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get { return Affine(InverseTransformPoint); }
+        }
+
+        // The matrix of an affine map, from where it takes the origin and the three axes.
+        private static Matrix4x4 Affine(System.Func<Vector3, Vector3> map)
+        {
+            Vector3 o = map(Vector3.zero);
+            Vector3 x = map(Vector3.right) - o;
+            Vector3 y = map(Vector3.up) - o;
+            Vector3 z = map(Vector3.forward) - o;
+            Matrix4x4 m = Matrix4x4.identity;
+            m.m00 = x.x; m.m10 = x.y; m.m20 = x.z;
+            m.m01 = y.x; m.m11 = y.y; m.m21 = y.z;
+            m.m02 = z.x; m.m12 = z.y; m.m22 = z.z;
+            m.m03 = o.x; m.m13 = o.y; m.m23 = o.z;
+            return m;
         }
 
         public void LookAt(Vector3 worldPosition)

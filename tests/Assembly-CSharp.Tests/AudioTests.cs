@@ -94,4 +94,45 @@ public class AudioTests
             Assert.Equal(0f, b.volume);
         }
     }
+    [Fact]
+    public void CarAudioCrossfadesItsTwoSourcesBetweenRevBandsAsTheRpmRisesAtTheMixerGroupVolume()
+    {
+        using (Game game = new Game())
+        {
+            game.Frames(2);
+            string one = "{ 'm_Keys': [ { 'm_Time': 0, 'm_Value': 1 }, { 'm_Time': 1, 'm_Value': 1 } ] }", up = "{ 'm_Keys': [ { 'm_Time': 0, 'm_Value': 0, 'm_OutTangent': 1 }, { 'm_Time': 1, 'm_Value': 1, 'm_InTangent': 1 } ] }";
+            Load("[ { 'name': 'Audio', 'components': [ { 'type': 'CarAudio', 'fields': { 'm_revs1': '#A:AudioSource', 'm_revs2': '#B:AudioSource', 'm_exhaust': '#X:CarExhaust', " +
+                "'m_revManagerOn': false, 'm_volumeToRevsAccelCurve': " + one + ", 'm_volumeToSpeedAccelCurve': " + one + ", 'm_volumeToRevsDecelCurve': " + one + ", 'm_volumeToSpeedDecelCurve': " + one + ", " +
+                "'m_rpmBands': [ { 'rpmLow': 0, 'rpmHigh': 10000, 'pitchLow': 0.5, 'pitchHigh': 1, 'pitchCurve': " + up + ", 'bandFade': " + up + " }, " +
+                "{ 'rpmLow': 8000, 'rpmHigh': 20000, 'pitchLow': 0.8, 'pitchHigh': 1.5, 'pitchCurve': " + up + ", 'bandFade': " + up + " } ] } } ], 'children': [ " +
+                "{ 'name': 'A', 'components': [ { 'type': 'AudioSource' } ] }, { 'name': 'B', 'components': [ { 'type': 'AudioSource' } ] }, " +
+                "{ 'name': 'X', 'components': [ { 'type': 'AudioSource' }, { 'type': 'CarExhaust', 'fields': { 'm_effects': '#X:AudioSource' } } ] } ] } ]");
+            GameObject car = (GameObject)Object.Instantiate(Resources.Load("Race/PlayerCar"), Vector3.zero, Quaternion.identity);
+            car.GetComponent<CarControl>().enabled = false;
+            GameObject.Find("Audio").transform.parent = car.transform;
+            CarPhysicsNew physics = car.GetComponent<CarPhysicsNew>();
+            AudioSource a = GameObject.Find("A").GetComponent<AudioSource>();
+            AudioSource b = GameObject.Find("B").GetComponent<AudioSource>();
+            physics.Acceleration = 1f;
+            game.Frames(40);
+            Assert.InRange(physics.RPM, 4000f, 7900f);
+            Assert.Equal(1f, a.volume, 3);
+            Assert.Equal(0f, b.volume);
+
+            game.Frames(20);
+            float across = (physics.RPM - 8000f) / 2000f;
+            Assert.InRange(across, 0.1f, 0.9f);
+            Assert.Equal(1f - across, a.volume, 3);
+            Assert.Equal(across, b.volume, 3);
+
+            game.Frames(15);
+            Assert.True(physics.RPM > 10000f);
+            Assert.Equal(1f, b.volume, 3);
+            Assert.True(a.mute);
+
+            Fabric.GetDynamicMixer.Instance().AddPreset("RaceAudioMute");
+            game.Frames(32);
+            Assert.All(new[] { a, b }, s => Assert.True(s.mute || s.volume == 0f));
+        }
+    }
 }

@@ -96,4 +96,23 @@ public class CameraAndPerformanceTests
             Assert.DoesNotContain("ASSERT", game.Output);
         }
     }
+    [Fact]
+    public void ATeamChangeRespawnsThePodiumCarWithTheNewTeamsModel()
+    {
+        using (Game game = new Game())
+        {
+            game.ToMenu();
+            game.Frames(60);
+            HighResCarSpawn spawner = Object.FindObjectOfType<HighResCarSpawn>();
+            Assert.Equal("HighResCar_Alpha(Clone)", spawner.SpawnedCar.name);
+
+            ChallengeContext.CurrentTeam = Resources.Load<LicensedTeamAsset>("Teams/TeamBeta");
+            Assert.True(HighResCarChallengeWatcher.LockCarouselle);
+            game.Frames(60);
+
+            Assert.Equal("HighResCar_Beta(Clone)", Assert.Single(Object.FindObjectsOfType<CarModel>()).name);
+            Assert.Same(spawner.transform, spawner.SpawnedCar.transform.parent);
+            Assert.False(HighResCarChallengeWatcher.LockCarouselle);
+        }
+    }
 }

@@ -30,7 +30,7 @@ public class RaceSessionTests
             UserState ghost = GameSession.Users.GetUser(2);
             Vector3 grid = GameObject.Find("Grid2").transform.position;
             Assert.Equal(grid, GameSession.Users.LocalUser.CarPointer.transform.position);
-            game.Frames(240);
+            game.Frames(410); // the race-start cinematic and the intro fly-through come before the countdown
 
             Assert.Equal(ERaceStates.Racing, GameSession.RaceState.State);
             GhostRacer frames = (GhostRacer)Resources.Load("Ghosts/SilverstoneGold");

@@ -75,7 +75,7 @@ public class HighResCarSpawn : MonoBehaviour
             if (m_spawnedCar == null)
             {
                 // Get car that we are going to destroy
-                m_spawnedCar = FindObjectOfType(typeof(CarModel)) as GameObject;
+                m_spawnedCar = (FindObjectOfType(typeof(CarModel)) as CarModel)?.gameObject;
             }
             bool create = m_spawnedCar != null;
             AsyncOperation operation = null;

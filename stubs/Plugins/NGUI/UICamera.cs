@@ -7,6 +7,12 @@ public class UICamera : MonoBehaviour
 
     private static GameObject s_touched;
 
+    // the object under the touch (only while a tap holds it down)
+    public static GameObject hoveredObject
+    {
+        get { return s_touched; }
+    }
+
     // whether the touch is over the object (only while a tap holds it down)
     public static bool IsHighlighted(GameObject go)
     {

@@ -17,6 +17,12 @@ public static class Utilities
         return SystemInfo.deviceModel.StartsWith("iPad") ? DeviceCategory.iPad : DeviceCategory.iPhone;
     }
 
+    /// <summary>Whether the touch (or mouse) is over an NGUI widget, which takes it before the 3D view.</summary>
+    public static bool IsTouchingNGUIElement()
+    {
+        return UICamera.hoveredObject != null;
+    }
+
     public static void SetLayerRecursively(GameObject root, int layer)
     {
         root.layer = layer;

@@ -298,7 +298,7 @@ public class CameraViewSelector : MonoBehaviour
         if (ChallengeContext.CurrentChallenge.StartType == Challenge.StartTypeDefinition.GhostRunoff)
         {
             int ghostUserIndex = ChallengeContext.CurrentChallengeInstance.GhostMap[ChallengeContext.CurrentChallenge.GhostIndex];
-            UserInstance ghostUser = GameSession.Users.GetUser(ghostUserIndex);
+            UserState ghostUser = GameSession.Users.GetUser(ghostUserIndex);
             return ghostUser.CarPointer; 
         }
 
