@@ -92,14 +92,14 @@ public class CarTests
         using (Game game = new Game(false))
         {
             RaceSessionTests.EnterRace();
-            game.Frames(300);
+            game.Frames(470);
             GameObject car = GameSession.Users.LocalUser.CarPointer;
             CarLap lap = car.GetComponent<CarLap>();
             float onTrack = lap.GetNormalizedProgress();
             car.GetComponent<CarControl>().enabled = false;
             car.GetComponent<LocalCarPositionSetter>().MoveCarToPosition(new Vector3(60f, 0f, 120f), Quaternion.identity);
             car.GetComponent<CarPhysicsNew>().Acceleration = 0.3f;
-            CameraFade fade = Object.FindObjectOfType<CameraFade>();
+            CameraFade fade = Object.FindObjectOfType<CarCamera>().GetComponent<CameraFade>();
             float darkest = 0f;
             for (int i = 0; i < 140; i++)
             {
