@@ -75,6 +75,15 @@ namespace UnityEngine
             return new Ray(near, near - transform.position);
         }
 
+        public RenderTexture targetTexture { get; set; }
+
+        public bool hdr { get; set; }
+
+        // Nothing renders here: the target texture is left as it was.
+        public void Render()
+        {
+        }
+
         // Nothing renders here, so the cubemap is left as it was and the render reports failure.
         public bool RenderToCubemap(Cubemap cubemap, int faceMask)
         {

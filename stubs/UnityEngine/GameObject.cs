@@ -59,6 +59,11 @@ namespace UnityEngine
             get { return GetComponent<Camera>(); }
         }
 
+        public Animation animation
+        {
+            get { return GetComponent<Animation>(); }
+        }
+
         public Renderer renderer
         {
             get { return GetComponent<Renderer>(); }

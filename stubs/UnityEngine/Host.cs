@@ -180,6 +180,7 @@ namespace UnityEngine
             }
             ForEachBehaviour(mb => Message(mb, "Update", null));
             ResumeRoutines(r => !r.EndOfFrame && !r.AfterFixedUpdate);
+            Animation.Tick(Time.s_deltaTime);
             RunInvocations();
             ForEachBehaviour(mb => Message(mb, "LateUpdate", null));
             ResumeRoutines(r => r.EndOfFrame);

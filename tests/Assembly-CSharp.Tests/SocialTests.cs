@@ -49,7 +49,7 @@ public class SocialTests
 
             Assert.Contains("user cancelled", game.Output);
             Assert.Equal(2, Regex.Matches(game.Output, "HSM exit Root/Boot/AuthenticateToSocialPlatform").Count);
-            Assert.Equal(2, Regex.Matches(game.Output, "HSM enter Root/FrontEnd/Menu").Count);
+            Assert.Equal(2, Regex.Matches(game.Output, "HSM enter Root/FrontEnd/Menu(?!/)").Count);
             Assert.False(PlayGameServices.isSignedIn());
         }
     }

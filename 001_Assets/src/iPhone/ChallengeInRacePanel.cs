@@ -48,7 +48,7 @@ public class ChallengeInRacePanel : MonoBehaviour
         // Timestamp
         if (m_dateLabel != null)
         {
-            m_dateLabel.gameObject.SetActive(challenge.Mode != Challenge.ChallengeMode.FreePlay && challenge.Mode != Challenge.ChallengeMode.Tutorial);
+            m_dateLabel.gameObject.SetActive(challenge.Mode != Challenge.ChallengeMode.Tutorial);
             m_dateLabel.text = ChallengeUIUtilities.GetLocalisedDateString(challenge);
         }
 

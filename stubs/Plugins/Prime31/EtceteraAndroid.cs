@@ -27,6 +27,12 @@ public static class EtceteraAndroid
         EtceteraAndroidManager.PhotoChooserFinished(saved);
     }
 
+    // There is no screen to answer an alert on: it is printed and left open.
+    public static void showAlert(string title, string message, string positiveButton, string negativeButton)
+    {
+        Debug.Log("Etcetera alert: " + title + " | " + message + " [" + positiveButton + "] [" + negativeButton + "]");
+    }
+
     public static void showEmailComposer(string toAddress, string subject, string text, bool isHTML)
     {
         showEmailComposer(toAddress, subject, text, isHTML, null);

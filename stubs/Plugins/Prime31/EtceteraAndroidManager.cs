@@ -6,6 +6,8 @@ public static class EtceteraAndroidManager
     public static event Action photoChooserCancelledEvent;
     public static event Action<string> photoChooserSucceededEvent;
     public static event Action<string> promptFinishedWithTextEvent;
+    public static event Action<string> alertButtonClickedEvent;
+    public static event Action alertCancelledEvent;
 
     internal static void PhotoChooserFinished(string path)
     {

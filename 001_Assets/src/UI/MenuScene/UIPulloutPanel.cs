@@ -350,7 +350,7 @@ public class UIPulloutPanel : MonoBehaviour
 	{
 		for ( int i = 0; i < m_tabs.Length; ++i )
 		{
-			if ( desiredIndex > 0 && desiredIndex != i )
+			if ( desiredIndex >= 0 && desiredIndex != i )
 			{
 				continue;
 			}

@@ -263,7 +263,7 @@ public class ChallengeListPullOut : MonoBehaviour
             bool hasNewChallenges = false;
             foreach (Challenge c in teamChallenges)
             {
-                if (c.HasBeenPlayed == false && c.IsUnlocked(starCount))
+                if (c.HasBeenPlayed == false && c.IsUnlocked(starCount, ChallengeContext.CurrentListOfChallenges.QuerryTeamStars(ChallengeContext.CurrentTeam)))
                 {
                     // inform if this is the first new one we find
                     hasNewChallenges = true;

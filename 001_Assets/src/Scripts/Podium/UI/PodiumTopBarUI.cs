@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lib;
 using Fabric;
 
 using System;

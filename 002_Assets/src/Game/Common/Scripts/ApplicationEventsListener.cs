@@ -18,6 +18,24 @@ public class ApplicationEventsListener : MonoBehaviour
         return DateTime.UtcNow - sm_sessionStart;
     }
 
+    public static void LogGameCenterAccessed()
+    {
+        AnalyticsManager.LogEvent(new GameCenterAccessed { TotalStarsEarned = ChallengeContext.CurrentListOfChallenges.QuerryAllStars().ToString() });
+    }
+
+    /// <summary>The options as the player leaves the options screen.</summary>
+    public static void LogOptionsEvent()
+    {
+        AnalyticsManager.LogEvent(new GAME_Options
+        {
+            Hand = UserProfile.IsLeftHanded ? "Left" : "Right",
+            Tilt = UserProfile.IsGyroOn.ToString(),
+            Sound = UserProfile.IsSoundOn.ToString(),
+            SteeringMethod = UserProfile.DirectControls ? "Direct" : "Assisted",
+            SubID = CurrentSessionID
+        });
+    }
+
     private void Start()
     {
         sm_sessionStart = sm_lastPauseEvent = DateTime.UtcNow;

@@ -138,7 +138,7 @@ public class RaceHUD : HSMStateBehaviour, IHSMStateDataContext, IRaceHUDDataCont
                     // the goal targets.
                     Challenge challenge = ChallengeContext.CurrentChallenge;
                     Challenge.GhostInformation ghost = challenge.Ghosts[challenge.GhostId];
-                    m_duelTargetRacer = m_raceLogic.DataProvider.ClientRacerMap[2 + challenge.GhostId];
+                    m_duelTargetRacer = m_raceLogic.DataProvider.ClientRacerMap[ChallengeContext.CurrentChallengeInstance.GhostMap[challenge.GhostId]];
                     if ((ghost != null) && (ghost.Team != null) && (ghost.DriverID < ghost.Team.Drivers.Length))
                     {
                         LicensedTeamAsset.Driver driver = ghost.Team.Drivers[ghost.DriverID];

@@ -1,9 +1,6 @@
 using UnityEngine;
-using Session;
 using UnityEngine.SocialPlatforms;
 
-using Elvevik.Analytics;
-using Ticketing.Unity;
 using Master.Operations;
 
 
@@ -49,6 +46,8 @@ public class ResultScreen : HSMStateBehaviour
 
     private void StateEnter()
     {
+        m_firstUpdate = true;
+        m_idleStartTimer = 0.0f;
         m_starsThisRun = RaceContext.StarsThisRun;
         BackKeyEnums.m_menuState = menuState.RESULT_SCREEN;
         if (m_starsThisRun > 0)

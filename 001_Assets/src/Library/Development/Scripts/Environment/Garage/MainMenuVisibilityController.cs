@@ -508,9 +508,9 @@ public class MainMenuVisibilityController: StateMachine<MainMenuVisibilityContro
             if (!m_hidden)
             {
                 if (Owner.m_challengeLisPullOut.IsHidden &&
-                    Owner.m_topBarSpring.State == SpringUIShowHide.UIState.HIDDEN &&
-                    Owner.m_teamSelectSpring.State == SpringUIShowHide.UIState.HIDDEN &&
-                    Owner.m_musicAndCameraSpring.State == SpringUIShowHide.UIState.HIDDEN)
+                    Owner.m_topBarSpring.State == SpringUIShowHide.SpringState.Hidden &&
+                    Owner.m_teamSelectSpring.State == SpringUIShowHide.SpringState.Hidden &&
+                    Owner.m_musicAndCameraSpring.State == SpringUIShowHide.SpringState.Hidden)
                 {
                     m_hidden=true;
                     Owner.SetFlag(c_hiddenFlag);
