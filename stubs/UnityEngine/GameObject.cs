@@ -267,8 +267,10 @@ namespace UnityEngine
         {
             if (name.Contains("/"))
             {
+                // a path: from a root object when it starts with '/', else from any object of the first name
+                bool fromRoot = name.StartsWith("/");
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in Host.AllGameObjects().Where(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy))
+                foreach (GameObject root in Host.AllGameObjects().Where(g => (!fromRoot || g.transform.parent == null) && g.name == parts[0] && g.activeInHierarchy))
                 {
                     Transform t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
                     if (t != null && t.gameObject.activeInHierarchy)
