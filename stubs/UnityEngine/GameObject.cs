@@ -288,11 +288,6 @@ namespace UnityEngine
             return FindGameObjectsWithTag(tag).FirstOrDefault();
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Host.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();

@@ -29,7 +29,6 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public float Time;
-            public float Repeat;
         }
 
         private static readonly List<GameObject> s_objects = new List<GameObject>();
@@ -134,7 +133,6 @@ namespace UnityEngine
                     Message(mb, "OnLevelWasLoaded", index);
                 }
             }
-            Time.s_timeSinceLevelLoad = 0f;
         }
 
         /// <summary>Holds a key down for the given seconds of game time.</summary>
@@ -160,7 +158,6 @@ namespace UnityEngine
         {
             Time.s_deltaTime = FrameStep * Time.timeScale;
             Time.s_time += Time.s_deltaTime;
-            Time.s_timeSinceLevelLoad += Time.s_deltaTime;
             Time.s_realtime += FrameStep;
             Time.s_frameCount++;
             UpdateInput();
@@ -844,9 +841,9 @@ namespace UnityEngine
             r.Handle.m_done = true;
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float time)
         {
-            s_invocations.Add(new Invocation { Owner = owner, Method = method, Time = Time.time + time, Repeat = repeat });
+            s_invocations.Add(new Invocation { Owner = owner, Method = method, Time = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -868,14 +865,7 @@ namespace UnityEngine
                     s_invocations.Remove(i);
                     continue;
                 }
-                if (i.Repeat > 0f)
-                {
-                    i.Time += i.Repeat;
-                }
-                else
-                {
-                    s_invocations.Remove(i);
-                }
+                s_invocations.Remove(i);
                 Message(i.Owner, i.Method, null);
             }
         }

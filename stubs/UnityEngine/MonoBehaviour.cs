@@ -35,19 +35,9 @@ namespace UnityEngine
             Host.StopCoroutines(this, null, routine);
         }
 
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this, null, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
-            Host.Invoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Host.Invoke(this, methodName, time, repeatRate);
+            Host.Invoke(this, methodName, time);
         }
 
         public void CancelInvoke()

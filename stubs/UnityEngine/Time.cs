@@ -7,7 +7,6 @@ namespace UnityEngine
         internal static float s_deltaTime;
         internal static float s_fixedTime;
         internal static float s_realtime;
-        internal static float s_timeSinceLevelLoad;
         internal static int s_frameCount;
 
         public static float time
@@ -38,11 +37,6 @@ namespace UnityEngine
             get { return s_realtime; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return s_timeSinceLevelLoad; }
-        }
-
         public static int frameCount
         {
             get { return s_frameCount; }
@@ -52,7 +46,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_time = s_deltaTime = s_fixedTime = s_realtime = s_timeSinceLevelLoad = 0f;
+            s_time = s_deltaTime = s_fixedTime = s_realtime = 0f;
             s_frameCount = 0;
             timeScale = 1f;
         }

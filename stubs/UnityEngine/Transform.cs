@@ -168,11 +168,6 @@ namespace UnityEngine
             return Quaternion.Inverse(rotation) * direction;
         }
 
-        public void Translate(Vector3 translation)
-        {
-            localPosition += m_localRotation * translation;
-        }
-
         public void Rotate(Vector3 eulerAngles)
         {
             m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles);
@@ -264,18 +259,6 @@ namespace UnityEngine
         public Transform FindChild(string name)
         {
             return Find(name);
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public void DetachChildren()

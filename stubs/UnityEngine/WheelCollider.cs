@@ -25,7 +25,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Vector3 point;
-        public float forwardSlip;
         public float sidewaysSlip;
     }
 
