@@ -13,7 +13,6 @@ public class UIButtonMessage : MonoBehaviour
     public GameObject target;
     public string functionName;
     public Trigger trigger = Trigger.OnClick;
-    public bool includeChildren;
 
     void OnClick()
     {
@@ -39,13 +38,6 @@ public class UIButtonMessage : MonoBehaviour
             return;
         }
         GameObject go = target != null ? target : gameObject;
-        if (includeChildren)
-        {
-            go.BroadcastMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-        }
-        else
-        {
-            go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-        }
+        go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }
