@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 // shows the asserts that DebugUtils fires while asserts are displayed visually
@@ -7,7 +6,6 @@ public class AssertPopupManager : MonoBehaviour
 {
 	// Fields
 	private static AssertPopupManager sm_instance;
-	private List<string> m_popups = new List<string>();
 
 	// Properties
 	public static bool IsValid { get { return sm_instance != null; } }
@@ -30,7 +28,6 @@ public class AssertPopupManager : MonoBehaviour
 
 	public void CreateAssertPopup(string text)
 	{
-		m_popups.Add(text);
 		Debug.Log("[Assert] " + text);
 	}
 }
