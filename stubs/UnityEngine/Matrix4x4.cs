@@ -57,28 +57,20 @@ namespace UnityEngine
         // Translation, then rotation, then scale, applied right to left: T * R * S.
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
-            float x2 = q.x * 2f;
-            float y2 = q.y * 2f;
-            float z2 = q.z * 2f;
-            float xx = q.x * x2;
-            float yy = q.y * y2;
-            float zz = q.z * z2;
-            float xy = q.x * y2;
-            float xz = q.x * z2;
-            float yz = q.y * z2;
-            float wx = q.w * x2;
-            float wy = q.w * y2;
-            float wz = q.w * z2;
+            // the columns are the scaled axes, rotated
+            Vector3 x = q * new Vector3(s.x, 0f, 0f);
+            Vector3 y = q * new Vector3(0f, s.y, 0f);
+            Vector3 z = q * new Vector3(0f, 0f, s.z);
             Matrix4x4 m = new Matrix4x4();
-            m.m00 = (1f - (yy + zz)) * s.x;
-            m.m10 = (xy + wz) * s.x;
-            m.m20 = (xz - wy) * s.x;
-            m.m01 = (xy - wz) * s.y;
-            m.m11 = (1f - (xx + zz)) * s.y;
-            m.m21 = (yz + wx) * s.y;
-            m.m02 = (xz + wy) * s.z;
-            m.m12 = (yz - wx) * s.z;
-            m.m22 = (1f - (xx + yy)) * s.z;
+            m.m00 = x.x;
+            m.m10 = x.y;
+            m.m20 = x.z;
+            m.m01 = y.x;
+            m.m11 = y.y;
+            m.m21 = y.z;
+            m.m02 = z.x;
+            m.m12 = z.y;
+            m.m22 = z.z;
             m.m03 = pos.x;
             m.m13 = pos.y;
             m.m23 = pos.z;
