@@ -43,7 +43,7 @@ public static class Program
         {
             // the device's lines reach the game once it has left scene 0
             string line;
-            while (Application.loadedLevel > 0 && Time.time >= s_waitUntil && (scripted ? (line = Console.In.ReadLine()) != null : typed.TryDequeue(out line)))
+            while (Application.loadedLevel > 0 && Time.realtimeSinceStartup >= s_waitUntil && (scripted ? (line = Console.In.ReadLine()) != null : typed.TryDequeue(out line)))
             {
                 Device(line.Trim());
             }
@@ -78,8 +78,13 @@ public static class Program
                 break;
             case "key":
                 string[] key = rest.Split(' ');
-                float seconds = key.Length > 1 ? float.Parse(key[1], CultureInfo.InvariantCulture) : 0f;
-                Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key[0], true), seconds);
+                KeyCode code;
+                float seconds = 0f;
+                if (!Enum.TryParse(key[0], true, out code) || !Enum.IsDefined(typeof(KeyCode), code) || (key.Length > 1 && !float.TryParse(key[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)))
+                {
+                    goto default;
+                }
+                Host.PressKey(code, seconds);
                 break;
             case "type":
                 Host.TypeText(rest + "\n");
@@ -104,7 +109,13 @@ public static class Program
                 }
                 break;
             case "wait":
-                s_waitUntil = Time.time + float.Parse(rest, CultureInfo.InvariantCulture);
+                float wait;
+                if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out wait))
+                {
+                    goto default;
+                }
+                // unscaled: a wait ends in a paused game too
+                s_waitUntil = Time.realtimeSinceStartup + wait;
                 break;
             default:
                 Console.WriteLine("unknown device line: " + line);

@@ -135,10 +135,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Holds a key down for the given seconds of game time.</summary>
+        /// <summary>Holds a key down from the next frame for the given seconds of unscaled time (at least that one frame).</summary>
         public static void PressKey(KeyCode key, float seconds)
         {
-            s_keysHeld[key] = Time.time + Math.Max(seconds, FrameStep * 0.5f);
+            s_keysHeld[key] = Time.s_realtime + FrameStep * 0.5f + Math.Max(seconds, FrameStep);
         }
 
         /// <summary>Text that reaches Input.inputString on the next frame (a return ends a line).</summary>
@@ -237,7 +237,7 @@ namespace UnityEngine
 
         private static void UpdateInput()
         {
-            HashSet<KeyCode> held = new HashSet<KeyCode>(s_keysHeld.Where(k => k.Value >= Time.time).Select(k => k.Key));
+            HashSet<KeyCode> held = new HashSet<KeyCode>(s_keysHeld.Where(k => k.Value >= Time.s_realtime).Select(k => k.Key));
             foreach (KeyCode k in s_keysHeld.Keys.ToList().Where(k => !held.Contains(k)))
             {
                 s_keysHeld.Remove(k);
