@@ -1,4 +1,5 @@
-// Stand-in for Unity's AudioSource: keeps the state set on it (clip, volume, pitch, playing); it makes no sound.
+// Stand-in for Unity's AudioSource: keeps the state set on it (clip, volume, pitch, playing); it makes no sound, but
+// prints each clip it starts (`Audio: Play <clip> on <object>, volume <v>`).
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -56,11 +57,18 @@ namespace UnityEngine
         public void Play()
         {
             m_Playing = true;
+            Print("Play", m_Clip);
         }
 
         public void PlayOneShot(AudioClip clip)
         {
             m_Playing = true;
+            Print("PlayOneShot", clip);
+        }
+
+        private void Print(string action, AudioClip clip)
+        {
+            Debug.Log("Audio: " + action + " " + (clip != null ? clip.name : "nothing") + " on " + gameObject.name + ", volume " + m_Volume);
         }
 
         public void Stop()

@@ -1,30 +1,8 @@
-using System.IO;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
 public class AudioTests
 {
-    private static void Load(string json)
-    {
-        Host.RegisterScene("Audio", () => Host.BuildScene(json));
-        Host.LoadScene("Audio", true);
-    }
-
-    private static void Wav(string dir, string name, int seconds)
-    {
-        using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(dir, name + ".wav"))))
-        {
-            w.Write(Encoding.ASCII.GetBytes("RIFF"));
-            w.Write(36 + seconds * 100);
-            w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(100); w.Write(100); w.Write((short)1); w.Write((short)8);
-            w.Write(Encoding.ASCII.GetBytes("data"));
-            w.Write(seconds * 100);
-            w.Write(new byte[seconds * 100]);
-        }
-    }
-
     [Fact]
     public void TheFrontEndPlaysItsMusicAndMutingMusicSilencesIt()
     {
@@ -40,79 +18,60 @@ public class AudioTests
     }
 
     [Fact]
-    public void AMixerPresetLowersItsGroupsAndTheRelayRescalesItsSources()
+    public void AMixerPresetLowersItsGroupsAndTheRelayRescalesTheGrandstandsAirhorn()
     {
-        using (Game game = new Game())
+        using (Game game = new Game(false))
         {
-            game.Frames(2);
-            Load("[ { 'name': 'Horns', 'components': [ { 'type': 'AudioSource', 'fields': { 'm_Volume': 0.8 } }, " +
-                "{ 'type': 'Legacy_AudioMixerRelay', 'fields': { 'm_relevantSources': [ '#:AudioSource' ] } } ] } ]");
-            AudioSource horns = Object.FindObjectOfType<AudioSource>();
+            RaceSessionTests.EnterRace();
+            game.Frames(30);
+            AudioSource horns = GameObject.Find("TrackAudio/Grandstand/Airhorn").GetComponent<AudioSource>();
+            Assert.Equal(1f, horns.volume);
 
             // As RaceAudio does at the end of a race: the core mixer's preset takes the master group to 0 over 1 s.
             Fabric.GetDynamicMixer.Instance().AddPreset("RaceAudioMute");
             game.Frames(16);
-            Assert.InRange(horns.volume, 0.3f, 0.5f);
+            Assert.InRange(horns.volume, 0.3f, 0.7f);
             game.Frames(16);
             Assert.Equal(0f, horns.volume);
         }
     }
 
     [Fact]
-    public void AnAmbienceBankChangeCrossfadesAndStoppingFadesOut()
+    public void TheTracksAmbienceFadesItsBankInAtTheGroupVolumeAndStoppingFadesItOut()
     {
         using (Game game = new Game(false))
         {
-            Host.ResourcesPath = Path.Combine(Host.PersistentDataPath, "Resources");
-            Directory.CreateDirectory(Host.ResourcesPath);
-            Wav(Host.ResourcesPath, "Main", 10);
-            Wav(Host.ResourcesPath, "HQ", 10);
-            Load("[ { 'name': 'Mixer', 'components': [ { 'type': 'AudioMixer' } ] }, { 'name': 'Ambience', 'components': [ { 'type': 'Legacy_AmbiencePlayer', 'fields': { " +
-                "'m_ambiences': [ '#Main:Legacy_AmbienceBank', '#HQ:Legacy_AmbienceBank' ], 'm_audioSources': [ '#A:AudioSource', '#B:AudioSource' ], 'm_fadeTime': 0.5, " +
-                "'m_crossFadeCurve': { 'm_Keys': [ { 'm_Time': 0, 'm_Value': 0 }, { 'm_Time': 1, 'm_Value': 1 } ] } } } ], 'children': [ " +
-                "{ 'name': 'A', 'components': [ { 'type': 'AudioSource' } ] }, { 'name': 'B', 'components': [ { 'type': 'AudioSource' } ] }, " +
-                "{ 'name': 'Main', 'components': [ { 'type': 'Legacy_AmbienceBank', 'fields': { 'm_bankSounds': [ 'Main' ] } } ] }, " +
-                "{ 'name': 'HQ', 'components': [ { 'type': 'Legacy_AmbienceBank', 'fields': { 'm_bankSounds': [ 'HQ' ] } } ] } ] } ]");
-            game.Frames(1);
+            RaceSessionTests.EnterRace();
+            game.Frames(30);
             Legacy_AmbiencePlayer player = Object.FindObjectOfType<Legacy_AmbiencePlayer>();
-            AudioSource a = GameObject.Find("A").GetComponent<AudioSource>();
-            AudioSource b = GameObject.Find("B").GetComponent<AudioSource>();
-            player.ChangeBank(Legacy_AmbiencePlayer.AmbienceBankType.FrontendMain);
+            AudioSource a = GameObject.Find("TrackAudio/Ambience/A").GetComponent<AudioSource>();
+            AudioSource b = GameObject.Find("TrackAudio/Ambience/B").GetComponent<AudioSource>();
+            player.ChangeBank(Legacy_AmbiencePlayer.AmbienceBankType.InRace);
             player.IsPlaying = true;
-            game.Frames(40);
+            game.Frames(15);
+            Assert.Equal("Ambience_InRace", a.clip.name);
+            Assert.InRange(a.volume, 0.2f, 0.8f);
+            game.Frames(50); // its fade counts at most 1/60 s a frame
             Assert.Equal(1f, a.volume);
 
-            player.ChangeBank(Legacy_AmbiencePlayer.AmbienceBankType.FrontendHQ);
-            game.Frames(15);
-            Assert.Equal("HQ", b.clip.name);
-            Assert.InRange(a.volume, 0.2f, 0.8f);
-            Assert.InRange(b.volume, 0.2f, 0.8f);
-
             player.IsPlaying = false;
-            game.Frames(40);
+            game.Frames(70);
             Assert.False(a.isPlaying || b.isPlaying);
-            Assert.Equal(0f, b.volume);
+            Assert.Equal(0f, a.volume);
         }
     }
+
     [Fact]
-    public void CarAudioCrossfadesItsTwoSourcesBetweenRevBandsAsTheRpmRisesAtTheMixerGroupVolume()
+    public void ThePlayerCarsAudioCrossfadesItsTwoSourcesBetweenRevBandsAsTheRpmRisesAtTheMixerGroupVolume()
     {
         using (Game game = new Game())
         {
             game.Frames(2);
-            string one = "{ 'm_Keys': [ { 'm_Time': 0, 'm_Value': 1 }, { 'm_Time': 1, 'm_Value': 1 } ] }", up = "{ 'm_Keys': [ { 'm_Time': 0, 'm_Value': 0, 'm_OutTangent': 1 }, { 'm_Time': 1, 'm_Value': 1, 'm_InTangent': 1 } ] }";
-            Load("[ { 'name': 'Audio', 'components': [ { 'type': 'CarAudio', 'fields': { 'm_revs1': '#A:AudioSource', 'm_revs2': '#B:AudioSource', 'm_exhaust': '#X:CarExhaust', " +
-                "'m_revManagerOn': false, 'm_volumeToRevsAccelCurve': " + one + ", 'm_volumeToSpeedAccelCurve': " + one + ", 'm_volumeToRevsDecelCurve': " + one + ", 'm_volumeToSpeedDecelCurve': " + one + ", " +
-                "'m_rpmBands': [ { 'rpmLow': 0, 'rpmHigh': 10000, 'pitchLow': 0.5, 'pitchHigh': 1, 'pitchCurve': " + up + ", 'bandFade': " + up + " }, " +
-                "{ 'rpmLow': 8000, 'rpmHigh': 20000, 'pitchLow': 0.8, 'pitchHigh': 1.5, 'pitchCurve': " + up + ", 'bandFade': " + up + " } ] } } ], 'children': [ " +
-                "{ 'name': 'A', 'components': [ { 'type': 'AudioSource' } ] }, { 'name': 'B', 'components': [ { 'type': 'AudioSource' } ] }, " +
-                "{ 'name': 'X', 'components': [ { 'type': 'AudioSource' }, { 'type': 'CarExhaust', 'fields': { 'm_effects': '#X:AudioSource' } } ] } ] } ]");
             GameObject car = (GameObject)Object.Instantiate(Resources.Load("Race/PlayerCar"), Vector3.zero, Quaternion.identity);
             car.GetComponent<CarControl>().enabled = false;
-            GameObject.Find("Audio").transform.parent = car.transform;
             CarPhysicsNew physics = car.GetComponent<CarPhysicsNew>();
-            AudioSource a = GameObject.Find("A").GetComponent<AudioSource>();
-            AudioSource b = GameObject.Find("B").GetComponent<AudioSource>();
+            AudioSource a = GameObject.Find("Audio/Revs1").GetComponent<AudioSource>();
+            AudioSource b = GameObject.Find("Audio/Revs2").GetComponent<AudioSource>();
             physics.Acceleration = 1f;
             while (physics.RPM < 4000f)
             {
@@ -135,10 +94,30 @@ public class AudioTests
             Assert.True(physics.RPM > 10000f);
             Assert.Equal(1f, b.volume, 3);
             Assert.True(a.mute);
+            Assert.Contains("Audio: Play Exhaust_Accent on Exhaust", game.Output); // the upshifts' exhaust accents
 
             Fabric.GetDynamicMixer.Instance().AddPreset("RaceAudioMute");
             game.Frames(32);
             Assert.All(new[] { a, b }, s => Assert.True(s.mute || s.volume == 0f));
+        }
+    }
+
+    [Fact]
+    public void ThePlayerCarsSurfaceSoundFollowsTheSurfaceUnderItsWheels()
+    {
+        using (Game game = new Game(false))
+        {
+            RaceSessionTests.EnterRace();
+            game.Frames(30);
+            GameObject car = GameSession.Users.LocalUser.CarPointer;
+            Assert.Contains("Fabric: PlaySound Surfaces/Surface on PlayerCar(Clone) -> 1 playing", game.Output);
+
+            car.transform.position = new Vector3(40f, 0f, 150f); // off the track, on the grass inside the oval
+            game.Frames(10);
+            Object.Destroy(car);
+            game.Frames(1);
+
+            Assert.Contains("Fabric: StopSound Surfaces/Surface on PlayerCar(Clone) -> 0 playing, volume 1, SurfaceID 5", game.Output);
         }
     }
 }

@@ -47,7 +47,7 @@ public class CarSpawner : MonoBehaviour
         CarCamera carCamera = FindObjectOfType(typeof(CarCamera)) as CarCamera;
         if (carCamera != null)
         {
-            car.SendMessage("AttachCamera", carCamera, SendMessageOptions.DontRequireReceiver);
+            car.BroadcastMessage("AttachCamera", carCamera, SendMessageOptions.DontRequireReceiver);
         }
         car.SendMessage("Spawned", SendMessageOptions.DontRequireReceiver);
         return car;
