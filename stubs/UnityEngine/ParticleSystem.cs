@@ -8,7 +8,7 @@ namespace UnityEngine
         public bool loop { get; set; } = true;
         public float emissionRate { get; set; } = 10f;
 
-        // No particles are simulated, so none is ever alive.
+        // No particles are simulated: none is ever counted, and a system is alive only while it emits.
         public int particleCount
         {
             get { return 0; }
@@ -16,7 +16,7 @@ namespace UnityEngine
 
         public bool IsAlive(bool withChildren)
         {
-            return false;
+            return enableEmission;
         }
     }
 }

@@ -121,6 +121,34 @@ public class CarTests
     }
 
     [Fact]
+    public void OffTheTarmacTheCarsGrassEffectEmitsAndLaysSkidTrailsUntilItIsBackOnTheTarmac()
+    {
+        using (Game game = new Game(false))
+        {
+            RaceSessionTests.EnterRace();
+            game.Frames(470);
+            GameObject car = GameSession.Users.LocalUser.CarPointer;
+            ParticleSystem grass = car.transform.Find("Effects/Grass").GetComponent<ParticleSystem>();
+            TrailController skid = car.transform.Find("Effects/Grass/Skid").GetComponent<TrailController>();
+            Assert.False(grass.enableEmission);
+
+            car.GetComponent<CarControl>().enabled = false;
+            car.GetComponent<LocalCarPositionSetter>().MoveCarToPosition(new Vector3(60f, 0f, 120f), Quaternion.identity);
+            CarPhysicsNew physics = car.GetComponent<CarPhysicsNew>();
+            physics.Acceleration = 1f;
+            game.Frames(20);
+            Assert.True(grass.enableEmission);
+            Assert.Contains(skid.GetComponentsInChildren<TrailRenderer>(), t => t.gameObject.activeSelf);
+
+            physics.Acceleration = 0f;
+            physics.Brake = 1f;
+            game.Frames(150); // reset to the track
+            Assert.Contains(SurfaceType.SurfaceID.Tarmac_Surface, physics.CurrentSurfaceIds);
+            Assert.False(grass.enableEmission);
+        }
+    }
+
+    [Fact]
     public void ANetworkedCarExtrapolatesItsPacketStreamWithEachPredictionMethod()
     {
         foreach (NetworkedCar.Method method in new[] { NetworkedCar.Method.v0, NetworkedCar.Method.v1, NetworkedCar.Method.v2, NetworkedCar.Method.v3 })

@@ -36,7 +36,7 @@ public class CarSpawner : MonoBehaviour
         {
             carModel.View = driverId;
         }
-        car.SendMessage("AttachModel", model, SendMessageOptions.DontRequireReceiver);
+        car.BroadcastMessage("AttachModel", model, SendMessageOptions.DontRequireReceiver);
         if (handling != null)
         {
             car.SendMessage("AttachHandlingModel", handling, SendMessageOptions.DontRequireReceiver);
