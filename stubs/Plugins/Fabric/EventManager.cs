@@ -1,5 +1,5 @@
 // Stand-in for Fabric's EventManager (Tazman Audio): plays nothing; keeps which events play (on which objects), their
-// volume and parameters, and prints each posted event with that state, one a line.
+// volume and parameters, and prints each posted event with that state, one a line. A destroyed owner's events stop.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -81,6 +81,8 @@ namespace Fabric
             {
                 state = m_events[eventName] = new EventState();
             }
+            // a destroyed owner's events end with it
+            state.Owners.RemoveAll(o => (object)o != null && !o);
             return state;
         }
     }
