@@ -89,6 +89,10 @@ public static class Program
             case "type":
                 Host.TypeText(rest + "\n");
                 break;
+            case "pause":
+            case "resume":
+                Host.ApplicationPause(words[0] == "pause");
+                break;
             case "screen":
                 foreach (UIWidget widget in UnityEngine.Object.FindObjectsOfType<UIWidget>())
                 {

@@ -210,6 +210,18 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Sends OnApplicationPause to every active behaviour, as the player does when the app leaves (true) or re-enters (false) the screen.</summary>
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (MonoBehaviour mb in s_behaviours.ToList())
+            {
+                if (mb && mb.m_awoken && mb.gameObject.activeInHierarchy)
+                {
+                    Message(mb, "OnApplicationPause", paused);
+                }
+            }
+        }
+
         /// <summary>Destroys every object and forgets scenes, time and input (for tests).</summary>
         public static void Reset()
         {

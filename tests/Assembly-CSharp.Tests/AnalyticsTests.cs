@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class AnalyticsTests
@@ -32,6 +33,21 @@ public class AnalyticsTests
 
             Assert.Empty(FlurryPlugin.LoggedEvents);
             Assert.Contains("Can't find serializer for type Game_UserSynced", game.Output);
+        }
+    }
+
+    [Fact]
+    public void LeavingTheAppLogsAnAppPauseEvent()
+    {
+        FlurryPlugin.LoggedEvents.Clear();
+        using (Game game = new Game())
+        {
+            game.Frames(3);
+
+            Host.ApplicationPause(true);
+
+            string json = FlurryPlugin.LoggedEvents.Last(e => e.Key == "AppPauseEvent").Value;
+            Assert.Equal("True", new Generated.GeneratedSerializer().Deserialize<AppPauseEvent>(json).Paused);
         }
     }
 }
