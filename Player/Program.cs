@@ -73,7 +73,7 @@ public static class Program
                 }
                 else if (!UICamera.Tap(target))
                 {
-                    Console.WriteLine("click: " + rest + " is switched off");
+                    Console.WriteLine("click: " + rest + (UICamera.IsCovered(target) ? " is behind a dialog" : " is switched off"));
                 }
                 break;
             case "key":

@@ -94,7 +94,9 @@ public class MenuAndHUDTests
             Assert.Equal(gyro ? 0 : 1, PlayerPrefs.GetInt("Profile_Prefs_GyroOn", -1));
             Assert.Equal(gyro, GameObject.Find("GyroButton").transform.Find("Off").GetComponent<UISprite>().enabled);
             Tap(game, "OptionsExitButton");
+            game.Frames(60); // the options screen springs off
             Tap(game, "SettingsButton");
+            game.Frames(3); // a new options screen: its Start sets the toggles from the profile
             Assert.Equal(gyro, GameObject.Find("GyroButton").transform.Find("Off").GetComponent<UISprite>().enabled);
             Tap(game, "GyroButton");
             Assert.Equal(gyro, UserProfile.IsGyroOn);

@@ -59,6 +59,8 @@ public class RaceSessionTests
             Assert.Equal(1, player.CompletedLapsCount);
             Assert.True(player.FinishPosition < race.GetResultFor(2).FinishPosition);
             Assert.Equal(3, RaceContext.StarsThisRun);
+            Assert.True(UICamera.Tap(GameObject.Find("CloseButton"))); // the share popup over the result screen
+            game.Frames(30);
             Assert.True(UICamera.Tap(GameObject.Find("ResultMenuButton"))); // the result screen's way on
             game.Frames(30);
             Assert.False(GameSession.IsValid);
