@@ -103,6 +103,11 @@ public static class Program
                         Console.WriteLine(label != null ? label.text : sprite.spriteName);
                     }
                 }
+                // what OnGUI drew (GUI/GUILayout labels)
+                foreach (string text in Host.GUIText)
+                {
+                    Console.WriteLine(text);
+                }
                 // the 3D view: each car shown by an enabled camera (its layer in the camera's culling mask)
                 foreach (CarModel car in UnityEngine.Object.FindObjectsOfType<CarModel>())
                 {

@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent): nothing is drawn and there is no input,
-// so a control hands back the value it was given; styles keep what is set on them.
+// so a control hands back the value it was given; the text that labels and boxes draw in a frame's OnGUI is kept
+// (Host.GUIText); styles keep what is set on them.
 namespace UnityEngine
 {
     public enum TextAnchor
@@ -21,10 +22,12 @@ namespace UnityEngine
 
         public static void Box(Rect position, string text)
         {
+            Host.DrawGUIText(text);
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
+            Host.DrawGUIText(text);
         }
     }
 
@@ -62,6 +65,7 @@ namespace UnityEngine
 
         public static void Label(string text)
         {
+            Host.DrawGUIText(text);
         }
 
         public static int SelectionGrid(int selected, string[] texts, int xCount)

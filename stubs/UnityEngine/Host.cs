@@ -46,6 +46,7 @@ namespace UnityEngine
         private static int s_assetDepth;
         private static readonly List<KeyValuePair<string, AsyncOperation>> s_pendingLevels = new List<KeyValuePair<string, AsyncOperation>>();
         private static string s_typedText = string.Empty;
+        private static readonly List<string> s_guiText = new List<string>();
 
         /// <summary>Seconds of game time that one frame lasts.</summary>
         public static float FrameStep = 1f / 30f;
@@ -180,6 +181,8 @@ namespace UnityEngine
             Animation.Tick(Time.s_deltaTime);
             RunInvocations();
             ForEachBehaviour(mb => Message(mb, "LateUpdate", null));
+            s_guiText.Clear();
+            ForEachBehaviour(mb => Message(mb, "OnGUI", null));
             ResumeRoutines(r => r.EndOfFrame);
 
             foreach (KeyValuePair<Object, float> d in s_destroyQueue.Where(d => d.Value <= Time.time).ToList())
@@ -195,6 +198,20 @@ namespace UnityEngine
                 {
                     level.Value.m_isDone = true;
                 }
+            }
+        }
+
+        /// <summary>The text that GUI labels drew in the last frame's OnGUI, one entry a control.</summary>
+        public static IList<string> GUIText
+        {
+            get { return s_guiText.AsReadOnly(); }
+        }
+
+        internal static void DrawGUIText(string text)
+        {
+            if (!string.IsNullOrEmpty(text))
+            {
+                s_guiText.Add(text);
             }
         }
 
@@ -240,6 +257,7 @@ namespace UnityEngine
             s_keysLastFrame.Clear();
             s_pendingLevels.Clear();
             s_typedText = string.Empty;
+            s_guiText.Clear();
             QuitRequested = false;
             FixedStep = null;
             Time.Reset();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 using Master.Shared;
 using UnityEngine;
 using Xunit;
@@ -58,26 +59,44 @@ public class GhostTests
         Assert.Equal(2, next);
     }
 
-    [Fact]
-    public void TheGhostViewerLoadsTheGhostFilesOfItsCommandLineAndLogsTheirLaps()
+    // the README's ghost viewer command, run as its own program with the device lines piped in
+    private static string RunGhostViewer(string options, string lines)
     {
-        // the README's ghost viewer command, run as its own program
         string ghosts = Path.Combine(Host.ResourcesPath, "Ghosts", "Laps", "Silverstone");
-        ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Format("Player.dll --ghostviewer {0}Gold.bytes {0}Silver.bytes --frames 120", ghosts))
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Format("Player.dll --ghostviewer {0}Gold.bytes {0}Silver.bytes {1}", ghosts, options))
         {
             WorkingDirectory = System.AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true
         };
         using (Process viewer = Process.Start(start))
         {
+            viewer.StandardInput.Write(lines);
             viewer.StandardInput.Close();
             string output = viewer.StandardOutput.ReadToEnd();
             viewer.WaitForExit();
-
-            Assert.Contains("Ghost 3 (SilverstoneGold, track 1, 305 frames):", output);
-            Assert.Contains("Lap 1 time: 28289 (00:28.28)", output);
-            Assert.Contains("Ghost 2 (SilverstoneSilver, track 1, 335 frames):", output);
-            Assert.Contains("Lap 1 time: 30012 (00:30.01)", output);
-            Assert.Contains("Ghost viewer: 2 ghosts on Silverstone", output);
+            return output;
         }
+    }
+
+    [Fact]
+    public void TheGhostViewerLoadsTheGhostFilesOfItsCommandLineAndLogsTheirLaps()
+    {
+        string output = RunGhostViewer("--frames 120", string.Empty);
+
+        Assert.Contains("Ghost 3 (SilverstoneGold, track 1, 305 frames):", output);
+        Assert.Contains("Lap 1 time: 28289 (00:28.28)", output);
+        Assert.Contains("Ghost 2 (SilverstoneSilver, track 1, 335 frames):", output);
+        Assert.Contains("Lap 1 time: 30012 (00:30.01)", output);
+        Assert.Contains("Ghost viewer: 2 ghosts on Silverstone", output);
+    }
+
+    [Fact]
+    public void TheGhostViewersTrimmingGUIShowsEachGhostOnTheRunningClockOnScreen()
+    {
+        string output = RunGhostViewer("-enableTrimming --frames 150", "wait 3\nscreen\nwait 1\nscreen\n");
+
+        MatchCollection shown = Regex.Matches(output, @"Ghost 3: trim 0 - 0 ms at (\d+) ms");
+        Assert.Equal(2, shown.Count);
+        Assert.InRange(int.Parse(shown[1].Groups[1].Value) - int.Parse(shown[0].Groups[1].Value), 900, 1100);
+        Assert.Contains("Ghost 2: trim 0 - 0 ms at " + shown[1].Groups[1].Value + " ms", output);
     }
 }
