@@ -1,16 +1,20 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using UnityEngine;
 
 /// <summary>
 /// The start: opens scene 0 and runs the frame loop at a fixed step until Application.Quit or --frames N.
-/// Stands in for the device: lines on standard input (click, key, type, wait, screen) reach the game.
+/// Stands in for the device: lines on standard input (click, key, touch, tilt, type, wait, screen) reach the game.
 /// </summary>
 public static class Program
 {
     private static float s_waitUntil;
+    private static List<Vector2[]> s_fingers = new List<Vector2[]>();
+    private static int s_touchFrame;
+    private static int s_touchFrames;
 
     public static int Main(string[] args)
     {
@@ -47,6 +51,7 @@ public static class Program
             {
                 Device(line.Trim());
             }
+            Fingers();
             Host.RunFrame();
             if (!scripted)
             {
@@ -86,6 +91,21 @@ public static class Program
                 }
                 Host.PressKey(code, seconds);
                 break;
+            case "touch":
+                if (!Touch(rest))
+                {
+                    goto default;
+                }
+                break;
+            case "tilt":
+                string[] rate = rest.Split(' ');
+                float x = 0f, y = 0f, z = 0f;
+                if (rate.Length != 3 || !float.TryParse(rate[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(rate[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) || !float.TryParse(rate[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+                {
+                    goto default;
+                }
+                Host.Tilt(new Vector3(x, y, z));
+                break;
             case "type":
                 Host.TypeText(rest + "\n");
                 break;
@@ -121,5 +141,70 @@ public static class Program
                 Console.WriteLine("unknown device line: " + line);
                 break;
         }
+    }
+
+    // touch X,Y [X2,Y2] [& X,Y [X2,Y2]] [seconds]: each finger goes down at X,Y (and moves to X2,Y2) over the seconds
+    private static bool Touch(string rest)
+    {
+        List<string> words = new List<string>(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+        float seconds = 0f;
+        if (words.Count > 0 && !words[words.Count - 1].Contains(","))
+        {
+            if (!float.TryParse(words[words.Count - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+            {
+                return false;
+            }
+            words.RemoveAt(words.Count - 1);
+        }
+        List<Vector2[]> fingers = new List<Vector2[]>();
+        foreach (string finger in string.Join(" ", words).Split('&'))
+        {
+            string[] points = finger.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (points.Length == 0 || points.Length > 2)
+            {
+                return false;
+            }
+            Vector2[] path = new Vector2[2];
+            for (int i = 0; i < 2; i++)
+            {
+                string[] xy = points[Math.Min(i, points.Length - 1)].Split(',');
+                float x, y;
+                if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                {
+                    return false;
+                }
+                path[i] = new Vector2(x, y);
+            }
+            fingers.Add(path);
+        }
+        s_fingers = fingers;
+        s_touchFrame = 0;
+        s_touchFrames = (int)Math.Round(seconds / Host.FrameStep);
+        return true;
+    }
+
+    // one frame of the fingers: Began at the first point, Moved to the second (Stationary if it stays), Ended, then none
+    private static void Fingers()
+    {
+        if (s_fingers.Count == 0)
+        {
+            return;
+        }
+        Touch[] touches = new Touch[s_fingers.Count];
+        for (int i = 0; i < touches.Length; i++)
+        {
+            Vector2[] path = s_fingers[i];
+            touches[i].fingerId = i;
+            touches[i].tapCount = 1;
+            touches[i].position = Vector2.Lerp(path[0], path[1], s_touchFrame == 0 ? 0f : Math.Min(1f, s_touchFrame / Math.Max(s_touchFrames, 1f)));
+            touches[i].phase = s_touchFrame == 0 ? TouchPhase.Began : s_touchFrame > s_touchFrames ? TouchPhase.Ended : path[0] == path[1] ? TouchPhase.Stationary : TouchPhase.Moved;
+        }
+        if (s_touchFrame > s_touchFrames + 1)
+        {
+            touches = new Touch[0];
+            s_fingers.Clear();
+        }
+        Host.Touch(touches);
+        s_touchFrame++;
     }
 }

@@ -151,6 +151,16 @@ namespace UnityEngine
         public static void Touch(params Touch[] touches)
         {
             Input.s_touches = touches;
+            if (touches.Length > 0)
+            {
+                Input.s_mousePosition = touches[0].position;
+            }
+        }
+
+        /// <summary>The gyro's rotation rate (radians a second about x, y, z) from now on.</summary>
+        public static void Tilt(Vector3 rotationRate)
+        {
+            Input.gyro.rotationRate = rotationRate;
         }
 
         /// <summary>Runs one frame of the player loop.</summary>
@@ -233,6 +243,8 @@ namespace UnityEngine
             Time.Reset();
             Input.s_inputString = string.Empty;
             Input.s_touches = new Touch[0];
+            Input.s_mousePosition = Vector3.zero;
+            Input.gyro.rotationRate = Vector3.zero;
         }
 
         private static void UpdateInput()

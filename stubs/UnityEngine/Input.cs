@@ -1,4 +1,5 @@
-// Stand-in for Unity's Input: keys, typed text and touches are fed by the host (Host.PressKey, Host.TypeText, Host.Touch).
+// Stand-in for Unity's Input: keys, typed text, touches and the gyro are fed by the host (Host.PressKey, Host.TypeText,
+// Host.Touch, Host.Tilt); the mouse follows the first finger, as on a phone.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +11,7 @@ namespace UnityEngine
         internal static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
         internal static string s_inputString = string.Empty;
         internal static Touch[] s_touches = new Touch[0];
+        internal static Vector3 s_mousePosition;
 
         public static bool GetKey(KeyCode key)
         {
@@ -28,12 +30,12 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return GetKey(KeyCode.Mouse0 + button);
+            return GetKey(KeyCode.Mouse0 + button) || (button == 0 && s_touches.Length > 0 && s_touches[0].phase != TouchPhase.Ended && s_touches[0].phase != TouchPhase.Canceled);
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return GetKeyDown(KeyCode.Mouse0 + button);
+            return GetKeyDown(KeyCode.Mouse0 + button) || (button == 0 && s_touches.Length > 0 && s_touches[0].phase == TouchPhase.Began);
         }
 
         public static string inputString
@@ -43,10 +45,10 @@ namespace UnityEngine
 
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return s_mousePosition; }
         }
 
-        // The device's motion sensors: at rest, pointing north.
+        // The device's motion sensors: at rest (until the host tilts it), pointing north.
         public static Gyroscope gyro { get; } = new Gyroscope();
 
         public static Compass compass { get; } = new Compass();
