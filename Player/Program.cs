@@ -133,7 +133,7 @@ public static class Program
                 {
                     if (car.Render && Array.Exists(UnityEngine.Object.FindObjectsOfType<Camera>(), c => c.enabled && (c.cullingMask & (1 << car.gameObject.layer)) != 0))
                     {
-                        Console.WriteLine("car " + car.name);
+                        Console.WriteLine("car " + car.name + " facing " + (int)Math.Round(car.transform.eulerAngles.y)); // its heading in degrees
                     }
                 }
                 break;

@@ -102,4 +102,29 @@ public class MenuAndHUDTests
             Assert.Equal(gyro, UserProfile.IsGyroOn);
         }
     }
+
+    [Fact]
+    public void ATiltTurnsThePodiumCarWhileTheGyroOptionIsOnAndTurningItOffTurnsTheCarBack()
+    {
+        using (Game game = new Game())
+        {
+            game.ToMenu();
+            Transform car = Object.FindObjectOfType<CarModel>().transform;
+            Quaternion heading = car.rotation;
+            Assert.True(UserProfile.IsGyroOn);
+
+            Host.Tilt(new Vector3(0f, 1f, 0f)); // Player's "tilt 0 1 0"
+            game.Frames(30);
+            Host.Tilt(Vector3.zero);
+            game.Frames(30);
+            Assert.InRange(Quaternion.Angle(heading, car.rotation), 10f, 30f);
+
+            Tap(game, "SettingsButton");
+            Tap(game, "GyroButton");
+            Assert.InRange(Quaternion.Angle(heading, car.rotation), 0f, 0.1f);
+            Host.Tilt(new Vector3(0f, 1f, 0f));
+            game.Frames(30);
+            Assert.InRange(Quaternion.Angle(heading, car.rotation), 0f, 0.1f);
+        }
+    }
 }
