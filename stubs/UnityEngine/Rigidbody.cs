@@ -81,6 +81,7 @@ namespace UnityEngine
             {
                 body.Step(dt);
             }
+            Physics.UpdateTriggers();
         }
 
         private void Step(float dt)

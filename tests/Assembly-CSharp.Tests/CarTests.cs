@@ -87,6 +87,32 @@ public class CarTests
     }
 
     [Fact]
+    public void ASpeedAssistZoneTheCarIsInAsksForBrakingUntilTheCarLeavesIt()
+    {
+        using (Game game = new Game(false))
+        {
+            RaceSessionTests.EnterRace();
+            game.Frames(300);
+            CarControl control = GameSession.Users.LocalUser.CarPointer.GetComponent<CarControl>();
+            // a brake zone (no speed given: it brakes at any speed) above the racing car, then dropped over it
+            GameObject zone = new GameObject("SpeedAssistZone", typeof(SpeedAssistZone));
+            zone.transform.position = control.transform.position + Vector3.up * 50f;
+            BoxCollider box = zone.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(30f, 5f, 30f);
+            game.Frames(2);
+            Assert.False(control.ForceAssistBrake);
+            zone.transform.position = control.transform.position;
+            game.Frames(2);
+            Assert.True(control.ForceAssistBrake);
+
+            zone.transform.position += Vector3.up * 50f;
+            game.Frames(2);
+            Assert.False(control.ForceAssistBrake);
+        }
+    }
+
+    [Fact]
     public void ACarOffTheTarmacForFiveSecondsIsFadedAndResetToItsLastProgressOnTheTrack()
     {
         using (Game game = new Game(false))
