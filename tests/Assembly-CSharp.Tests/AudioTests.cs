@@ -120,4 +120,19 @@ public class AudioTests
             Assert.Contains("Fabric: StopSound Surfaces/Surface on PlayerCar(Clone) -> 0 playing, volume 1, SurfaceID 5", game.Output);
         }
     }
+
+    [Fact]
+    public void InTheRaceTheGrandstandsCrowdCheersAsTheCarGoesByAndTheGhostsPassByZingsAsThePlayerPassesIt()
+    {
+        using (Game game = new Game(false))
+        {
+            RaceSessionTests.EnterRace();
+            game.Frames(410);
+            Host.PressKey(KeyCode.W, 10f);
+            game.Frames(300);
+
+            Assert.Contains("Audio: Play Crowd_Idle on Crowd1", game.Output);
+            Assert.Contains("Fabric: PlaySound Ambiance/LargeZingBy on Emitter -> 1 playing", game.Output);
+        }
+    }
 }

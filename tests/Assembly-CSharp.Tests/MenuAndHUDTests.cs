@@ -127,4 +127,27 @@ public class MenuAndHUDTests
             Assert.InRange(Quaternion.Angle(heading, car.rotation), 0f, 0.1f);
         }
     }
+
+    [Fact]
+    public void DrivingTheTutorialItsGatesAdvanceItsLayersAndTheLayersTriggersShowTheHelpersInTurn()
+    {
+        using (Game game = new Game(false))
+        {
+            RaceSessionTests.EnterRace(Resources.Load<Challenge>("ChallengeContext/Challenges/tutorial"));
+            game.Frames(440);
+            Transform layers = GameObject.Find("Silverstone/Tutorial").transform;
+            GameObject kers = Object.FindObjectOfType<RaceHUD>().transform.Find("Helpers/RightHanded/KersHelper").gameObject;
+            Assert.True(layers.Find("Right1").gameObject.activeSelf);
+            Assert.False(kers.activeSelf);
+
+            for (int i = 0; i < 600 && !layers.Find("Right2").gameObject.activeSelf; i++)
+            {
+                game.Frames(1);
+            }
+            Assert.False(layers.Find("Right1").gameObject.activeSelf);
+            Assert.True(layers.Find("Right2").gameObject.activeSelf);
+            game.Frames(30); // on down the back straight, over the layer's KERS trigger
+            Assert.True(kers.activeSelf);
+        }
+    }
 }

@@ -15,9 +15,9 @@ public class RaceSessionTests
     }
 
     // the menu that picks a challenge is not built yet: the challenge is set and the Race state entered directly
-    internal static void EnterRace()
+    internal static void EnterRace(Challenge challenge = null)
     {
-        ChallengeContext.CurrentChallenge = Alpha01();
+        ChallengeContext.CurrentChallenge = challenge ?? Alpha01();
         string core = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Scenes.CoreObjects + ".json"));
         Host.RegisterScene("Race", () => Host.BuildScene(core.Replace("HSM/States/Root", "HSM/States/Race")));
         Host.LoadScene("Race", false);
