@@ -140,10 +140,14 @@ public class MenuAndHUDTests
             Assert.True(layers.Find("Right1").gameObject.activeSelf);
             Assert.False(kers.activeSelf);
 
+            CarPhysicsNew physics = GameSession.Users.LocalUser.CarPointer.GetComponent<CarPhysicsNew>();
+            bool braked = false; // the first layer's brake-assist zone before the first turn
             for (int i = 0; i < 600 && !layers.Find("Right2").gameObject.activeSelf; i++)
             {
                 game.Frames(1);
+                braked |= physics.Brake == 1f;
             }
+            Assert.True(braked);
             Assert.False(layers.Find("Right1").gameObject.activeSelf);
             Assert.True(layers.Find("Right2").gameObject.activeSelf);
             game.Frames(30); // on down the back straight, over the layer's KERS trigger
