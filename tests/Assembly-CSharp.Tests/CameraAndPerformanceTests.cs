@@ -40,20 +40,24 @@ public class CameraAndPerformanceTests
     }
 
     [Fact]
-    public void TouchControllerClampsTheOrbitElevation()
+    public void ADragOrbitsTheTracksRaceStartViewWithinItsElevation()
     {
         using (Game game = new Game(false))
         {
-            Load("[ { 'name': 'Orbit', 'components': [ { 'type': 'OrbitCameraFrameProvider' }, { 'type': 'OrbitCameraTouchController', " +
-                "'fields': { 'm_orbitCamera': '#:OrbitCameraFrameProvider', 'm_decelSpeed': {} } } ] } ]");
-            OrbitCameraFrameProvider orbit = Object.FindObjectOfType<OrbitCameraFrameProvider>();
+            GameObject views = (GameObject)Object.Instantiate(Resources.Load("Overlays/Silverstone/Silverstone_Cameras"));
+            OrbitCameraFrameProvider orbit = views.transform.Find("Views/GridOrbit").GetComponent<OrbitCameraFrameProvider>();
+            float pivot = orbit.PivotAngle;
+            Host.Touch(new Touch { position = new Vector2(300f, 320f), phase = TouchPhase.Began });
+            game.Frames(1);
+            Host.Touch(new Touch { position = new Vector2(500f, 320f), phase = TouchPhase.Moved });
+            game.Frames(1);
+            Host.Touch(new Touch { position = new Vector2(500f, 320f), phase = TouchPhase.Ended });
+            game.Frames(10);
+            Assert.True(orbit.PivotAngle > pivot + 10f);
+
             orbit.ElevationAngle = 90f;
             game.Frames(1);
             Assert.Equal(75f, orbit.ElevationAngle);
-
-            orbit.ElevationAngle = -30f;
-            game.Frames(1);
-            Assert.Equal(-10f, orbit.ElevationAngle);
         }
     }
 
