@@ -37,6 +37,29 @@ public class BundleTests
     }
 
     [Fact]
+    public void AListedBundleThatFailsToDownloadIsRetriedAndEndsInTheDownloadError()
+    {
+        string file = Path.Combine(System.AppContext.BaseDirectory, "StreamingAssets", Track);
+        Directory.Move(file, file + ".gone");
+        try
+        {
+            using (Game game = new Game(false))
+            {
+                IBundleReference bundle = BundleCache.RequestBundle(Track);
+                game.Frames(10);
+
+                Assert.StartsWith("Couldn't open file", bundle.Error);
+                Assert.Equal(2, Count(game.Output, "Retrying"));
+                Assert.DoesNotContain("Exception", game.Output);
+            }
+        }
+        finally
+        {
+            Directory.Move(file + ".gone", file);
+        }
+    }
+
+    [Fact]
     public void AnEncryptedBundlePayloadIsDecryptedByEncryptionHelper()
     {
         using (Game game = new Game(false))

@@ -311,9 +311,9 @@ public class BundleCache : MonoBehaviour
                             }
                             else
                             {
-                                m_manifestKeeper.ClearBundleDownload(Path);
-
                                 Debug.LogWarning(string.Format("Downloading bundle failed: '{0}' Retrying {2}\nError: '{1}'", Path, m_downloader.BundleWWW.error ?? "Bundle Download failed, Posibly HTTP 404", TryCount));
+
+                                m_manifestKeeper.ClearBundleDownload(Path);
                                 State = DownloaderStates.WaitForManifest;
                             }
                         }
