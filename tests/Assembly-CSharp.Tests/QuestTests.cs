@@ -1,3 +1,4 @@
+using MicroF1.GameData;
 using UnityEngine;
 using Xunit;
 
@@ -33,5 +34,22 @@ public class QuestTests
             Assert.Equal(funds + 10 + 5, DemoQuestFundsDataSource.Instance.Funds);
             Assert.Equal(Quest.QuestState.Active, qm.GetUserQuest(Resources.Load<Quest>("Quests/DemoEarnMore")).State);
         }
+    }
+
+    [Fact]
+    public void AQuestCompletedFromANewProfileIncrementsItsAchievementOnGooglePlay()
+    {
+        string webHost = Host.WebHost;
+        using (Game game = new Game())
+        {
+            Host.WebHost = "http://127.0.0.1:9"; // the network is reachable: achievements are reported only then
+            game.ToMenu();
+            ChallengeContext.CurrentChallenge = Resources.Load<Challenge>("ChallengeContext/Challenges/beta_01");
+            ChallengeContext.UpdateStars(3);
+            game.Frames(3);
+
+            Assert.Equal(100, PlayerPrefs.GetInt("GPG/Achievements/GOOGLE_PLAY_ACHIEVEMENT_ID_01", 0));
+        }
+        Host.WebHost = webHost;
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for Prime31's Google Play Game Services plug-in: the local player signs in; achievements and scores are kept in PlayerPrefs.
+// The game's achievements, as the service lists them, are the ids in Achievements.txt (the game's Google Play id map).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public static class PlayGameServices
@@ -49,19 +51,20 @@ public static class PlayGameServices
     // An incremental achievement of 100 steps.
     public static void incrementAchievement(string achievementId, int numSteps)
     {
-        string ids = PlayerPrefs.GetString(c_achievementsKey, string.Empty);
-        if (Array.IndexOf(ids.Split(';'), achievementId) < 0)
-        {
-            PlayerPrefs.SetString(c_achievementsKey, ids + achievementId + ";");
-        }
         string key = c_achievementsKey + "/" + achievementId;
         PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + numSteps);
     }
 
+    // Every achievement of the game, with the steps kept for it.
     public static List<GPGAchievementMetadata> getAllAchievementMetadata()
     {
         List<GPGAchievementMetadata> result = new List<GPGAchievementMetadata>();
-        foreach (string id in PlayerPrefs.GetString(c_achievementsKey, string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+        string ids;
+        using (StreamReader list = new StreamReader(typeof(PlayGameServices).Assembly.GetManifestResourceStream("Achievements.txt")))
+        {
+            ids = list.ReadToEnd();
+        }
+        foreach (string id in ids.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
         {
             double progress = Math.Min(100, PlayerPrefs.GetInt(c_achievementsKey + "/" + id, 0));
             result.Add(new GPGAchievementMetadata { achievementId = id, progress = progress, state = progress >= 100 ? GPGAchievementMetadata.Unlocked : GPGAchievementMetadata.Revealed });
