@@ -122,10 +122,27 @@ public class StoreAndSDKTests
         {
             game.Frames(3);
 
-            foreach (string service in new[] { "Chartboost: started", "FlurryAndroid: session started", "PushNotificationManager.register", "IAPVerification: started", "Tapjoy: connected" })
+            foreach (string service in new[] { "Chartboost: started", "FlurryAndroid: session started", "Registration successful", "IAPVerification: started", "Tapjoy: connected" })
             {
                 Assert.Contains(service, game.Output);
             }
+        }
+    }
+
+    [Fact]
+    public void PushRegistrationRunsTheGamesCallbackWhichKeepsTheIdAndSendsItToThePushServer()
+    {
+        using (Game game = new Game())
+        {
+            string received = null;
+            System.Action<string> onReceived = id => received = id;
+            PushNotificationManager.OnRegistrationIdReceived += onReceived;
+            game.Frames(3);
+            PushNotificationManager.OnRegistrationIdReceived -= onReceived;
+
+            Assert.Equal("local-" + System.Environment.MachineName, received);
+            Assert.Equal(received, PushNotificationManager.GetGcmRegistrationId());
+            Assert.Contains("WWW error! : Could not resolve host", game.Output); // its request to the push server, with no network
         }
     }
 }
