@@ -8,7 +8,7 @@ public class StartTests
     {
         using (Game game = new Game())
         {
-            game.Frames(3);
+            game.Frames(2);
 
             Assert.Equal(Scenes.CoreObjects, Application.loadedLevelName);
             Assert.Equal(900, Shader.globalMaximumLOD);
