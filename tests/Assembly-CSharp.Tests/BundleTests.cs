@@ -19,9 +19,10 @@ public class BundleTests
     {
         using (Game game = new Game(false))
         {
+            game.TrackKey();
             IBundleReference first = BundleCache.RequestBundle(Track);
             IBundleReference second = BundleCache.RequestBundle(Track);
-            game.Frames(6);
+            game.Frames(8);
 
             Assert.True(first.IsReady && Application.CanStreamedLevelBeLoaded("Silverstone"));
             Assert.Same(first.Bundle, second.Bundle);
@@ -89,6 +90,7 @@ public class BundleTests
     {
         using (Game game = new Game(false))
         {
+            game.TrackKey();
             TrackDefinition track = (TrackDefinition)Resources.Load("Tracks/Silverstone");
             Transform root = new GameObject("TrackRoot").transform;
             GameObject loaded = null;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -55,6 +56,13 @@ public sealed class Game : IDisposable
         Frames(3);
         UICamera.Tap(GameObject.Find("DismissButton"));
         Frames(3);
+    }
+
+    /// <summary>The core scene's EncryptionHelper, the key to the encrypted track bundles, in a world without the core scene.</summary>
+    public void TrackKey()
+    {
+        string core = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Scenes.CoreObjects + ".json"));
+        Host.BuildScene("[" + Newtonsoft.Json.Linq.JArray.Parse(core).First(o => (string)o["name"] == "EncryptionHelper") + "]");
     }
 
     public void Dispose()

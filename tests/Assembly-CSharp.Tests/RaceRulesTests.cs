@@ -10,6 +10,7 @@ public class RaceRulesTests
     // The placeholder track under TrackRoot, a ghost-race session of three laps, and racers at the given track positions.
     private static RaceLogic.ClientRaceDataProvider Race(Game game, params float[] positions)
     {
+        game.TrackKey();
         TrackDefinition silverstone = (TrackDefinition)Resources.Load("Tracks/Silverstone");
         silverstone.Instantiate(new GameObject("TrackRoot").transform, (scene, parameters) => silverstone.Track.Unload());
         game.Frames(20);
