@@ -100,4 +100,23 @@ public class MenuAndHUDTests
             Assert.Equal(gyro, UserProfile.IsGyroOn);
         }
     }
+
+    [Fact]
+    public void TheStoresCloseReturnsTheMenuToTheCarView()
+    {
+        using (Game game = new Game())
+        {
+            game.ToMenu();
+            game.Frames(30);
+            SpringUIShowHide topBar = GameObject.Find("TopBar").GetComponent<SpringUIShowHide>();
+            Tap(game, "ShopButton");
+            game.Frames(30);
+            Assert.Equal(SpringUIShowHide.SpringState.Hidden, topBar.State);
+            Tap(game, "StoreExitButton");
+            game.Frames(30);
+
+            Assert.Equal("State_CarView", UnityEngine.Object.FindObjectOfType<MainMenuVisibilityController>().CurrentState.GetType().Name);
+            Assert.Equal(SpringUIShowHide.SpringState.Shown, topBar.State);
+        }
+    }
 }
