@@ -119,4 +119,20 @@ public class MenuAndHUDTests
             Assert.Equal(SpringUIShowHide.SpringState.Shown, topBar.State);
         }
     }
+
+    [Fact]
+    public void TheCameraButtonWritesASnapshotAndTheMenuComesBack()
+    {
+        using (Game game = new Game())
+        {
+            game.ToMenu();
+            game.Frames(30);
+            Tap(game, "CameraButton");
+            game.Frames(60);
+
+            Assert.Single(System.IO.Directory.GetFiles(Application.persistentDataPath, "*.PNG"));
+            Tap(game, "CloseButton");
+            Assert.Equal("State_CarView", UnityEngine.Object.FindObjectOfType<MainMenuVisibilityController>().CurrentState.GetType().Name);
+        }
+    }
 }
