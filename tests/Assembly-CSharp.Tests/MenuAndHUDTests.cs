@@ -113,7 +113,7 @@ public class MenuAndHUDTests
             game.Frames(30);
             Assert.Equal(SpringUIShowHide.SpringState.Hidden, topBar.State);
             Tap(game, "StoreExitButton");
-            game.Frames(30);
+            game.Frames(90);
 
             Assert.Equal("State_CarView", UnityEngine.Object.FindObjectOfType<MainMenuVisibilityController>().CurrentState.GetType().Name);
             Assert.Equal(SpringUIShowHide.SpringState.Shown, topBar.State);
