@@ -135,4 +135,29 @@ public class MenuAndHUDTests
             Assert.Equal("State_CarView", UnityEngine.Object.FindObjectOfType<MainMenuVisibilityController>().CurrentState.GetType().Name);
         }
     }
+
+    [Fact]
+    public void ACardsTapShowsItsCollectionsFrameWithItsDataOnThePodium()
+    {
+        using (Game game = new Game(false))
+        {
+            UserProfile.IsTutorialComplete = true;
+            CollectionContext.TeamCollections.QueryCollectionByID("card_team_alpha").SetViewStatus(Collection.ViewStatusNew);
+            Host.LoadScene(Scenes.First, false);
+            game.ToMenu();
+            game.Frames(90);
+            Tap(game, "CollectionTab");
+            Assert.True(GameObject.Find("card_team_beta/Locked").activeSelf);
+            Tap(game, "card_team_alpha");
+            game.Frames(30);
+
+            CollectionFrameController frame = UnityEngine.Object.FindObjectsOfType<CollectionFrameController>().Single();
+            Assert.Equal("card_team_alpha", frame.CollectionID);
+            Assert.False(frame.Locked);
+            Assert.Equal("Driver_Alpha1", frame.transform.Find("Panel/unlocked/Driver_Pic").GetComponent<UISprite>().spriteName);
+            Assert.Equal("3", Label(frame, "Panel/unlocked/Stat_Wins"));
+            Assert.Equal("Alex Archer", Label(frame, "Panel/unlocked/Name"));
+            UserProfile.IsTutorialComplete = false;
+        }
+    }
 }
