@@ -18,6 +18,7 @@ public class RaceSessionTests
     internal static void EnterRace()
     {
         ChallengeContext.CurrentChallenge = Alpha01();
+        ChallengeContext.CurrentTeam = ChallengeContext.CurrentChallenge.PlayerTeam; // as the front end's SetTeamToLast does
         string core = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Scenes.CoreObjects + ".json"));
         Host.RegisterScene("Race", () => Host.BuildScene(core.Replace("HSM/States/Root", "HSM/States/Race")));
         Host.LoadScene("Race", false);
@@ -62,7 +63,7 @@ public class RaceSessionTests
             Assert.True(UICamera.Tap(GameObject.Find("ResultMenuButton"))); // the result screen's way on
             game.Frames(30);
             Assert.False(GameSession.IsValid);
-            foreach (string state in new[] { "SetupChallenge", "TrackLoader", "SetupRace", "Countdown", "SetRaceGreenLight", "WaitForChallengeComplete", "ShutdownGameSession", "TrackUnloader" })
+            foreach (string state in new[] { "SetupChallenge", "TrackLoader", "SetupRace", "Countdown", "SetRaceGreenLight", "ReportChallengeComplete/WaitForChallengeComplete", "ShutdownGameSession", "TrackUnloader" })
             {
                 Assert.Contains("HSM exit Race/" + state, game.Output);
             }
