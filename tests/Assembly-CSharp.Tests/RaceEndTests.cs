@@ -1,3 +1,4 @@
+using Master.Operations;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,23 @@ public class RaceEndTests
 
             Assert.True(RaceContext.ChallengeFinished);
             Assert.Equal(Quest.QuestState.Complete, qm.GetUserQuest(Resources.Load<Quest>("Quests/FinishFirst")).State);
+        }
+    }
+
+    [Fact]
+    public void NextOnTheResultScreenStartsTheNextChallenge()
+    {
+        using (Game game = new Game(false))
+        {
+            RaceSessionTests.EnterRace();
+            ChallengeContext.CurrentChallenge = ChallengeContext.CurrentListOfChallenges.TutorialChallenge;
+            RaceToTheEnd(game);
+            game.Frames(60);
+            Assert.True(UICamera.Tap(GameObject.Find("Next")));
+            game.Frames(60);
+
+            Assert.Equal("alpha_01", ChallengeContext.CurrentChallenge.NameID);
+            Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
         }
     }
 }
