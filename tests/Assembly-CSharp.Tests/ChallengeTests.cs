@@ -6,13 +6,14 @@ using Xunit;
 public class ChallengeTests
 {
     // Every challenge's records forgotten, as ResetChallengePersonalBest does for one.
-    private static ChallengeList FreshList()
+    internal static ChallengeList FreshList()
     {
         ChallengeList list = ChallengeContext.CurrentListOfChallenges;
         foreach (Challenge c in list.Challenges)
         {
             c.ResetChallengeRecords();
         }
+        list.TutorialChallenge.ResetChallengeRecords();
         return list;
     }
 

@@ -1,49 +1,65 @@
+using System;
 using Master.Operations;
 using UnityEngine;
 using Xunit;
 
-public class RaceEndTests
+public class RaceEndTests : IDisposable
 {
-    // alpha_01 raced to its end (Player's "key W 20")
-    private static void RaceToTheEnd(Game game)
+    private readonly Game m_game = new Game(false);
+
+    // the loaded challenges keep their stars: forgotten for the tests after
+    public void Dispose()
     {
-        game.Frames(440);
+        ChallengeTests.FreshList();
+        m_game.Dispose();
+    }
+
+    // the race (alpha_01 unless another challenge is set) driven to its end as Player's "key W 20" drives it
+    private void RaceToTheEnd()
+    {
+        m_game.Frames(440);
         Host.PressKey(KeyCode.W, 20f);
-        for (int frame = 0; !Object.FindObjectOfType<ResultScreen>() && frame < 900; frame++)
+        for (int frame = 0; !UnityEngine.Object.FindObjectOfType<ResultScreen>() && frame < 900; frame++)
         {
-            game.Frames(1);
+            m_game.Frames(1);
         }
+        m_game.Frames(3);
     }
 
     [Fact]
     public void AFinishedChallengeCompletesItsQuest()
     {
-        using (Game game = new Game(false))
-        {
-            RaceSessionTests.EnterRace();
-            QuestManager qm = QuestTests.SignedInQuestManager(game);
-            RaceToTheEnd(game);
-            game.Frames(3);
+        RaceSessionTests.EnterRace();
+        QuestManager qm = QuestTests.SignedInQuestManager(m_game);
+        RaceToTheEnd();
 
-            Assert.True(RaceContext.ChallengeFinished);
-            Assert.Equal(Quest.QuestState.Complete, qm.GetUserQuest(Resources.Load<Quest>("Quests/FinishFirst")).State);
-        }
+        Assert.True(RaceContext.ChallengeFinished);
+        Assert.Equal(Quest.QuestState.Complete, qm.GetUserQuest(Resources.Load<Quest>("Quests/FinishFirst")).State);
+    }
+
+    [Fact]
+    public void ThreeTeamStarsUnlockTheTeamsCardAndShowTheUnlockDialog()
+    {
+        RaceSessionTests.EnterRace();
+        Collection card = Resources.Load<Collection>("Collections/card_team_alpha");
+        Assert.Equal(Collection.ViewStatusLocked, card.ViewStatus);
+        RaceToTheEnd();
+
+        Assert.Equal(Collection.ViewStatusNew, card.ViewStatus);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<MessageBox>());
     }
 
     [Fact]
     public void NextOnTheResultScreenStartsTheNextChallenge()
     {
-        using (Game game = new Game(false))
-        {
-            RaceSessionTests.EnterRace();
-            ChallengeContext.CurrentChallenge = ChallengeContext.CurrentListOfChallenges.TutorialChallenge;
-            RaceToTheEnd(game);
-            game.Frames(60);
-            Assert.True(UICamera.Tap(GameObject.Find("Next")));
-            game.Frames(60);
+        RaceSessionTests.EnterRace();
+        ChallengeContext.CurrentChallenge = ChallengeContext.CurrentListOfChallenges.TutorialChallenge;
+        RaceToTheEnd();
+        m_game.Frames(60);
+        Assert.True(UICamera.Tap(GameObject.Find("Next")));
+        m_game.Frames(60);
 
-            Assert.Equal("alpha_01", ChallengeContext.CurrentChallenge.NameID);
-            Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
-        }
+        Assert.Equal("alpha_01", ChallengeContext.CurrentChallenge.NameID);
+        Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
     }
 }
