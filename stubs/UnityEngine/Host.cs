@@ -162,10 +162,14 @@ namespace UnityEngine
             Time.s_frameCount++;
             UpdateInput();
 
-            Time.s_fixedTime = Time.s_time;
-            ForEachBehaviour(mb => Message(mb, "FixedUpdate", null));
-            FixedStep?.Invoke(Time.s_deltaTime);
-            ResumeRoutines(r => r.AfterFixedUpdate);
+            // as in Unity, no fixed step (FixedUpdate, physics) while the time scale is 0
+            if (Time.timeScale > 0f)
+            {
+                Time.s_fixedTime = Time.s_time;
+                ForEachBehaviour(mb => Message(mb, "FixedUpdate", null));
+                FixedStep?.Invoke(Time.s_deltaTime);
+                ResumeRoutines(r => r.AfterFixedUpdate);
+            }
 
             foreach (MonoBehaviour mb in s_behaviours.ToList())
             {

@@ -62,4 +62,31 @@ public class RaceEndTests : IDisposable
         Assert.Equal("alpha_01", ChallengeContext.CurrentChallenge.NameID);
         Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
     }
+
+    [Fact]
+    public void RetryInThePauseMenuRestartsTheRaceFromTheGridAndQuitEndsIt()
+    {
+        RaceSessionTests.EnterRace();
+        m_game.Frames(440);
+        Host.PressKey(KeyCode.W, 3f);
+        m_game.Frames(90);
+        GameObject car = GameSession.Users.LocalUser.CarPointer;
+        Assert.True(UICamera.Tap(GameObject.Find("PauseButton")));
+        m_game.Frames(30);
+        Assert.True(UICamera.Tap(GameObject.Find("RetryButton")));
+        m_game.Frames(150);
+        Assert.True(Vector3.Distance(GameObject.Find("Grid2").transform.position, car.transform.position) < 1f);
+        m_game.Frames(400); // the intro fly-through and the countdown again
+
+        Assert.Equal(1, RaceSessionContext.RetryCount);
+        Assert.Equal(ERaceStates.Racing, GameSession.RaceState.State);
+        Assert.True(UICamera.Tap(GameObject.Find("PauseButton")));
+        m_game.Frames(30);
+        Assert.True(UICamera.Tap(GameObject.Find("QuitButton")));
+        m_game.Frames(90);
+
+        Assert.True(RaceSessionContext.QuitPressed);
+        Assert.False(GameSession.IsValid);
+        Assert.Contains("HSM exit Race/TrackUnloader", m_game.Output);
+    }
 }
