@@ -21,6 +21,7 @@ public class MenuAndHUDTests
     {
         using (Game game = new Game())
         {
+            ChallengeTests.FreshList(); // a new player's stars (the loaded challenges keep other tests' stars)
             game.ToMenu();
             game.Frames(30);
             Tap(game, "ChallengeTab");
@@ -74,7 +75,7 @@ public class MenuAndHUDTests
             Assert.Equal(2, RaceContext.StarsThisRun);
             Assert.Equal(2, result.GetComponentsInChildren<UISprite>().Count(s => s.spriteName == "ResultStar" && s.enabled));
             Assert.Equal("1st", Label(result, "Panel/Result"));
-            Tap(game, "ResultMenuButton");
+            Tap(game, "Quit");
             game.Frames(60);
             Assert.Contains("HSM exit Race/TrackUnloader", game.Output);
         }

@@ -60,7 +60,7 @@ public class RaceSessionTests
             Assert.Equal(1, player.CompletedLapsCount);
             Assert.True(player.FinishPosition < race.GetResultFor(2).FinishPosition);
             Assert.Equal(3, RaceContext.StarsThisRun);
-            Assert.True(UICamera.Tap(GameObject.Find("ResultMenuButton"))); // the result screen's way on
+            Assert.True(UICamera.Tap(GameObject.Find("Quit"))); // the result screen's way on
             game.Frames(30);
             Assert.False(GameSession.IsValid);
             foreach (string state in new[] { "SetupChallenge", "TrackLoader", "SetupRace", "Countdown", "SetRaceGreenLight", "ReportChallengeComplete/WaitForChallengeComplete", "ShutdownGameSession", "TrackUnloader" })
