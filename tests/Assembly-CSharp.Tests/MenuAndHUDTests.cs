@@ -75,6 +75,8 @@ public class MenuAndHUDTests
             Assert.Equal(2, RaceContext.StarsThisRun);
             Assert.Equal(2, result.GetComponentsInChildren<UISprite>().Count(s => s.spriteName == "ResultStar" && s.enabled));
             Assert.Equal("1st", Label(result, "Panel/Result"));
+            Tap(game, "DismissButton"); // the collection unlock dialog over the result screen
+            game.Frames(30);
             Tap(game, "Quit");
             game.Frames(60);
             Assert.Contains("HSM exit Race/TrackUnloader", game.Output);
@@ -95,7 +97,9 @@ public class MenuAndHUDTests
             Assert.Equal(gyro ? 0 : 1, PlayerPrefs.GetInt("Profile_Prefs_GyroOn", -1));
             Assert.Equal(gyro, GameObject.Find("GyroButton").transform.Find("Off").GetComponent<UISprite>().enabled);
             Tap(game, "OptionsExitButton");
+            game.Frames(60); // the options screen springs off
             Tap(game, "SettingsButton");
+            game.Frames(3); // a new options screen: its Start sets the toggles from the profile
             Assert.Equal(gyro, GameObject.Find("GyroButton").transform.Find("Off").GetComponent<UISprite>().enabled);
             Tap(game, "GyroButton");
             Assert.Equal(gyro, UserProfile.IsGyroOn);

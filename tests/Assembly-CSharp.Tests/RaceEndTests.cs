@@ -55,7 +55,11 @@ public class RaceEndTests : IDisposable
         RaceSessionTests.EnterRace();
         ChallengeContext.CurrentChallenge = ChallengeContext.CurrentListOfChallenges.TutorialChallenge;
         RaceToTheEnd();
-        m_game.Frames(60);
+        m_game.Frames(150); // the stars, then the share popup
+        Assert.True(UICamera.Tap(GameObject.Find("DismissButton"))); // the unlock dialog, then the share popup over the screen
+        m_game.Frames(30);
+        Assert.True(UICamera.Tap(GameObject.Find("CloseButton")));
+        m_game.Frames(30);
         Assert.True(UICamera.Tap(GameObject.Find("Next")));
         m_game.Frames(60);
 
