@@ -18,6 +18,7 @@ public class RaceSessionTests
     internal static void EnterRace(Challenge challenge = null)
     {
         ChallengeContext.CurrentChallenge = challenge ?? Alpha01();
+        ChallengeContext.CurrentTeam = ChallengeContext.CurrentChallenge.PlayerTeam; // as the front end's SetTeamToLast does
         string core = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Scenes", Scenes.CoreObjects + ".json"));
         Host.RegisterScene("Race", () => Host.BuildScene(core.Replace("HSM/States/Root", "HSM/States/Race")));
         Host.LoadScene("Race", false);
@@ -59,12 +60,14 @@ public class RaceSessionTests
             Assert.Equal(1, player.CompletedLapsCount);
             Assert.True(player.FinishPosition < race.GetResultFor(2).FinishPosition);
             Assert.Equal(3, RaceContext.StarsThisRun);
+            Assert.True(UICamera.Tap(GameObject.Find("DismissButton"))); // the collection unlock dialog over them
+            game.Frames(30);
             Assert.True(UICamera.Tap(GameObject.Find("CloseButton"))); // the share popup over the result screen
             game.Frames(30);
-            Assert.True(UICamera.Tap(GameObject.Find("ResultMenuButton"))); // the result screen's way on
+            Assert.True(UICamera.Tap(GameObject.Find("Quit"))); // the result screen's way on
             game.Frames(30);
             Assert.False(GameSession.IsValid);
-            foreach (string state in new[] { "SetupChallenge", "TrackLoader", "SetupRace", "Countdown", "SetRaceGreenLight", "WaitForChallengeComplete", "ShutdownGameSession", "TrackUnloader" })
+            foreach (string state in new[] { "SetupChallenge", "TrackLoader", "SetupRace", "Countdown", "SetRaceGreenLight", "ReportChallengeComplete/WaitForChallengeComplete", "ShutdownGameSession", "TrackUnloader" })
             {
                 Assert.Contains("HSM exit Race/" + state, game.Output);
             }
