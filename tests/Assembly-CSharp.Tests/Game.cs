@@ -28,6 +28,7 @@ public sealed class Game : IDisposable
         Console.SetOut(m_output);
         // A fresh process has no performance settings yet (ScaledPerformanceManager keeps them in a static).
         typeof(ScaledPerformanceManager).GetField("s_currentSettings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        RaceContext.Reset(); // nor a finished race
         Scenes.Register();
         if (start)
         {
