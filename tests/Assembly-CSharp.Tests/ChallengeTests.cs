@@ -44,11 +44,11 @@ public class ChallengeTests
             FreshList();
             Challenge challenge = Get("beta_01");
 
-            Assert.Equal(2, Finish(challenge, 92000));
-            Assert.Equal(1, Finish(challenge, 99000));
+            Assert.Equal(2, Finish(challenge, 20000));
+            Assert.Equal(1, Finish(challenge, 26000));
 
             Assert.Equal(2, PlayerPrefs.GetInt(challenge.StorageKey + "_S", 0));
-            Assert.Equal(92000, challenge.BestGoal);
+            Assert.Equal(20000, challenge.BestGoal);
         }
     }
 
@@ -60,7 +60,7 @@ public class ChallengeTests
             ChallengeList list = FreshList();
             Assert.Null(list.GetNextChallenge(Get("alpha_01")));
 
-            Finish(Get("beta_01"), 94000);
+            Finish(Get("beta_01"), 20000);
 
             Assert.Same(Get("alpha_03"), list.GetNextChallenge(Get("alpha_01")));
         }
@@ -75,7 +75,7 @@ public class ChallengeTests
             Collection card = CollectionContext.TeamCollections.QueryCollectionByID("card_team_beta");
             Assert.False(card.IsUnlocked(list.QuerryAllStars(), list.QuerryTeamStars(card.LicensedTeam)));
 
-            Finish(Get("beta_01"), 89000);
+            Finish(Get("beta_01"), 16000);
             Assert.True(card.IsUnlocked(list.QuerryAllStars(), list.QuerryTeamStars(card.LicensedTeam)));
             card.SetViewStatus(Collection.ViewStatusNew);
 

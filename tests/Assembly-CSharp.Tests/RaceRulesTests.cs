@@ -182,8 +182,8 @@ public class RaceRulesTests
     [Fact]
     public void AQualifyingLapSlowerThanItsGoalEndsTheRace()
     {
-        ChallengeContext.CurrentChallenge = RaceSessionTests.Alpha01();   // lap goals, read from the back: 90 s, then 95 s
-        ClientRacer racer = new ClientRacer(new UserState()) { CurrentLap = 1, LapTimes = new[] { 89000, 96000, 0 } };
+        ChallengeContext.CurrentChallenge = RaceSessionTests.Alpha01();   // lap goals, read from the back: 27 s, then 23 s
+        ClientRacer racer = new ClientRacer(new UserState()) { CurrentLap = 1, LapTimes = new[] { 26000, 24000, 0 } };
         RaceLogic.ClientRaceDataProvider race = new RaceLogic.ClientRaceDataProvider { LocalRacer = racer };
         Qualification qualification = new Qualification();
         qualification.RaceStart(race);

@@ -70,6 +70,30 @@ public class RaceSessionTests
         }
     }
 
+    [Fact]
+    public void ARunEarnsTheStarsOfItsLapTimeAgainstTheGoldFirstGoalsOnTheHUDAsOnTheResult()
+    {
+        using (Game game = new Game(false))
+        {
+            EnterRace();   // alpha_01: gold 17 s, silver 23 s, bronze 27 s; a clean lap takes 16.6 s
+            game.Frames(590);
+            Host.PressKey(KeyCode.R, 0f);   // Player's "key R": the car is reset onto the track, which costs time
+            int hudStars = 0;
+            while (GameSession.RaceState.State == ERaceStates.Racing)
+            {
+                int lapTime = (int)GameSession.LapData.CurrentLapTime.TotalMilliseconds;
+                hudStars = Array.FindAll(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.spriteName == "HUDStarOn" && s.enabled).Length;
+                Assert.Equal(Alpha01().Goals.FindAll(g => lapTime <= g.GoalTarget).Count, hudStars);
+                game.Frames(1);
+            }
+            game.Frames(60);
+
+            Assert.InRange(((GhostRaceState)GameSession.RaceState).GetResultFor(1).FastestLap, 23001, 27000);
+            Assert.Equal(1, RaceContext.StarsThisRun);
+            Assert.Equal(1, hudStars);
+        }
+    }
+
     private class Recorder : RaceLogic
     {
         public List<string> Calls;
