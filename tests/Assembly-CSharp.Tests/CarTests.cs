@@ -13,7 +13,7 @@ public class CarTests
         GameObject car = (GameObject)Object.Instantiate(Resources.Load("Race/PlayerCar"), position, Quaternion.identity);
         car.GetComponent<CarControl>().enabled = false;
         car.GetComponent<CarAutoResetMonitor>().enabled = false;
-        car.SendMessage("AttachModel", Object.Instantiate(Resources.Load("Cars/LowResCar")));
+        car.SendMessage("AttachModel", Object.Instantiate(Resources.Load("Cars/LowResCar_Alpha")));
         return car;
     }
 
