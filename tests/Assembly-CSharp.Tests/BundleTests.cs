@@ -19,9 +19,10 @@ public class BundleTests
     {
         using (Game game = new Game(false))
         {
+            game.TrackKey();
             IBundleReference first = BundleCache.RequestBundle(Track);
             IBundleReference second = BundleCache.RequestBundle(Track);
-            game.Frames(6);
+            game.Frames(8);
 
             Assert.True(first.IsReady && Application.CanStreamedLevelBeLoaded("Silverstone"));
             Assert.Same(first.Bundle, second.Bundle);
@@ -33,6 +34,29 @@ public class BundleTests
             BundleCache.ReleaseBundle(second);
             game.Frames(2);
             Assert.False(Application.CanStreamedLevelBeLoaded("Silverstone"));
+        }
+    }
+
+    [Fact]
+    public void AListedBundleThatFailsToDownloadIsRetriedAndEndsInTheDownloadError()
+    {
+        string file = Path.Combine(System.AppContext.BaseDirectory, "StreamingAssets", Track);
+        Directory.Move(file, file + ".gone");
+        try
+        {
+            using (Game game = new Game(false))
+            {
+                IBundleReference bundle = BundleCache.RequestBundle(Track);
+                game.Frames(10);
+
+                Assert.StartsWith("Couldn't open file", bundle.Error);
+                Assert.Equal(2, Count(game.Output, "Retrying"));
+                Assert.DoesNotContain("Exception", game.Output);
+            }
+        }
+        finally
+        {
+            Directory.Move(file + ".gone", file);
         }
     }
 
@@ -66,6 +90,7 @@ public class BundleTests
     {
         using (Game game = new Game(false))
         {
+            game.TrackKey();
             TrackDefinition track = (TrackDefinition)Resources.Load("Tracks/Silverstone");
             Transform root = new GameObject("TrackRoot").transform;
             GameObject loaded = null;
