@@ -92,6 +92,18 @@ public class ChallengeRulesTests
     }
 
     [Fact]
+    public void TheTutorialCountsTheOvertakeOfItsGhostAsItsResult()
+    {
+        using (Game game = new Game(false))
+        {
+            Race(game, "tutorial", racer => { });
+
+            Assert.Equal(1, Result(1).Overtakes);
+            Assert.Equal("1 Overtakes", UnityEngine.Object.FindObjectOfType<ResultScreen>().transform.Find("Panel/Result").GetComponent<UILabel>().text);
+        }
+    }
+
+    [Fact]
     public void AQualifyingLapSlowedByACornerCutAndAWrongWayEndsTheRunAfterTheCutsWarningAndTheGriefingCheck()
     {
         using (Game game = new Game(false))
