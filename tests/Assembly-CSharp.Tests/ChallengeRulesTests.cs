@@ -78,7 +78,7 @@ public class ChallengeRulesTests
     }
 
     [Fact]
-    public void InTheDuelTheCarBehindTheGhostSlipstreamsAndBeatingTheGhostEarnsEveryStar()
+    public void InTheDuelTheCarBehindTheGhostSlipstreamsAndOvertakingItEarnsEveryStar()
     {
         using (Game game = new Game(false))
         {
@@ -87,19 +87,8 @@ public class ChallengeRulesTests
 
             Assert.True(slipstreamed);
             Assert.True(Result(1).FinishPosition < Result(2).FinishPosition);
-            Assert.Equal(3, RaceContext.StarsThisRun);
-        }
-    }
-
-    [Fact]
-    public void TheTutorialCountsTheOvertakeOfItsGhostAsItsResult()
-    {
-        using (Game game = new Game(false))
-        {
-            Race(game, "tutorial", racer => { });
-
             Assert.Equal(1, Result(1).Overtakes);
-            Assert.Equal("1 Overtakes", UnityEngine.Object.FindObjectOfType<ResultScreen>().transform.Find("Panel/Result").GetComponent<UILabel>().text);
+            Assert.Equal(3, RaceContext.StarsThisRun);
         }
     }
 

@@ -28,8 +28,6 @@ public sealed class Game : IDisposable
         Console.SetOut(m_output);
         // A fresh process has no performance settings yet (ScaledPerformanceManager keeps them in a static).
         typeof(ScaledPerformanceManager).GetField("s_currentSettings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        // ... nor a challenge list, whose challenges keep the stars read from an earlier profile.
-        typeof(ChallengeContext).GetField("sm_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Scenes.Register();
         if (start)
         {
