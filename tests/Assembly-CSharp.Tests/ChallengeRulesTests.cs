@@ -98,18 +98,23 @@ public class ChallengeRulesTests
         using (Game game = new Game(false))
         {
             bool cut = false, warned = false, wrongWay = false;
+            Vector3 position = Vector3.zero;
+            Quaternion rotation = Quaternion.identity;
             Race(game, "alpha_04", racer =>
             {
+                LocalCarPositionSetter car = racer.User.CarPointer.GetComponent<LocalCarPositionSetter>();
                 if (!cut && racer.NormalisedTrackPosition > 0.2f && racer.NormalisedTrackPosition < 0.3f)
                 {
                     cut = true;   // onto the grass inside the first turn's apex circle, heading back
-                    racer.User.CarPointer.GetComponent<LocalCarPositionSetter>().MoveCarToPosition(new Vector3(80f, 0f, 320f), Quaternion.Euler(0f, -90f, 0f));
+                    position = car.transform.position;
+                    rotation = car.transform.rotation;
+                    car.MoveCarToPosition(new Vector3(80f, 0f, 320f), Quaternion.Euler(0f, -90f, 0f));
                 }
                 warned |= racer.GetCarStateFlag(CarStateFlags.WarningForCornerCutting);
                 if (!wrongWay && racer.GetCarStateFlag(CarStateFlags.GoingWrongWay))
                 {
                     wrongWay = true;
-                    Host.PressKey(KeyCode.R, 0f);   // back onto the track
+                    car.MoveCarToPosition(position, rotation);   // back where it left the track
                 }
             });
 

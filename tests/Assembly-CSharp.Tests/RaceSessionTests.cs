@@ -81,7 +81,7 @@ public class RaceSessionTests
             game.Frames(590);
             Host.PressKey(KeyCode.R, 0f);   // Player's "key R": the car is reset onto the track, which costs time
             int hudStars = 0;
-            while (GameSession.RaceState.State == ERaceStates.Racing)
+            for (int frame = 0; frame < 1500 && GameSession.RaceState.State == ERaceStates.Racing; frame++)
             {
                 int lapTime = (int)GameSession.LapData.CurrentLapTime.TotalMilliseconds;
                 hudStars = Array.FindAll(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.spriteName == "HUDStarOn" && s.enabled).Length;
