@@ -75,6 +75,31 @@ public class RaceSessionTests
         }
     }
 
+    [Fact]
+    public void ARunEarnsTheStarsOfItsLapTimeAgainstTheGoldFirstGoalsOnTheHUDAsOnTheResult()
+    {
+        using (Game game = new Game(false))
+        {
+            EnterRace();   // alpha_01: gold 17 s, silver 23 s, bronze 27 s; a clean lap takes 16.6 s
+            game.Frames(590);
+            Host.PressKey(KeyCode.R, 0f);   // Player's "key R": the car is reset onto the track, which costs time
+            int hudStars = 0;
+            for (int frame = 0; frame < 1500 && GameSession.RaceState.State == ERaceStates.Racing; frame++)
+            {
+                int lapTime = (int)GameSession.LapData.CurrentLapTime.TotalMilliseconds;
+                hudStars = Array.FindAll(UnityEngine.Object.FindObjectsOfType<UISprite>(), s => s.spriteName == "HUDStarOn" && s.enabled).Length;
+                Assert.Equal(Alpha01().Goals.FindAll(g => lapTime <= g.GoalTarget).Count, hudStars);
+                game.Frames(1);
+            }
+            game.Frames(60);
+
+            int lap = ((GhostRaceState)GameSession.RaceState).GetResultFor(1).FastestLap;
+            Assert.True(lap > 17000);   // slower than gold
+            Assert.Equal(Alpha01().Goals.FindAll(g => lap <= g.GoalTarget).Count, RaceContext.StarsThisRun);
+            Assert.Equal(RaceContext.StarsThisRun, hudStars);
+        }
+    }
+
     private class Recorder : RaceLogic
     {
         public List<string> Calls;
