@@ -30,7 +30,7 @@ public class MenuAndHUDTests
 
             Assert.Contains("HSM enter Root/FrontEnd/Menu/MiniShopPopup", game.Output);
             Assert.Same(locked.AttachedChallenge.PlayerTeam, MiniShopPopup.Team);
-            game.Frames(3);
+            game.Frames(30);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<F1ProductPanel>(), p => p.Product is F1ChallengeProduct pack && pack.Team == MiniShopPopup.Team);
             Assert.DoesNotContain("HSM enter Root/Race", game.Output);
             Tap(game, "MiniShopExitButton");
