@@ -96,6 +96,7 @@ public class AudioTests
             Assert.True(a.mute);
             Assert.Contains("Audio: Play Exhaust_Accent on Exhaust", game.Output); // the upshifts' exhaust accents
 
+            Object.Instantiate(Resources.Load("Race/GhostRaceLogic")); // the race's logic, which holds the mixer presets
             Fabric.GetDynamicMixer.Instance().AddPreset("RaceAudioMute");
             game.Frames(32);
             Assert.All(new[] { a, b }, s => Assert.True(s.mute || s.volume == 0f));

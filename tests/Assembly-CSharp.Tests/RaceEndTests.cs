@@ -65,6 +65,8 @@ public class RaceEndTests : IDisposable
 
         Assert.Equal("alpha_01", ChallengeContext.CurrentChallenge.NameID);
         Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
+        // the last race's RaceAudioMute went with its race logic: the grandstand's airhorn is heard again
+        Assert.Equal(1f, GameObject.Find("TrackAudio/Grandstand/Airhorn").GetComponent<AudioSource>().volume);
     }
 
     [Fact]
