@@ -82,7 +82,12 @@ public class RaceSessionTests
         {
             EnterRace();   // alpha_01: gold 17 s, silver 23 s, bronze 27 s; a clean lap takes 16.6 s
             game.Frames(590);
-            Host.PressKey(KeyCode.R, 0f);   // Player's "key R": the car is reset onto the track, which costs time
+            // Player's "touch 100,320 2": a thumb on the brake, which costs time (a reset's wait runs on the wall clock)
+            Host.Touch(new Touch { position = new Vector2(100f, 320f), phase = TouchPhase.Began });
+            game.Frames(1);
+            Host.Touch(new Touch { position = new Vector2(100f, 320f), phase = TouchPhase.Stationary });
+            game.Frames(60);
+            Host.Touch();
             int hudStars = 0;
             for (int frame = 0; frame < 1500 && GameSession.RaceState.State == ERaceStates.Racing; frame++)
             {
