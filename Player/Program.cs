@@ -85,7 +85,7 @@ public static class Program
                 string[] key = rest.Split(' ');
                 KeyCode code;
                 float seconds = 0f;
-                if (!Enum.TryParse(key[0], true, out code) || !Enum.IsDefined(typeof(KeyCode), code) || (key.Length > 1 && !float.TryParse(key[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)))
+                if (!Enum.TryParse(key[0], true, out code) || !Enum.IsDefined(typeof(KeyCode), code) || (key.Length > 1 && !Number(key[1], out seconds)))
                 {
                     goto default;
                 }
@@ -100,7 +100,7 @@ public static class Program
             case "tilt":
                 string[] rate = rest.Split(' ');
                 float x = 0f, y = 0f, z = 0f;
-                if (rate.Length != 3 || !float.TryParse(rate[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(rate[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) || !float.TryParse(rate[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+                if (rate.Length != 3 || !Number(rate[0], out x) || !Number(rate[1], out y) || !Number(rate[2], out z))
                 {
                     goto default;
                 }
@@ -139,7 +139,7 @@ public static class Program
                 break;
             case "wait":
                 float wait;
-                if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out wait))
+                if (!Number(rest, out wait))
                 {
                     goto default;
                 }
@@ -159,7 +159,7 @@ public static class Program
         float seconds = 0f;
         if (words.Count > 0 && !words[words.Count - 1].Contains(","))
         {
-            if (!float.TryParse(words[words.Count - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+            if (!Number(words[words.Count - 1], out seconds))
             {
                 return false;
             }
@@ -178,7 +178,7 @@ public static class Program
             {
                 string[] xy = points[Math.Min(i, points.Length - 1)].Split(',');
                 float x, y;
-                if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                if (xy.Length != 2 || !Number(xy[0], out x) || !Number(xy[1], out y))
                 {
                     return false;
                 }
@@ -215,5 +215,11 @@ public static class Program
         }
         Host.Touch(touches);
         s_touchFrame++;
+    }
+
+    // a number as the device lines write it (invariant culture)
+    private static bool Number(string text, out float value)
+    {
+        return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 }
