@@ -71,6 +71,10 @@ public static class Program
             case "":
                 break;
             case "click":
+                if (EtceteraAndroid.TapAlertButton(rest))
+                {
+                    break; // a button of the open alert (`Etcetera alert: ... [Ok] [Cancel]`) took the tap
+                }
                 GameObject target = GameObject.Find(rest);
                 if (target == null)
                 {

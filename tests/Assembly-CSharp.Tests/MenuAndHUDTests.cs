@@ -128,6 +128,25 @@ public class MenuAndHUDTests
     }
 
     [Fact]
+    public void TheBackKeysQuitAlertInTheMenuStaysOnCancelAndQuitsOnOk()
+    {
+        using (Game game = new Game())
+        {
+            game.ToMenu();
+            Host.PressKey(KeyCode.Escape, 0f);
+            game.Frames(3);
+            Assert.True(EtceteraAndroid.TapAlertButton("Cancel")); // Player's "click Cancel"
+            game.Frames(3);
+            Assert.False(Host.QuitRequested);
+
+            Host.PressKey(KeyCode.Escape, 0f); // asked again
+            game.Frames(3);
+            Assert.True(EtceteraAndroid.TapAlertButton("Ok"));
+            Assert.True(Host.QuitRequested);
+        }
+    }
+
+    [Fact]
     public void TheCameraButtonWritesASnapshotAndTheMenuComesBack()
     {
         using (Game game = new Game())

@@ -1,5 +1,6 @@
 // Stand-in for Prime31 Etcetera on Android: the local player sends what the composers hold, so mails and messages are
-// written to an Outbox folder and images copied to a Gallery folder under persistentDataPath; a review prompt is printed.
+// written to an Outbox folder and images copied to a Gallery folder under persistentDataPath; a review prompt is printed,
+// and an alert is printed and answered by the device's tap on one of its buttons (TapAlertButton).
 using System;
 using System.IO;
 using UnityEngine;
@@ -27,10 +28,25 @@ public static class EtceteraAndroid
         EtceteraAndroidManager.PhotoChooserFinished(saved);
     }
 
-    // There is no screen to answer an alert on: it is printed and left open.
+    private static string[] s_alertButtons;
+
+    // There is no screen to show an alert on: it is printed and stays open until the device taps one of its buttons.
     public static void showAlert(string title, string message, string positiveButton, string negativeButton)
     {
         Debug.Log("Etcetera alert: " + title + " | " + message + " [" + positiveButton + "] [" + negativeButton + "]");
+        s_alertButtons = new[] { positiveButton, negativeButton };
+    }
+
+    // The host's tap on a button of the open alert: it closes and the plug-in reports the button's text, as its Java side does.
+    public static bool TapAlertButton(string button)
+    {
+        if (s_alertButtons == null || Array.IndexOf(s_alertButtons, button) < 0)
+        {
+            return false;
+        }
+        s_alertButtons = null;
+        EtceteraAndroidManager.AlertButtonClicked(button);
+        return true;
     }
 
     public static void showEmailComposer(string toAddress, string subject, string text, bool isHTML)

@@ -21,6 +21,14 @@ public static class EtceteraAndroidManager
         }
     }
 
+    internal static void AlertButtonClicked(string button)
+    {
+        if (alertButtonClickedEvent != null)
+        {
+            alertButtonClickedEvent(button);
+        }
+    }
+
     internal static void PromptFinished(string text)
     {
         if (promptFinishedWithTextEvent != null)
