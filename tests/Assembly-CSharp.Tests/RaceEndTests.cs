@@ -67,6 +67,10 @@ public class RaceEndTests : IDisposable
         Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
         // the last race's RaceAudioMute went with its race logic: the grandstand's airhorn is heard again
         Assert.Equal(1f, GameObject.Find("TrackAudio/Grandstand/Airhorn").GetComponent<AudioSource>().volume);
+        // and its own grid start, at once, and its own car's surface sound (none of the last car's parameters)
+        string next = m_game.Output.Substring(m_game.Output.LastIndexOf("NextShutdownGameSession"));
+        Assert.Contains("Audio: PlayOneShot Grid_Go on OneShot, volume 1" + Environment.NewLine, next);
+        Assert.Contains("Fabric: PlaySound Surfaces/Surface on PlayerCar(Clone) -> 1 playing, volume 1" + Environment.NewLine, next);
     }
 
     [Fact]

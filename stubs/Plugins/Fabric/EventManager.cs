@@ -1,5 +1,6 @@
 // Stand-in for Fabric's EventManager (Tazman Audio): plays nothing; keeps which events play (on which objects), their
-// volume and parameters, and prints each posted event with that state, one a line. A destroyed owner's events stop.
+// volume and each owner's parameters, and prints each posted event with that state, one a line. A destroyed owner's
+// events stop.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,7 @@ namespace Fabric
         private class EventState
         {
             public readonly List<GameObject> Owners = new List<GameObject>();
-            public readonly Dictionary<string, float> Parameters = new Dictionary<string, float>();
+            public readonly Dictionary<(GameObject Owner, string Name), float> Parameters = new Dictionary<(GameObject Owner, string Name), float>();
             public float Volume = 1f;
         }
 
@@ -66,12 +67,12 @@ namespace Fabric
                 state.Volume = Convert.ToSingle(parameter);
             }
             Debug.Log(string.Format("Fabric: {0} {1}{2}{3} -> {4} playing, volume {5}{6}", action, eventName, parameter != null ? " " + parameter : "",
-                owner != null ? " on " + owner.name : "", state.Owners.Count, state.Volume, string.Concat(state.Parameters.Select(p => ", " + p.Key + " " + p.Value))));
+                owner != null ? " on " + owner.name : "", state.Owners.Count, state.Volume, string.Concat(state.Parameters.Where(p => ReferenceEquals(p.Key.Owner, owner)).Select(p => ", " + p.Key.Name + " " + p.Value))));
         }
 
         public void SetParameter(string eventName, string parameterName, float value, GameObject owner)
         {
-            Get(eventName).Parameters[parameterName] = value;
+            Get(eventName).Parameters[(owner, parameterName)] = value;
         }
 
         private EventState Get(string eventName)
@@ -83,6 +84,10 @@ namespace Fabric
             }
             // a destroyed owner's events end with it
             state.Owners.RemoveAll(o => (object)o != null && !o);
+            foreach (var key in state.Parameters.Keys.Where(k => (object)k.Owner != null && !k.Owner).ToList())
+            {
+                state.Parameters.Remove(key);
+            }
             return state;
         }
     }

@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Mixes the game's own audio sources: a volume per AudioGroup, scaled by the volumes of its parent groups. When the
-/// Fabric mixer presets change, the volumes move over to the active presets (the latest holding a group wins).
+/// Fabric mixer presets change, the volumes move over to the active presets (the latest holding a group wins); with no
+/// Fabric mixer there is no preset.
 /// </summary>
 public class AudioMixer : MonoBehaviour
 {
@@ -32,7 +33,14 @@ public class AudioMixer : MonoBehaviour
 	public void Update()
 	{
 		Fabric.DynamicMixer fabricMixer = Fabric.GetDynamicMixer.Instance();
-		if (fabricMixer != null && !fabricMixer.Presets.SequenceEqual(m_activePresets))
+		if (fabricMixer == null && m_activePresets.Count > 0)
+		{
+			// with no mixer (the race's went with it) there is no preset: the groups' own volumes, at once
+			m_activePresets.Clear();
+			m_transition = null;
+			SetVolumes(m_groupVolumes);
+		}
+		else if (fabricMixer != null && !fabricMixer.Presets.SequenceEqual(m_activePresets))
 		{
 			m_activePresets = new List<string>(fabricMixer.Presets);
 			StartTransition();
@@ -41,21 +49,26 @@ public class AudioMixer : MonoBehaviour
 		if (m_transition != null)
 		{
 			bool finished = m_transition.ApplyTransition();
-			foreach (AudioGroupAndVolume current in m_transition.CurrentVolumes)
-			{
-				AudioGroupAndVolume agv = m_volumes.Find(v => v.Group == current.Group);
-				if (agv.Volume != current.Volume)
-				{
-					agv.Volume = current.Volume;
-					if (MixerGroupVolumeChanged != null)
-					{
-						MixerGroupVolumeChanged(agv.Group, GetGroupVolume(agv.Group));
-					}
-				}
-			}
+			SetVolumes(m_transition.CurrentVolumes);
 			if (finished)
 			{
 				m_transition = null;
+			}
+		}
+	}
+
+	private void SetVolumes(List<AudioGroupAndVolume> volumes)
+	{
+		foreach (AudioGroupAndVolume current in volumes)
+		{
+			AudioGroupAndVolume agv = m_volumes.Find(v => v.Group == current.Group);
+			if (agv.Volume != current.Volume)
+			{
+				agv.Volume = current.Volume;
+				if (MixerGroupVolumeChanged != null)
+				{
+					MixerGroupVolumeChanged(agv.Group, GetGroupVolume(agv.Group));
+				}
 			}
 		}
 	}
