@@ -63,7 +63,7 @@ public class GhostTests
     private static string RunGhostViewer(string options, string lines)
     {
         string ghosts = Path.Combine(Host.ResourcesPath, "Ghosts", "Laps", "Silverstone");
-        ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Format("Player.dll --ghostviewer {0}Gold.bytes {0}Silver.bytes {1}", ghosts, options))
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", string.Format("Player.dll --ghostviewer {0}Gold2Laps.bytes {0}Silver.bytes {1}", ghosts, options))
         {
             WorkingDirectory = System.AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true
         };
@@ -82,8 +82,9 @@ public class GhostTests
     {
         string output = RunGhostViewer("--frames 120", string.Empty);
 
-        Assert.Contains("Ghost 3 (SilverstoneGold, track 1, 305 frames):", output);
+        Assert.Contains("Ghost 3 (SilverstoneGold, track 1, 571 frames):\nCombined laps Time: 54889 (00:54.88)", output); // its two laps
         Assert.Contains("Lap 1 time: 28289 (00:28.28)", output);
+        Assert.Contains("Lap 2 time: 26600 (00:26.60)", output);
         Assert.Contains("Ghost 2 (SilverstoneSilver, track 1, 335 frames):", output);
         Assert.Contains("Lap 1 time: 30012 (00:30.01)", output);
         Assert.Contains("Ghost viewer: 2 ghosts on Silverstone", output);

@@ -41,10 +41,19 @@ public class GhostViewerDataHandler : MonoBehaviour
         }
         m_lastFrameTime = Mathf.Max(m_lastFrameTime, GhostRacer.GetLastFrameTime(frames));
 
+        // its laps: each time it crosses the line after the start, as GetGhostInfoString finds them
+        int laps = 0;
+        int nextFrame;
+        GhostRacer.FindTimeAtPositionFromData(frames, 0.0f, out nextFrame, 0);
+        while (GhostRacer.FindTimeAtPositionFromData(frames, 0.0f, out nextFrame, nextFrame) > 0)
+        {
+            laps++;
+        }
+
         Ghost ghost = new Ghost { ActorNumber = m_ghosts.Count + 2, MetaData = metaData, Frames = frames };
         m_ghosts.Add(ghost);
         Debug.Log(string.Format("Ghost {0} ({1}, track {2}, {3} frames):\n{4}", ghost.ActorNumber, metaData.GamerTag, metaData.TrackID, frames.Count,
-            GhostRacer.GetGhostInfoString(frames, 0.0f, 0.0f, 1)));
+            GhostRacer.GetGhostInfoString(frames, 0.0f, 0.0f, Mathf.Max(laps, 1))));
     }
 
     public void SetMetadata(string trackName)
