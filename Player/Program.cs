@@ -131,9 +131,11 @@ public static class Program
                 // the 3D view: each car shown by an enabled camera (its layer in the camera's culling mask)
                 foreach (CarModel car in UnityEngine.Object.FindObjectsOfType<CarModel>())
                 {
-                    if (car.Render && Array.Exists(UnityEngine.Object.FindObjectsOfType<Camera>(), c => c.enabled && (c.cullingMask & (1 << car.gameObject.layer)) != 0))
+                    Camera shown = Array.Find(UnityEngine.Object.FindObjectsOfType<Camera>(), c => c.enabled && (c.cullingMask & (1 << car.gameObject.layer)) != 0);
+                    if (car.Render && shown != null)
                     {
-                        Console.WriteLine("car " + car.name + " facing " + (int)Math.Round(car.transform.eulerAngles.y)); // its heading in degrees
+                        // its heading and the camera's field of view, in degrees
+                        Console.WriteLine("car " + car.name + " facing " + (int)Math.Round(car.transform.eulerAngles.y) + ", field of view " + (int)Math.Round(shown.fieldOfView));
                     }
                 }
                 break;
