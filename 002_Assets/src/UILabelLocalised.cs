@@ -31,9 +31,13 @@ public class UILabelLocalised : UILabel
 		}
 	}
 
+	// text that code set before Start is kept
 	private void Start()
 	{
-		RefreshText();
+		if (string.IsNullOrEmpty(text))
+		{
+			RefreshText();
+		}
 	}
 
 	public void RefreshText()
@@ -54,6 +58,7 @@ public class UILabelLocalised : UILabel
 	public void SetTextWithArgs(string textID, params object[] args)
 	{
 		m_textID = textID;
+		m_parameters = args;
 		text = Localiser.Instance.GetString(textID, args);
 	}
 }
