@@ -163,6 +163,8 @@ public class MenuAndHUDTests
             Assert.False(frame.Locked);
             Assert.Equal("Driver_Alpha1", frame.transform.Find("Panel/unlocked/Driver_Pic").GetComponent<UISprite>().spriteName);
             Assert.Equal("3", Label(frame, "Panel/unlocked/Stat_Wins"));
+            Assert.Equal("7", Label(frame, "Panel/unlocked/Stat_Podiums"));
+            Assert.Equal("2nd (180 points)", Label(frame, "Panel/unlocked/Stat_Championship_Position"));
             Assert.Equal("Alex Archer", Label(frame, "Panel/unlocked/Name"));
             UserProfile.IsTutorialComplete = false;
         }
