@@ -144,6 +144,32 @@ public class MenuAndHUDTests
     }
 
     [Fact]
+    public void APaidMiniShopPurchaseUnlocksTheTappedChallengeOnceTheShopCloses()
+    {
+        using (Game game = new Game(false))
+        {
+            UserProfile.IsTutorialComplete = true;
+            Host.LoadScene(Scenes.First, false);
+            ChallengeTests.FreshList();
+            game.ToMenu();
+            game.Frames(90);
+            Tap(game, "ChallengeTab");
+            Tap(game, "c002 alpha_02");
+            game.Frames(30);
+            BillingService.MarkPaid("unlock_team_alpha_challenges");
+            Tap(game, "Product1/ProductPanel(Clone)/Price");
+            Tap(game, "MiniShopExitButton");
+            game.Frames(30);
+            Tap(game, "c002 alpha_02");
+
+            Assert.Contains("HSM enter Root/FrontEnd/PodiumToRace", game.Output);
+            Assert.Equal("alpha_02", ChallengeContext.CurrentChallenge.NameID);
+            UserProfile.ClearOwnedItems();
+            UserProfile.IsTutorialComplete = false;
+        }
+    }
+
+    [Fact]
     public void ACardsTapShowsItsCollectionsFrameWithItsDataOnThePodium()
     {
         using (Game game = new Game(false))
