@@ -163,6 +163,32 @@ public class MenuAndHUDTests
     }
 
     [Fact]
+    public void APaidMiniShopPurchaseUnlocksTheTappedChallengeOnceTheShopCloses()
+    {
+        using (Game game = new Game(false))
+        {
+            UserProfile.IsTutorialComplete = true;
+            Host.LoadScene(Scenes.First, false);
+            ChallengeTests.FreshList();
+            game.ToMenu();
+            game.Frames(90);
+            Tap(game, "ChallengeTab");
+            Tap(game, "c002 alpha_02");
+            game.Frames(30);
+            BillingService.MarkPaid("unlock_team_alpha_challenges");
+            Tap(game, "Product1/ProductPanel(Clone)/Price");
+            Tap(game, "MiniShopExitButton");
+            game.Frames(30);
+            Tap(game, "c002 alpha_02");
+
+            Assert.Contains("HSM enter Root/FrontEnd/PodiumToRace", game.Output);
+            Assert.Equal("alpha_02", ChallengeContext.CurrentChallenge.NameID);
+            UserProfile.ClearOwnedItems();
+            UserProfile.IsTutorialComplete = false;
+        }
+    }
+
+    [Fact]
     public void ACardsTapShowsItsCollectionsFrameWithItsDataOnThePodium()
     {
         using (Game game = new Game(false))
@@ -182,6 +208,8 @@ public class MenuAndHUDTests
             Assert.False(frame.Locked);
             Assert.Equal("Driver_Alpha1", frame.transform.Find("Panel/unlocked/Driver_Pic").GetComponent<UISprite>().spriteName);
             Assert.Equal("3", Label(frame, "Panel/unlocked/Stat_Wins"));
+            Assert.Equal("7", Label(frame, "Panel/unlocked/Stat_Podiums"));
+            Assert.Equal("2nd (180 points)", Label(frame, "Panel/unlocked/Stat_Championship_Position"));
             Assert.Equal("Alex Archer", Label(frame, "Panel/unlocked/Name"));
             UserProfile.IsTutorialComplete = false;
         }
