@@ -39,6 +39,27 @@ public class CarTests
     }
 
     [Fact]
+    public void OnTheStraightTheGrandPrixCarWithItsDrsOpenPullsAwayFromTheSameCarWithout()
+    {
+        using (Game game = new Game(false))
+        {
+            CarPhysicsNew open = Car(new Vector3(-50f, 0f, 0f)).GetComponent<CarPhysicsNew>();
+            CarPhysicsNew shut = Car(new Vector3(50f, 0f, 0f)).GetComponent<CarPhysicsNew>();
+            foreach (CarPhysicsNew physics in new[] { open, shut })
+            {
+                // the grand prix's handling, as CarSpawner gives it to the race's car
+                physics.SendMessage("AttachHandlingModel", Resources.Load<Challenge>("ChallengeContext/Challenges/beta_04").CarHandling.PhysicsData);
+                physics.Acceleration = 1f;
+            }
+            game.Frames(300);   // up to the back straight's speed
+            open.UsingDRS = true;
+            game.Frames(90);    // the three seconds of the zone
+
+            Assert.True(open.transform.position.z > shut.transform.position.z + 3f);
+        }
+    }
+
+    [Fact]
     public void TwoOverlappingCarsArePushedApartAndBothRaiseTheCollision()
     {
         using (Game game = new Game(false))
