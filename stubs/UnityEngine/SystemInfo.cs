@@ -20,10 +20,10 @@ namespace UnityEngine
 
         private const string c_productName = "/sys/devices/virtual/dmi/id/product_name";
 
-        // Nothing renders here, so there are no render textures.
+        // The phones the game runs on have render textures (here a camera's target is left black).
         public static bool supportsRenderTextures
         {
-            get { return false; }
+            get { return true; }
         }
 
         public static string operatingSystem
