@@ -46,7 +46,8 @@ public class GameEventRouter
         if (m_slowHandlers.ContainsKey(code))
         {
             m_slowHandlers[code] = (MulticastDelegate)Delegate.RemoveAll(m_slowHandlers[code], handler);
-            m_typeMap.Remove(code);
+            if (m_slowHandlers[code] == null)
+                m_typeMap.Remove(code);
         }
     }
 
@@ -71,7 +72,8 @@ public class GameEventRouter
         if (m_fastHandlers.ContainsKey(code))
         {
             m_fastHandlers[code] -= handler;
-            m_fastHandlers.Remove(code);
+            if (m_fastHandlers[code] == null)
+                m_fastHandlers.Remove(code);
         }
     }
 
