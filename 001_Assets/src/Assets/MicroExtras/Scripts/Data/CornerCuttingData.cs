@@ -79,7 +79,7 @@ public class CornerCuttingData
         foreach (TrackZone sz in trackCornerMarkup.CircleZones)
         {
             float normalisedProgress = Racer.NormalisedTrackPosition;
-            if (sz.Start > normalisedProgress && sz.End < normalisedProgress) break;
+            if (sz.Start > normalisedProgress && sz.End < normalisedProgress) continue;
 
             if (sz.ProgressInZone(normalisedProgress))
             {
