@@ -262,7 +262,7 @@ public class DRSZones : RaceLogic
 
             foreach ( DRSData drsData in m_drsData )
             {
-                if (drsData.Racer.GetCarStateFlag(CarStateFlags.DetectedForDRS) || drsData.InDRSZone)
+                if (drsData.Racer != null && (drsData.Racer.GetCarStateFlag(CarStateFlags.DetectedForDRS) || drsData.InDRSZone))
                 {
                     drsData.InDRSZone = IsInDRSZone(trackCornerMarkup, drsData.Racer.NormalisedTrackPosition);
                 }
