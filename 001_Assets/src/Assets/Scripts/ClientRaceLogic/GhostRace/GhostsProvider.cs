@@ -33,7 +33,7 @@ public class GhostsProvider : MonoBehaviour
 	// Use this for initialization
 	void Awake()
 	{
-		if(s_instance == null)
+		if(s_instance == null || s_instance == this)
 		{
 			s_instance	= this;
 			enabled		= false;
