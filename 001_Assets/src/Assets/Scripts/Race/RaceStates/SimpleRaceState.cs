@@ -511,6 +511,8 @@ public class UserStateCollection : ICollection<IUserState>
         }
         m_userActorLookup[user.ActorNumber] = user;
         HasUpdated = true;
+        if( UserAdded != null )
+            UserAdded( user, this );
     }
 
     public void __Remove( UserState user )
