@@ -29,6 +29,8 @@ public sealed class Game : IDisposable
         // A fresh process has no performance settings yet (ScaledPerformanceManager keeps them in a static).
         typeof(ScaledPerformanceManager).GetField("s_currentSettings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         RaceContext.Reset(); // nor a finished race
+        // nor an input monitor, whose bindings keep the time each last fired (this world's clock starts again at 0)
+        typeof(ScaledPerformanceManager).Assembly.GetType("ActionManager").GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Scenes.Register();
         if (start)
         {

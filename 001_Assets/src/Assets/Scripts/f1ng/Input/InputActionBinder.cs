@@ -48,12 +48,12 @@ public class InputActionBinder
     public float RepeatRate { get; set; }
 	
 	private static KeyCode[] s_modifierKeys = { KeyCode.LeftShift, KeyCode.RightShift, KeyCode.LeftControl, KeyCode.RightControl, KeyCode.LeftAlt, KeyCode.RightAlt };
-	private float m_lastFired = float.MaxValue;
+	private float m_lastFired = float.MinValue;
 	public  bool Fire(InputMonitor inputMonitor)
 	{
 		bool actionPressed = false;
 		
-		if (m_lastFired - Time.time > RepeatRate)
+		if (Time.time - m_lastFired >= RepeatRate)
 		{
 			    if (FireOncePerKeypress)
 				 actionPressed = inputMonitor.GetKeyPressed(PrimaryBinding) || inputMonitor.GetKeyPressed(SecondaryBinding);
@@ -79,6 +79,9 @@ public class InputActionBinder
 					}
 				}
         }
+		
+		if (actionPressed)
+			m_lastFired = Time.time;
 		
 		return actionPressed;
 	}
