@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using MicroF1.GameData;
 using UnityEngine;
@@ -208,11 +209,11 @@ public class NetworkedCar : MonoBehaviour {
 						string.Format(
 							"\t<points timeoflatestpacket=\"{0}\" posinworld=\"{1}\" packagepointposinworld=\"{2}\" difffromlatestpacket=\"{3}\" diffmag=\"{4}\" rotation=\"{5}\" update_frame=\"{6}\" fixed_update_frame=\"{7}\"/>",
 							( data.time - rootTime ).ToString(),
-							data.point.ToString(),
-							data.packagePoint.ToString(),
-							data.diffFromPackagePosToPoint.ToString(),
+							Serialize( data.point ),
+							Serialize( data.packagePoint ),
+							Serialize( data.diffFromPackagePosToPoint ),
 							data.diffFromPackagePosToPoint.magnitude.ToString(),
-							data.rotation.ToString(),
+							Serialize( data.rotation ),
 							data.frameNumber,
 							data.fixedFrameNumber )
 						);
@@ -318,11 +319,11 @@ public class NetworkedCar : MonoBehaviour {
 		}
 
 		private static string Serialize( Vector3 value ) {
-			return string.Format( "({0}, {1}, {2})", value.x, value.y, value.z );
+			return string.Format( CultureInfo.InvariantCulture, "({0}, {1}, {2})", value.x, value.y, value.z );
 		}
 
 		private static string Serialize( Quaternion value ) {
-			return string.Format( "({0}, {1}, {2}, {3})", value.x, value.y, value.z, value.w );
+			return string.Format( CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})", value.x, value.y, value.z, value.w );
 		}
 
 		private static Quaternion ParseQuaternionAttribute( XmlAttribute l_Attribute ) {
@@ -339,10 +340,10 @@ public class NetworkedCar : MonoBehaviour {
 					StringSplitOptions.RemoveEmptyEntries );
 
 				return new Quaternion(
-					float.Parse( temp[0] ),
-					float.Parse( temp[1] ),
-					float.Parse( temp[2] ),
-					float.Parse( temp[3] )
+					float.Parse( temp[0], CultureInfo.InvariantCulture ),
+					float.Parse( temp[1], CultureInfo.InvariantCulture ),
+					float.Parse( temp[2], CultureInfo.InvariantCulture ),
+					float.Parse( temp[3], CultureInfo.InvariantCulture )
 					);
 			}
 
@@ -363,9 +364,9 @@ public class NetworkedCar : MonoBehaviour {
 					StringSplitOptions.RemoveEmptyEntries );
 
 				return new Vector3(
-					float.Parse( temp[0] ),
-					float.Parse( temp[1] ),
-					float.Parse( temp[2] )
+					float.Parse( temp[0], CultureInfo.InvariantCulture ),
+					float.Parse( temp[1], CultureInfo.InvariantCulture ),
+					float.Parse( temp[2], CultureInfo.InvariantCulture )
 					);
 			}
 
