@@ -10,6 +10,7 @@ public class Legacy_AssetBundleProxy : BundleProxy
         public InstanceCreatedDelegate Callback { get; set; }
         public object[] Parameters { get; set; }
         public AssetBundleRequest Request { get; set; }
+        public Transform Root { get; set; }
     }
     
     [SerializeField]
@@ -36,6 +37,7 @@ public class Legacy_AssetBundleProxy : BundleProxy
             {
                 Callback = callback,
                 Parameters = parameters,
+                Root = newRoot,
             });
     }
 
@@ -72,6 +74,10 @@ public class Legacy_AssetBundleProxy : BundleProxy
                 {
                     // We can instantiate our prefab
                     GameObject instance = Instantiate(req.Request.asset) as GameObject;
+                    if (instance != null)
+                    {
+                        instance.transform.parent = req.Root;
+                    }
 
                     if (req.Callback != null)
                     {
