@@ -325,8 +325,8 @@ public class CarPhysicsNew : MonoBehaviour, INormalisedGroundSpeedSource, ICarMe
 
 	public float GetTheoreticalNormalisedAcceleration( CarPhysicsProperties.Data data )
 	{
-		float maxTorqueWithMaxEngine = m_gearRatio[0] * GetFinalTorqueRatio( 0.0f ) * m_engineMaxBHP;
-		float minTorqueWithMinEngine = m_gearRatio[0] * GetFinalTorqueRatio( 1.0f ) * m_engineMinBHP;
+		float maxTorqueWithMaxEngine = m_gearRatio[0] * GetFinalTorqueRatio( 1.0f ) * m_engineMaxBHP;
+		float minTorqueWithMinEngine = m_gearRatio[0] * GetFinalTorqueRatio( 0.0f ) * m_engineMinBHP;
 
 		float currentTorque = m_gearRatio[0] * GetFinalTorqueRatio( data.GearboxLength ) * 
 								( data.EnginePower * (m_engineMaxBHP-m_engineMinBHP) + m_engineMinBHP );
