@@ -27,7 +27,11 @@ public class PrepareFrontendCarForCinematic : HSMStateBehaviour
 
         Transform tempCameraContainer = index.CarCamera.transform.Find("TempCameraContainer");
         GameObject cameraContainer = (tempCameraContainer == null) ? new GameObject("TempCameraContainer") : tempCameraContainer.gameObject;
-        Camera fxCam = cameraContainer.GetComponent<Camera>() ?? cameraContainer.AddComponent<Camera>();
+        Camera fxCam = cameraContainer.GetComponent<Camera>();
+        if (fxCam == null)
+        {
+            fxCam = cameraContainer.AddComponent<Camera>();
+        }
         if (tempCameraContainer == null)
         {
             cameraContainer.AddComponent<ScreenFx>();
