@@ -33,6 +33,8 @@ public class RaceSessionTests
             game.Frames(30);
 
             Assert.Equal(ERaceStates.ReadyToStart, GameSession.RaceState.State);
+            // the grid's go one-shot waits for the race to be ready to start, not for the track's loading
+            Assert.Contains("Audio: PlayOneShot Grid_Go on OneShot", game.Output.Substring(game.Output.IndexOf("Race/WaitForReadyToStart")));
             GhostRaceState race = (GhostRaceState)GameSession.RaceState;
             UserState ghost = GameSession.Users.GetUser(2);
             GameObject car = GameSession.Users.LocalUser.CarPointer;

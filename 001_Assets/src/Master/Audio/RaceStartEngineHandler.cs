@@ -90,7 +90,7 @@ public class Legacy_RaceStartEngineHandler : MonoBehaviour
         {
             UpdateState(startTimeCountdown);
         }
-        else if (!startTimeCountdownInRange)
+        else if (!startTimeCountdownInRange && (!m_enabled || startTimeCountdown <= 0))
         {
             ChangeState(RaceStartState.Go);
         }
