@@ -87,8 +87,8 @@ public class CarSmoothing : MonoBehaviour
         if (m_carModel != null)
         {
             // Reset the smoothed transform
-            m_carModel.transform.position = Vector3.zero;
-            m_carModel.transform.rotation = Quaternion.identity;
+            m_carModel.transform.localPosition = Vector3.zero;
+            m_carModel.transform.localRotation = Quaternion.identity;
         }
     }
 
