@@ -5,6 +5,7 @@ using System.Linq;
 using System.IO;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Runtime.Serialization;
 
 using System.Xml;
 using UnityEngine;
@@ -22,6 +23,35 @@ public class GhostViewerInitialiser : MonoBehaviour
         public string FriendlyName { get; set; }
         public string SceneName { get; set; }
         public string Path { get; set; }
+    }
+
+    private sealed class GhostDataBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !IsAllowed(type))
+            {
+                throw new SerializationException(string.Format("Type [{0}] is not permitted in ghost data", typeName));
+            }
+            return type;
+        }
+
+        private static bool IsAllowed(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsAllowed(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                Type definition = type.GetGenericTypeDefinition();
+                return (definition == typeof(List<>) || definition.Assembly == typeof(GhostFrameData).Assembly)
+                    && type.GetGenericArguments().All(t => IsAllowed(t));
+            }
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                || type == typeof(DateTime) || type.Assembly == typeof(GhostFrameData).Assembly;
+        }
     }
 
     private const string c_trackIDCommandArg = "-trackid";
@@ -102,6 +132,7 @@ public class GhostViewerInitialiser : MonoBehaviour
                         GhostMetaData metaData = new GhostMetaData(ghostFileStream);
                         
                         BinaryFormatter formatter = new BinaryFormatter();
+                        formatter.Binder = new GhostDataBinder();
                         List<GhostFrameData> ghostData = formatter.Deserialize(ghostFileStream) as List<GhostFrameData>;
                         
 						m_dataHandler.AddGhostData(ghostData, metaData);
