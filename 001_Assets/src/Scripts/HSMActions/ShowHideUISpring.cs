@@ -23,7 +23,8 @@ public class ShowHideUISpring : HSMUIStateBehaviour
 
     bool StateExit()
     {
-        m_spring.OnFinished -= TransitionFinished;
+        if (m_spring)
+            m_spring.OnFinished -= TransitionFinished;
         return true;
     }
 
