@@ -77,7 +77,10 @@ public class ChallengeUIPopulator : MonoBehaviour
 
 	void OnEnable()
 	{
-		OnTeamChangeReady(ChallengeContext.CurrentTeam);
+		if (m_grid != null)
+		{
+			OnTeamChangeReady(ChallengeContext.CurrentTeam);
+		}
 		HighResCarChallengeWatcher.OnTeamReadyToChange += OnTeamChangeReady;
 	}
 
