@@ -86,6 +86,7 @@ public class PinchZoom : MonoBehaviour
 
                 // Taps
                 TouchesCount = 0;
+                TapsCount = 0;
                 for (int i = 0; i < Input.touchCount; i++)
                 {
                     TouchPhase phase = Input.GetTouch(i).phase;
