@@ -128,7 +128,7 @@ public class UIPulloutPanel : MonoBehaviour
 		}
 		set
 		{
-			if ( m_enableDrag != value )
+			if ( m_enableDrag != value && enabled && gameObject.activeInHierarchy )
 			{
 				if ( value == true )
 				{
@@ -334,7 +334,7 @@ public class UIPulloutPanel : MonoBehaviour
 		for ( int i = 0; i < tabs.Length; ++i )
 		{
 			m_tabs[olderLength + i] = tabs[i];
-			if ( enabled )
+			if ( enabled && gameObject.activeInHierarchy )
 			{
 				m_tabs[olderLength + i].ClickEvent += OnTabClick;
 				if ( m_enableDrag == true )
