@@ -43,7 +43,7 @@ public class EngineComponentAudioProxy : ComponentAudioProxy
             CarProxy playerCar = GameSession.RaceState.AvailableCars.Find(
                 (CarProxy c) => { return c.CarID == GameSession.Users.LocalUser.CarID; });
 
-            if (!string.IsNullOrEmpty(playerCar.EngineAudioName))
+            if (playerCar != null && !string.IsNullOrEmpty(playerCar.EngineAudioName))
             {
                 return playerCar.EngineAudioName;
             }
