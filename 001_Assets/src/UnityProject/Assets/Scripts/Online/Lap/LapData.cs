@@ -43,7 +43,7 @@ public class LapData
         CurrentLap = 0;
         FastestLap = System.TimeSpan.Zero;
         LapTimes.Clear();
-        LastUpdateTime = 0f;
+        LastUpdateTime = Time.time;
         HasFastestLapInSession = false;
     }
 }
