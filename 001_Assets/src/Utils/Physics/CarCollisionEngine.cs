@@ -394,7 +394,7 @@ public class CarCollisionEngine : MonoBehaviour
                 bool applyForce = otherRelProjectionMag > 0 || ((relVelocityProjectionMag > -otherRelProjectionMag));
 
                 Vector3 force = applyForce
-                                ? ((relativeVelocity + otherRelativeVelocity + m_restitution * (relativeVelocity - otherRelativeVelocity)) / 2.0f) - cd.VelocityAfter
+                                ? ((relativeVelocity + otherRelativeVelocity + m_restitution * (otherRelativeVelocity - relativeVelocity)) / 2.0f) - cd.VelocityAfter
                                 : Vector3.zero;
                 cd.VelocityAfter += force;
                 cd.CollisionForcesApplied |= applyForce;
@@ -476,7 +476,7 @@ public class CarCollisionEngine : MonoBehaviour
         for (int i = 0; i < m_collidingCars.Count; ++i)
         {
             bool firstIsLocal = m_collidingCars[i].IsLocal;
-            if(m_collidingCars[i].GhostData != null)
+            if(m_collidingCars[i].GhostData != null && firstIsLocal)
             {
                 continue;
             }
