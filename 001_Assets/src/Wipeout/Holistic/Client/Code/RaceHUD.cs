@@ -369,7 +369,7 @@ public class RaceHUD : HSMStateBehaviour, IHSMStateDataContext, IRaceHUDDataCont
 				case ChallengeGoal.GoalModeType.Overtake:
 					for (int i = 0; i < challengeTargets.Count; i++)
 					{
-						if (m_raceLogic.DataProvider.LocalRacer.Overtakes <= challengeTargets[i].GoalTarget)
+						if (m_raceLogic.DataProvider.LocalRacer.Overtakes >= challengeTargets[i].GoalTarget)
 						{
 							starsForCurrentProgress = challengeTargets.Count - i;
 							break;
