@@ -71,7 +71,10 @@ public class InGameLicensedCarBuilder : InGameCarBuilder
                 {
                     CarModel.ViewData newData = (CarModel.ViewData)carModel.ViewList[i].Clone();
                     carModelNew.ViewList[i] = newData;
-                    CarBuilder.SetParent(newData.helmetMesh.gameObject, parent);
+                    if (newData.helmetMesh != null)
+                    {
+                        CarBuilder.SetParent(newData.helmetMesh.gameObject, parent);
+                    }
                 }
                 carModelNew.View = driverNo;
             }
