@@ -584,7 +584,7 @@ bool GetAimPointFromCarOrientation(out Vector2 result)
         }
 
         // KERS bias just overrides speed assist coast
-        if (kersAction && m_carState.KERSAmount > 0)
+        if (kersAction && m_carState != null && m_carState.KERSAmount > 0)
         {
             m_forceAssistCoast = false;
         }
@@ -653,7 +653,7 @@ bool GetAimPointFromCarOrientation(out Vector2 result)
 			float steerPercent = Mathf.Min(Mathf.Abs(steerDiff), m_steerRateMaxAngle) / m_steerRateMaxAngle;
             float steerRateProperty = m_steerRateVsAngle.Evaluate(steerPercent) * steerRate;
 
-            m_steerCurrent = Mathf.MoveTowards(m_steerCurrent, yaw, steerRateProperty * Time.fixedDeltaTime) ;
+            m_steerCurrent = Mathf.MoveTowards(m_steerCurrent, yaw, steerRateProperty * Time.deltaTime) ;
 
             if (m_magicArrow != null && UpdateArrow)
             {
