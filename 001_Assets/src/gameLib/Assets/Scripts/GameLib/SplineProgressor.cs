@@ -222,7 +222,8 @@ public class SplineProgressor : MonoBehaviour
 		List< T > foundPayloads = new List< T >();
 		foreach( var keyFrame in m_keyframes )
 		{
-			if( keyFrame.Distance > lastPosition && keyFrame.Distance < m_currentPosition )
+			if( ( keyFrame.Distance > lastPosition && keyFrame.Distance < m_currentPosition ) ||
+				( keyFrame.Distance - 1.0f > lastPosition && keyFrame.Distance - 1.0f < m_currentPosition ) )
 			{
 				foreach( var payload in keyFrame.Payloads )
 				{
