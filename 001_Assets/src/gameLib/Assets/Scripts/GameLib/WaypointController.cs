@@ -259,7 +259,7 @@ public class WaypointController : MonoBehaviour
 				int index = m_containingSectors[ foundContainingSector ];
 				int indexForward = index;
 				SafeIncrementSplineIndex( ref indexForward, closestForward );
-				int dist = Mathf.Min( Mathf.Abs( index - previousFirstPoint ), Mathf.Abs( index - previousFirstPoint + NodeCount ) );
+				int dist = Mathf.Min( Mathf.Abs( index - previousFirstPoint ), NodeCount - Mathf.Abs( index - previousFirstPoint ) );
 				if( dist < closestIndex || ( dist == closestIndex && indexForward > closestForwardIndex ) )
 				{
 					closestForwardIndex = indexForward;
