@@ -420,7 +420,7 @@ namespace Elvevik.Social
             {
 
                 // We shared succesfully via something that grants us a bonus
-                ShareData.ShareReward[] rewards = Array.FindAll<ShareData.ShareReward>(m_popupData.Data.Rewards, r => (r.ShareTypeMask & method) != 0);
+                ShareData.ShareReward[] rewards = m_popupData.Data.Rewards != null ? Array.FindAll<ShareData.ShareReward>(m_popupData.Data.Rewards, r => (r.ShareTypeMask & method) != 0) : null;
                 if(rewards != null)
                 {
                     for (int i = 0; i < rewards.Length; i++)
