@@ -113,6 +113,11 @@ public class CarFollowTrackDriver : MonoBehaviour
 					{
 						brake=0;
 					}
+					else
+					{
+						accel = 0;
+						brake = Mathf.Max(brake, -dist / speedLimitBrakeRange);
+					}
 				}
 			}
 		}
