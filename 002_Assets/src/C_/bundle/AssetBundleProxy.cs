@@ -7,6 +7,7 @@ public class AssetBundleProxy : BundleProxy
     {
         public BundleProxy.InstanceCreatedDelegate Callback { get; set; }
         public object[] Parameters { get; set; }
+        public Transform Root { get; set; }
         public AssetBundleRequest Request { get; set; }
     }
 
@@ -31,7 +32,7 @@ public class AssetBundleProxy : BundleProxy
 	{
 		Load();
 
-        m_incomingRequest.Add(new InstantiateRequest { Callback = callback, Parameters = parameters });
+        m_incomingRequest.Add(new InstantiateRequest { Callback = callback, Parameters = parameters, Root = newRoot });
 	}	
 			
 	void OnDestroy()
@@ -67,6 +68,11 @@ public class AssetBundleProxy : BundleProxy
                 {
                     GameObject go = Instantiate(r.Request.asset) as GameObject;
 
+                    if (go != null && r.Root != null)
+                    {
+                        go.transform.parent = r.Root;
+                    }
+
                     if (r.Callback != null)
                     {
                         r.Callback(go,  r.Parameters);
@@ -84,6 +90,18 @@ public class AssetBundleProxy : BundleProxy
         }
         else if (Bundle.Error != null)
         {
+            m_requests.AddRange(m_incomingRequest);
+            m_incomingRequest.Clear();
+
+            for (int i = 0; i < m_requests.Count; i++)
+            {
+                if (m_requests[i].Callback != null)
+                {
+                    m_requests[i].Callback(null, m_requests[i].Parameters);
+                }
+            }
+
+            m_requests.Clear();
         }
     }
 }
