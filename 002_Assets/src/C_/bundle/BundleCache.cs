@@ -223,12 +223,12 @@ public class BundleCache : MonoBehaviour
 
                     bool bTimeIsUp = (DateTime.UtcNow - m_startTimestamp).TotalSeconds > c_downloadTimeout;
 
-                    if (m_downloader.BundleWWW.isDone || bTimeIsUp)
+                    if ((m_downloader != null && m_downloader.BundleWWW != null && m_downloader.BundleWWW.isDone) || bTimeIsUp)
                     {
                         m_bundle = null;
                         m_assetRequest = null;
 
-                        if (m_downloader.BundleWWW.error == null && !bTimeIsUp)
+                        if (!bTimeIsUp && m_downloader.BundleWWW.error == null)
                         {
                             m_bundle = m_downloader.BundleWWW.assetBundle;
                         }
@@ -303,7 +303,7 @@ public class BundleCache : MonoBehaviour
                                     code = ErrorCode.DownloadError;
                                 }
 
-                                Debug.LogError(string.Format("Downloading bundle failed: '{0}', Progress: {1}\nError: [{3}]:'{2}'", Path, m_downloader != null ? m_downloader.BundleWWW.progress : 0.0f, s, code));
+                                Debug.LogError(string.Format("Downloading bundle failed: '{0}', Progress: {1}\nError: [{3}]:'{2}'", Path, m_downloader != null && m_downloader.BundleWWW != null ? m_downloader.BundleWWW.progress : 0.0f, s, code));
 
                                 RemoveRequest(Path);
                                 ReportBundleDownloadError(s, code);
@@ -439,6 +439,7 @@ public class BundleCache : MonoBehaviour
                 {
                     --entry.RefCount;
                 }
+                refRef.Bundle = null;
             }
             else
             {
