@@ -44,7 +44,7 @@ public class BundleLoader : MonoBehaviour, IAssetBundle
 
     public void Unload()
     {
-        if (Bundle.IsReady)
+        if (Bundle != null && Bundle.IsReady)
         {
             Bundle.Bundle.Unload(false);
             BundleLoaded = false;
@@ -73,7 +73,10 @@ public class BundleLoader : MonoBehaviour, IAssetBundle
 		
 		if (Bundle.IsReady)
 		{
-			Bundle.Bundle.LoadAll();
+			if (!downloadOnly)
+			{
+				Bundle.Bundle.LoadAll();
+			}
             BundleLoaded = true;
 
 		}
