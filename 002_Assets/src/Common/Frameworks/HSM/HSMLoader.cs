@@ -224,7 +224,7 @@ public class HSMLoader : MonoBehaviour
 						
 						if (existingPair != null)
 						{
-							existingPair.Value = dataPair.Value;
+							combinedState[combinedState.FindIndex((dp) => { return dp.Key == key; })] = new HSMDataPair(key, dataPair.Value);
 						}
 						else
 						{
