@@ -93,6 +93,7 @@ public class HSMSceneRefCountClone : HSMSceneRefCountBase
 	{
 		GameObject go = (GameObject)GameObject.Instantiate(m_loadedInstance);
 		go.transform.parent = m_loadedInstance.transform.parent;
+		go.SetActive(true);
 		
 		notifyDelegate(go);
 	}
