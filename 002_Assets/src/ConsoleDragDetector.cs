@@ -33,6 +33,7 @@ public class ConsoleDragDetector : MonoBehaviour
 
 			// count combined taps and touches for all touches
 			TouchesCount = 0;
+			TapsCount = 0;
 			for (int i = 0; i < Input.touchCount; ++i)
 			{
 				TouchPhase phase = Input.GetTouch(i).phase;
