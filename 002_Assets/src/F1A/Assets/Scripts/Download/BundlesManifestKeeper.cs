@@ -355,7 +355,14 @@ public class BundlesManifestKeeper : MonoBehaviour
                         {
                             if (m_loader.error == null)
                             {
-                                ReadManifesto(m_loader.text);
+                                try
+                                {
+                                    ReadManifesto(m_loader.text);
+                                }
+                                catch (Exception e)
+                                {
+                                    DebugUtils.LogError("Manifest reading error!!! {0}", e.Message);
+                                }
                             }
                             else
                             {
