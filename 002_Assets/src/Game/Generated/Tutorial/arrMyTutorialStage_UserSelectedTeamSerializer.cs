@@ -52,7 +52,7 @@ namespace Generated
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value != null ? reader.Value.ToString() : null;
 			reader.Read();//endobject
 			
 			return ret;
