@@ -119,28 +119,28 @@ namespace Generated
 
             reader.Read ();
             reader.Read ();
-            __r.EntersSH = reader.Value.ToString ();
+            __r.EntersSH = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Paused = reader.Value.ToString ();
+            __r.Paused = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.IsHospitable = reader.Value.ToString ();
+            __r.IsHospitable = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.SubID = reader.Value.ToString ();
+            __r.SubID = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Threshold = reader.Value.ToString ();
+            __r.Threshold = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Duration = reader.Value.ToString ();
+            __r.Duration = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.IsCustomizable = reader.Value.ToString ();
+            __r.IsCustomizable = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Timestamp = reader.Value.ToString ();
+            __r.Timestamp = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             return __r;
         }
