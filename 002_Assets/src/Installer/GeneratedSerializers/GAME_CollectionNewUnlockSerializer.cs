@@ -89,19 +89,19 @@ namespace Generated
 
             reader.Read ();
             reader.Read ();
-            __r.TotalStarsEarned = reader.Value.ToString ();
+            __r.TotalStarsEarned = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.UnlockCategory = reader.Value.ToString ();
+            __r.UnlockCategory = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.UnlockID = reader.Value.ToString ();
+            __r.UnlockID = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.SubID = reader.Value.ToString ();
+            __r.SubID = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Timestamp = reader.Value.ToString ();
+            __r.Timestamp = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             return __r;
         }
