@@ -99,22 +99,22 @@ namespace Generated
 
             reader.Read ();
             reader.Read ();
-            __r.Hand = reader.Value.ToString ();
+            __r.Hand = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Tilt = reader.Value.ToString ();
+            __r.Tilt = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Sound = reader.Value.ToString ();
+            __r.Sound = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.SteeringMethod = reader.Value.ToString ();
+            __r.SteeringMethod = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.SubID = reader.Value.ToString ();
+            __r.SubID = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Timestamp = reader.Value.ToString ();
+            __r.Timestamp = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             return __r;
         }
