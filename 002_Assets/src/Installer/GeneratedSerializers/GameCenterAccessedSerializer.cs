@@ -59,10 +59,10 @@ namespace Generated
 
             reader.Read ();
             reader.Read ();
-            __r.TotalStarsEarned = reader.Value.ToString ();
+            __r.TotalStarsEarned = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Timestamp = reader.Value.ToString ();
+            __r.Timestamp = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             return __r;
         }
