@@ -69,13 +69,13 @@ namespace Generated
 
             reader.Read ();
             reader.Read ();
-            __r.TotalStarsEarned = reader.Value.ToString ();
+            __r.TotalStarsEarned = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.MailAvailable = reader.Value.ToString ();
+            __r.MailAvailable = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Timestamp = reader.Value.ToString ();
+            __r.Timestamp = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             return __r;
         }
