@@ -73,16 +73,16 @@ namespace Generated
 
             reader.Read ();
             reader.Read ();
-            __r.SubID = reader.Value.ToString ();
+            __r.SubID = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Authenticated = reader.Value.ToString ();
+            __r.Authenticated = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Model = reader.Value.ToString ();
+            __r.Model = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             reader.Read ();
-            __r.Timestamp = reader.Value.ToString ();
+            __r.Timestamp = reader.Value == null ? null : reader.Value.ToString ();
             reader.Read ();
             return __r;
         }
