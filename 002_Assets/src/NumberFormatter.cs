@@ -5,11 +5,11 @@ public class NumberFormatter
   private const string c_simpleNumberNoDecimal = "0";
   private const string c_simpleNumberNoDecimalGrouped = "0,0";
   private const string c_decimalNumber1Place = "0.0";
-  private const string c_decimalNumber1PlaceGrouped = "0,0.0";
+  private const string c_decimalNumber1PlaceGrouped = "#,0.0";
   private const string c_decimalNumber2Place = "0.00";
-  private const string c_decimalNumber2PlaceGrouped = "0,0.00";
+  private const string c_decimalNumber2PlaceGrouped = "#,0.00";
   private const string c_decimalNumber3Place = "0.000";
-  private const string c_decimalNumber3PlaceGrouped = "0,0.000";
+  private const string c_decimalNumber3PlaceGrouped = "#,0.000";
 
   public NumberFormatter()
   {
@@ -38,15 +38,15 @@ public class NumberFormatter
       case NumberFormatter.Format.DecimalNumber1Place:
         return "0.0";
       case NumberFormatter.Format.DecimalNumber1PlaceGrouped:
-        return "0,0.0";
+        return "#,0.0";
       case NumberFormatter.Format.DecimalNumber2Place:
         return "0.00";
       case NumberFormatter.Format.DecimalNumber2PlaceGrouped:
-        return "0,0.00";
+        return "#,0.00";
       case NumberFormatter.Format.DecimalNumber3Place:
         return "0.000";
       case NumberFormatter.Format.DecimalNumber3PlaceGrouped:
-        return "0,0.000";
+        return "#,0.000";
       default:
         return "0";
     }
