@@ -64,6 +64,10 @@ public class OrbitCameraTouchController : MonoBehaviour
 				m_dragVelocity.y += velocityDiff.y;
 			}
 		}
+		else
+		{
+			m_lastMousePos = Input.mousePosition;
+		}
 		m_dragVelocity.x = Mathf.Clamp(m_dragVelocity.x, -m_maxSpeed, m_maxSpeed);
 		m_dragVelocity.y = Mathf.Clamp(m_dragVelocity.y, -m_maxSpeed, m_maxSpeed);
 
