@@ -119,7 +119,10 @@ public class CameraFrame
             Ray ray = new Ray(pos, forward);
 
             float dist;
-            plane.Raycast(ray, out dist);
+            if(!plane.Raycast(ray, out dist))
+            {
+                dist = toTarget.magnitude;
+            }
 
             Target = ray.GetPoint(dist);
             Radius = Vector3.Distance(pos, Target);
