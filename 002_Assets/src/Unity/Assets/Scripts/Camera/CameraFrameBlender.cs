@@ -32,6 +32,7 @@ public class CameraFrameBlender : CameraFrameProvider
             m_output.Radius = Mathf.Lerp(frame1.Radius, frame2.Radius, BlendRatio);
             m_output.Rotation = Quaternion.Slerp(frame1.Rotation, frame2.Rotation, BlendRatio);
             m_output.Target = Vector3.Lerp(frame1.Target, frame2.Target, BlendRatio);
+            m_output.Offset = Vector3.Lerp(frame1.Offset, frame2.Offset, BlendRatio);
         }
 
         return m_output;
