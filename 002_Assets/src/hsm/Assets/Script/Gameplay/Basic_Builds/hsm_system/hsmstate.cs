@@ -674,7 +674,7 @@ public class HSMState : MonoBehaviour, IPointCollection, IPointPositionHolder
     {
         if (SceneReference != null)
 		{
-			Transform sceneProxyRoot =  m_hsmContext.m_sceneProxyRoot.FindChild(SceneReference.name);
+			Transform sceneProxyRoot =  m_hsmContext.m_sceneProxyRoot.FindChild(SceneReference.SceneData.SceneName);
 			if(sceneProxyRoot == null)
 			{
 				sceneProxyRoot = (GameObject.Instantiate(SceneReference.gameObject) as GameObject).transform;
