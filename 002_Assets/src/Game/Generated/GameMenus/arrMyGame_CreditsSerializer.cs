@@ -52,7 +52,7 @@ namespace Generated
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;
@@ -115,11 +115,11 @@ namespace Generated
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Duration = reader.Value.ToString();
+			ret.Duration = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;

@@ -96,23 +96,23 @@ namespace Generated
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Device = reader.Value.ToString();
+			ret.Device = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();
 			reader.Read();
 			
-			ret.OSVersion = reader.Value.ToString();
+			ret.OSVersion = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();
 			reader.Read();
 			
-			ret.TotalStarsEarned = reader.Value.ToString();
+			ret.TotalStarsEarned = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();
 			reader.Read();
 			
-			ret.MailAvailable = reader.Value.ToString();
+			ret.MailAvailable = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;
