@@ -43,16 +43,16 @@ public class LocaliserFontMapper : ScriptableObject
 
   public static PrefabResource GetFontResource(string fontName)
   {
-    if ((UnityEngine.Object) LocaliserFontMapper.m_instance == (UnityEngine.Object) null)
+    if (LocaliserFontMapper.m_instance == null)
     {
       LocaliserFontMapper.m_instance = Resources.Load("Config/FontMapping", typeof (LocaliserFontMapper)) as LocaliserFontMapper;
-      if ((UnityEngine.Object) LocaliserFontMapper.m_instance == (UnityEngine.Object) null)
-        Debug.LogWarning((object) "Can't find font mapper - no font mapping will happen.");
+      if (LocaliserFontMapper.m_instance == null)
+        Debug.LogWarning("Can't find font mapper - no font mapping will happen.");
     }
-    PrefabResource prefabResource = (PrefabResource) null;
+    PrefabResource prefabResource = null;
     Dictionary<SystemLanguage, PrefabResource> dictionary;
-    if ((UnityEngine.Object) LocaliserFontMapper.m_instance != (UnityEngine.Object) null && LocaliserFontMapper.m_instance.Map.TryGetValue(fontName, out dictionary) && !dictionary.TryGetValue(Localiser.Instance.Language, out prefabResource))
-      prefabResource = (PrefabResource) null;
+    if (LocaliserFontMapper.m_instance != null && LocaliserFontMapper.m_instance.Map.TryGetValue(fontName, out dictionary) && !dictionary.TryGetValue(Localiser.Instance.Language, out prefabResource))
+      prefabResource = null;
     return prefabResource;
   }
 

@@ -32,7 +32,7 @@ public class NumberFormatter
     switch (format)
     {
       case NumberFormatter.Format.SimpleNumberNoDecimalGrouped:
-        long num = Convert.ToInt64((object) number);
+        long num = Convert.ToInt64(number);
         bool flag = num < 10L && num > -10L;
         return flag ? "0" : "0,0";
       case NumberFormatter.Format.DecimalNumber1Place:
@@ -54,7 +54,7 @@ public class NumberFormatter
 
   public static string GetCultureFormattedNumber<T>(T number, NumberFormatter.Format format) where T : IFormattable
   {
-    return number.ToString(NumberFormatter.GetNumberFormatString<T>(number, format), (IFormatProvider) Localiser.Instance.CurrentCulture);
+    return number.ToString(NumberFormatter.GetNumberFormatString<T>(number, format), Localiser.Instance.CurrentCulture);
   }
 
   public static string GetCultureFormattedNumber<T>(T number) where T : IFormattable

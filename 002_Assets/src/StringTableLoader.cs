@@ -87,7 +87,7 @@ public class StringTableLoader : MonoBehaviour
   {
     if (UnityEngine.Object.FindObjectsOfType(typeof (StringTableLoader)).Length > 1)
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this);
+      UnityEngine.Object.Destroy(this);
     }
     else
     {

@@ -26,7 +26,7 @@ public class TimeFormatter
     for (int index = 0; index < 5; ++index)
     {
       char ch = ((TimeFormatter.TimeFormatPositions) index).ToString()[0];
-      str = str.Replace("{" + (object) ch + "}", "{" + (object) index + "}");
+      str = str.Replace("{" + ch + "}", "{" + index + "}");
     }
     return str;
   }
@@ -61,13 +61,13 @@ public class TimeFormatter
     formatString = TimeFormatter.MapFormattingPositions(formatString);
     if (totalHours)
     {
-      formatString = string.Format(formatString, (object) timeSpan.Seconds, (object) timeSpan.Minutes, (object) Math.Floor(timeSpan.TotalHours));
+      formatString = string.Format(formatString, timeSpan.Seconds, timeSpan.Minutes, Math.Floor(timeSpan.TotalHours));
     }
     else
     {
       int num1 = timeSpan.Days / 7;
       int num2 = timeSpan.Days - num1 * 7;
-      formatString = string.Format(formatString, (object) timeSpan.Seconds, (object) timeSpan.Minutes, (object) timeSpan.Hours, (object) num2, (object) num1);
+      formatString = string.Format(formatString, timeSpan.Seconds, timeSpan.Minutes, timeSpan.Hours, num2, num1);
     }
     return formatString;
   }

@@ -161,7 +161,7 @@ public sealed class Localiser
     if (language == this.m_currentLanguage)
       return;
     this.m_currentLanguage = language;
-    List<string> list = new List<string>((IEnumerable<string>) this.m_loadedTableNames);
+    List<string> list = new List<string>(this.m_loadedTableNames);
     this.ClearStringtables();
     using (List<string>.Enumerator enumerator = list.GetEnumerator())
     {
@@ -201,7 +201,7 @@ public sealed class Localiser
       return;
     TextAsset tableAsset = Resources.Load(Path.Combine(Localiser.s_localisationTablePath, tableName)) as TextAsset;
     DebugUtils.Assert(tableAsset != null, "TextAsset does not exist: {0}", new System.Object[]{System.IO.Path.Combine(Localiser.s_localisationTablePath, tableName)});
-    if ((UnityEngine.Object) tableAsset != (UnityEngine.Object) null)
+    if (tableAsset != null)
     {
       LanguageStringTable languageStringTable = LanguageStringTable.LoadTable(tableAsset.text);
       this.m_stringTables.Insert(0, languageStringTable);
@@ -240,7 +240,7 @@ public sealed class Localiser
     {
       string text = this.GetString(stringID);
       if (text != this.m_invalidString && text != stringID)
-        text = string.Format((IFormatProvider) this.CurrentCulture, text, args);
+        text = string.Format(this.CurrentCulture, text, args);
       return text;
     }
     return stringID;
