@@ -32,23 +32,22 @@ public class NumberFormatter
     switch (format)
     {
       case NumberFormatter.Format.SimpleNumberNoDecimalGrouped:
-        long num = Convert.ToInt64(number);
-        bool flag = num < 10L && num > -10L;
-        return flag ? "0" : "0,0";
+        long value = Convert.ToInt64(number);
+        return value < 10L && value > -10L ? c_simpleNumberNoDecimal : c_simpleNumberNoDecimalGrouped;
       case NumberFormatter.Format.DecimalNumber1Place:
-        return "0.0";
+        return c_decimalNumber1Place;
       case NumberFormatter.Format.DecimalNumber1PlaceGrouped:
-        return "#,0.0";
+        return c_decimalNumber1PlaceGrouped;
       case NumberFormatter.Format.DecimalNumber2Place:
-        return "0.00";
+        return c_decimalNumber2Place;
       case NumberFormatter.Format.DecimalNumber2PlaceGrouped:
-        return "#,0.00";
+        return c_decimalNumber2PlaceGrouped;
       case NumberFormatter.Format.DecimalNumber3Place:
-        return "0.000";
+        return c_decimalNumber3Place;
       case NumberFormatter.Format.DecimalNumber3PlaceGrouped:
-        return "#,0.000";
+        return c_decimalNumber3PlaceGrouped;
       default:
-        return "0";
+        return c_simpleNumberNoDecimal;
     }
   }
 
