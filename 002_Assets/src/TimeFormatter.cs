@@ -22,27 +22,27 @@ public class TimeFormatter
 
   private static string MapFormattingPositions(string originalFormat)
   {
-    string str = originalFormat;
-    for (int index = 0; index < 5; ++index)
+    string mappedFormat = originalFormat;
+    for (int index = 0; index < (int) TimeFormatter.TimeFormatPositions.Count; ++index)
     {
-      char ch = ((TimeFormatter.TimeFormatPositions) index).ToString()[0];
-      str = str.Replace("{" + ch + "}", "{" + index + "}");
+      char positionLetter = ((TimeFormatter.TimeFormatPositions) index).ToString()[0];
+      mappedFormat = mappedFormat.Replace("{" + positionLetter + "}", "{" + index + "}");
     }
-    return str;
+    return mappedFormat;
   }
 
   private static string CalculateCorrectTimeSuffix(TimeSpan time)
   {
-    string str = "S";
+    string suffix = "S";
     if (time.Days >= 7)
-      str = "W";
+      suffix = "W";
     else if (time.Days > 0)
-      str = "D";
+      suffix = "D";
     else if (time.Hours > 0)
-      str = "H";
+      suffix = "H";
     else if (time.Minutes > 0)
-      str = "M";
-    return str;
+      suffix = "M";
+    return suffix;
   }
 
   public static string GetMostAppropriateTimeString(string formatString, TimeSpan time)
@@ -65,9 +65,9 @@ public class TimeFormatter
     }
     else
     {
-      int num1 = timeSpan.Days / 7;
-      int num2 = timeSpan.Days - num1 * 7;
-      formatString = string.Format(formatString, timeSpan.Seconds, timeSpan.Minutes, timeSpan.Hours, num2, num1);
+      int weeks = timeSpan.Days / 7;
+      int days = timeSpan.Days - weeks * 7;
+      formatString = string.Format(formatString, timeSpan.Seconds, timeSpan.Minutes, timeSpan.Hours, days, weeks);
     }
     return formatString;
   }
@@ -76,18 +76,18 @@ public class TimeFormatter
   {
     if (milliseconds < 0f)
       return TimeFormatter.DefaultRaceTime;
-    int num1 = (int) milliseconds / 60000;
-    int num2 = (int) (milliseconds / 1000f) - num1 * 60;
-    int num3 = (int) (milliseconds % 1000f);
-    return StringExtensions.GarbageFreeStringBuilder.Format<int, int, int>("{0:00}:{1:00}.{2:000}", num1, num2, num3);
+    int minutes = (int) milliseconds / 60000;
+    int seconds = (int) (milliseconds / 1000f) - minutes * 60;
+    int thousandths = (int) (milliseconds % 1000f);
+    return StringExtensions.GarbageFreeStringBuilder.Format<int, int, int>("{0:00}:{1:00}.{2:000}", minutes, seconds, thousandths);
   }
 
   public static string FormatCountdownTime(float milliseconds)
   {
     if (milliseconds < 0f)
       return TimeFormatter.DefaultCountdown;
-    int num1 = (int) milliseconds / 60000;
-    int num2 = (int) (milliseconds / 1000f) - num1 * 60;
-    return StringExtensions.GarbageFreeStringBuilder.Format<int, int>("{0:00}:{1:00}", num1, num2);
+    int minutes = (int) milliseconds / 60000;
+    int seconds = (int) (milliseconds / 1000f) - minutes * 60;
+    return StringExtensions.GarbageFreeStringBuilder.Format<int, int>("{0:00}:{1:00}", minutes, seconds);
   }
 }
