@@ -167,8 +167,8 @@ public sealed class Localiser
     {
       while (enumerator.MoveNext())
       {
-        string str = enumerator.Current.Substring(enumerator.Current.IndexOf("_") + 1);
-        this.LoadLanguageStringTable(str);
+        string tableName = enumerator.Current.Substring(enumerator.Current.IndexOf("_") + 1);
+        this.LoadLanguageStringTable(tableName);
       }
     }
     if (Localiser.DEBUG_RefreshText == null)
@@ -224,9 +224,9 @@ public sealed class Localiser
       for (int index = 0; index < this.m_stringTables.Count; ++index)
       {
         Dictionary<string, string> textStrings = this.m_stringTables[index].TextStrings;
-        string str;
-        if (textStrings.TryGetValue(stringID, out str) && str != string.Empty)
-          return str;
+        string text;
+        if (textStrings.TryGetValue(stringID, out text) && text != string.Empty)
+          return text;
       }
     }
     if (this.DisplayInvalidHashes)
