@@ -23,7 +23,6 @@ public class DebugUtils
     set
     {
       DebugUtils.m_reportLevel = value;
-      return;
     }
   }
 
@@ -36,7 +35,6 @@ public class DebugUtils
     set
     {
       DebugUtils.m_isConsoleLogEnabled = value;
-      return;
     }
   }
 
@@ -49,7 +47,6 @@ public class DebugUtils
     set
     {
       DebugUtils.m_isUnityLogEnabled = value;
-      return;
     }
   }
 
@@ -62,7 +59,6 @@ public class DebugUtils
     set
     {
       DebugUtils.m_isBufferLogEnabled = value;
-      return;
     }
   }
 
@@ -75,7 +71,6 @@ public class DebugUtils
     set
     {
       DebugUtils.m_debugLogOverride = value;
-      return;
     }
   }
 
@@ -89,31 +84,26 @@ public class DebugUtils
 
   public DebugUtils()
   {
-    return;
   }
 
   public static void Assert(string message, params object[] messageArgs)
   {
     DebugUtils.Assert(false, message, false, messageArgs);
-    return;
   }
 
   public static void Assert(bool comparison, string message, params object[] messageArgs)
   {
     DebugUtils.Assert(comparison, message, false, messageArgs);
-    return;
   }
 
   public static void FatalAssert(string message, params object[] messageArgs)
   {
     DebugUtils.Assert(false, message, true, messageArgs);
-    return;
   }
 
   public static void FatalAssert(bool comparison, string message, params object[] messageArgs)
   {
     DebugUtils.Assert(comparison, message, true, messageArgs);
-    return;
   }
 
   private static void Assert(bool comparison, string message, bool fatal, params object[] messageArgs)
@@ -121,7 +111,7 @@ public class DebugUtils
     if (!comparison)
     {
       string text = string.Format(message, messageArgs);
-      string text2 = string.Format("{2} - ASSERT FIRED: \"{0}\"; Fatal = {1}", new object[]
+      string assertText = string.Format("{2} - ASSERT FIRED: \"{0}\"; Fatal = {1}", new object[]
       {
         text,
         fatal.ToString(),
@@ -129,72 +119,59 @@ public class DebugUtils
       });
       if (DebugUtils.m_displayAssertsVisually && AssertPopupManager.IsValid)
       {
-        AssertPopupManager.Instance.CreateAssertPopup(text2);
+        AssertPopupManager.Instance.CreateAssertPopup(assertText);
       }
       if (!fatal)
       {
-        DebugUtils.LogToConsole(text2, DebugUtils.c_warningColor);
-        Debug.LogWarning(text2);
+        DebugUtils.LogToConsole(assertText, DebugUtils.c_warningColor);
+        Debug.LogWarning(assertText);
       }
       else
       {
-        DebugUtils.LogToConsole(text2, DebugUtils.c_errorColor);
-        Debug.LogError(text2);
+        DebugUtils.LogToConsole(assertText, DebugUtils.c_errorColor);
+        Debug.LogError(assertText);
       }
     }
-    return;
   }
 
   public static void LogDebug(string format, params object[] parameters)
   {
-    string text = string.Format(format, parameters);
-    DebugUtils.LogDebug(text);
-    return;
+    DebugUtils.LogDebug(string.Format(format, parameters));
   }
 
   public static void LogDebug(string message)
   {
     DebugUtils.Log(DebugUtils.LogLevel.Debug, message);
-    return;
   }
 
   public static void LogWarn(string format, params object[] parameters)
   {
-    string text = string.Format(format, parameters);
-    DebugUtils.LogWarn(text);
-    return;
+    DebugUtils.LogWarn(string.Format(format, parameters));
   }
 
   public static void LogWarn(string message)
   {
     DebugUtils.Log(DebugUtils.LogLevel.Warning, message);
-    return;
   }
 
   public static void LogError(string format, params object[] parameters)
   {
-    string text = string.Format(format, parameters);
-    DebugUtils.LogError(text);
-    return;
+    DebugUtils.LogError(string.Format(format, parameters));
   }
 
   public static void LogError(string message)
   {
     DebugUtils.Log(DebugUtils.LogLevel.Error, message);
-    return;
   }
 
   public static void LogFatal(string format, params object[] parameters)
   {
-    string text = string.Format(format, parameters);
-    DebugUtils.LogFatal(text);
-    return;
+    DebugUtils.LogFatal(string.Format(format, parameters));
   }
 
   public static void LogFatal(string message)
   {
     DebugUtils.Log(DebugUtils.LogLevel.Error, message);
-    return;
   }
 
   private static void Log(DebugUtils.LogLevel logLevel, string message)
@@ -233,7 +210,6 @@ public class DebugUtils
         break;
       }
     }
-    return;
   }
 
   private static void LogToSink(DebugUtils.LogLevel logLevel, string message)
@@ -286,7 +262,6 @@ public class DebugUtils
     {
       DebugUtils.m_debugBuffer.AppendLine(message);
     }
-    return;
   }
 
   public static ConsoleScript DebugConsole
@@ -304,7 +279,6 @@ public class DebugUtils
   private static void LogToConsole(string debugMessage)
   {
     DebugUtils.LogToConsole(debugMessage, DebugUtils.c_defaultColor);
-    return;
   }
 
   private static void LogToConsole(string debugMessage, Color logColor)
@@ -313,7 +287,6 @@ public class DebugUtils
     {
       DebugUtils.DebugConsole.Print(debugMessage, logColor);
     }
-    return;
   }
 
   static DebugUtils()
@@ -328,7 +301,6 @@ public class DebugUtils
     DebugUtils.c_defaultColor = Color.white;
     DebugUtils.c_errorColor = Color.red;
     DebugUtils.c_warningColor = Color.yellow;
-    return;
   }
 
   private enum LogLevel
