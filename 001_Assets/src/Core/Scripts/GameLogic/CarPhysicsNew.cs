@@ -1214,7 +1214,7 @@ public class CarPhysicsNew : MonoBehaviour, INormalisedGroundSpeedSource, ICarMe
 		
 		m_metrics.RPM = m_engineRPM;
 		m_metrics.SpeedMS = m_carSpeed;
-		m_metrics.SpeedMPH = m_carSpeed * 2.2369f;
+		m_metrics.SpeedMPH = m_carSpeed * c_metersPerSecondToMPerHour;
 		m_metrics.SpeedKMH = m_carSpeed * c_metersPerSecondToKmPerHour;
 	}
 

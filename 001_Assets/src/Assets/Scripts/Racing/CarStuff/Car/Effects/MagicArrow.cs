@@ -118,11 +118,11 @@ public class MagicArrow : MonoBehaviour
 		for (int j = 0; j < 16; j++)
 		{
 			float d;
-			float num = d = (float)j / 15f;
-			vertices[j * 2] = new Vector3(num, 0.1f, Mathf.Lerp(0.75f, 0.5f, num));
-			vertices[j * 2 + 1] = new Vector3(num, 0.1f, -Mathf.Lerp(0.75f, 0.5f, num));
-			uv[j * 2] = new Vector2(num, 0f);
-			uv[j * 2 + 1] = new Vector2(num, 1f);
+			float alongArrow = d = (float)j / 15f;
+			vertices[j * 2] = new Vector3(alongArrow, 0.1f, Mathf.Lerp(0.75f, 0.5f, alongArrow));
+			vertices[j * 2 + 1] = new Vector3(alongArrow, 0.1f, -Mathf.Lerp(0.75f, 0.5f, alongArrow));
+			uv[j * 2] = new Vector2(alongArrow, 0f);
+			uv[j * 2 + 1] = new Vector2(alongArrow, 1f);
 			if (j == 0)
 			{
 				colors[j * 2] = Color.clear;
@@ -171,9 +171,9 @@ public class MagicArrow : MonoBehaviour
 
 	private void SetMagicArrowData(Color startColor, Color endColor, Vector3 direction, float size)
 	{
-		Vector3 vector = base.transform.position + direction * size + base.transform.up * size * 0.04f;
-		float z = Mathf.Atan2(vector.y - base.transform.position.y, size) * 57.29578f;
-		float y = Mathf.Atan2(vector.x - base.transform.position.x, vector.z - base.transform.position.z) * 57.29578f - 90f;
+		Vector3 arrowTip = base.transform.position + direction * size + base.transform.up * size * 0.04f;
+		float z = Mathf.Atan2(arrowTip.y - base.transform.position.y, size) * Mathf.Rad2Deg;
+		float y = Mathf.Atan2(arrowTip.x - base.transform.position.x, arrowTip.z - base.transform.position.z) * Mathf.Rad2Deg - 90f;
 		base.transform.eulerAngles = new Vector3(0f, y, z);
 		base.transform.localScale = new Vector3(size, 1f, 1f);
 		this.m_meshRenderer.material.mainTextureOffset = new Vector2(-this.m_textureOffset, 0f);
@@ -185,12 +185,12 @@ public class MagicArrow : MonoBehaviour
 	private Vector3 CalculateArrowOriginPoint(Vector3 drivingPoint)
 	{
 		float d = this.m_lapMonitor.GetNormalizedProgress() * this.m_lapMonitor.Waypoints.SplineLength;
-		int num;
-		Vector3 splinePoint = this.m_lapMonitor.Waypoints.GetSplinePoint(d, out num);
-		Vector3 normalized = (this.m_lapMonitor.Waypoints.GetSplinePoint(d + 1f, out num) - splinePoint).normalized;
-		float num2 = Vector3.Dot(drivingPoint - splinePoint, normalized);
-		Vector3 vector = splinePoint + normalized * num2;
-		drivingPoint.y = Mathf.Lerp(drivingPoint.y, vector.y, Mathf.Clamp01((vector.y - drivingPoint.y) * 0.3f));
+		int splineIndex;
+		Vector3 splinePoint = this.m_lapMonitor.Waypoints.GetSplinePoint(d, out splineIndex);
+		Vector3 normalized = (this.m_lapMonitor.Waypoints.GetSplinePoint(d + 1f, out splineIndex) - splinePoint).normalized;
+		float alongTrack = Vector3.Dot(drivingPoint - splinePoint, normalized);
+		Vector3 trackPoint = splinePoint + normalized * alongTrack;
+		drivingPoint.y = Mathf.Lerp(drivingPoint.y, trackPoint.y, Mathf.Clamp01((trackPoint.y - drivingPoint.y) * 0.3f));
 		return drivingPoint;
 	}
 

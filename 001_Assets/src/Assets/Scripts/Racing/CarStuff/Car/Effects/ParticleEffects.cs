@@ -309,12 +309,12 @@ public class ParticleEffects : MonoBehaviour
 			this.m_particleSystems[i].m_particleSystem = componentsInChildren[i];
 			this.m_particleSystems[i].m_emitRate = componentsInChildren[i].emissionRate;
 		}
-		int num = 0;
+		int effectIndex = 0;
 		foreach (SurfaceEffect surfaceEffect in this.m_surfaceEffects)
 		{
-			surfaceEffect.m_minSpeedmps = (float)surfaceEffect.m_minSpeedMph * 0.44694445f;
-			surfaceEffect.m_maxSpeedmps = (float)surfaceEffect.m_maxSpeedMph * 0.44694445f;
-			surfaceEffect.Initialise(this, num++);
+			surfaceEffect.m_minSpeedmps = (float)surfaceEffect.m_minSpeedMph * c_MPH_to_mps;
+			surfaceEffect.m_maxSpeedmps = (float)surfaceEffect.m_maxSpeedMph * c_MPH_to_mps;
+			surfaceEffect.Initialise(this, effectIndex++);
 			if (surfaceEffect.m_particles)
 			{
 				surfaceEffect.AddEffects(surfaceEffect.m_particles);
@@ -323,7 +323,7 @@ public class ParticleEffects : MonoBehaviour
 		}
 		foreach (SpecialEffect specialEffect in this.m_specialEffects)
 		{
-			specialEffect.Initialise(this, num++);
+			specialEffect.Initialise(this, effectIndex++);
 			if (specialEffect.m_particles)
 			{
 				specialEffect.AddEffects(specialEffect.m_particles);
@@ -397,16 +397,16 @@ public class ParticleEffects : MonoBehaviour
 	{
 		if (ScaledPerformanceManager.CurrentSettings.EnableParticleEffects)
 		{
-			int num = 1;
+			int effectBit = 1;
 			for (int i = 0; i < this.m_surfaceEffects.Count; i++)
 			{
-				this.m_surfaceEffects[i].Emit = ((this.m_activeMask & num) != 0);
-				num <<= 1;
+				this.m_surfaceEffects[i].Emit = ((this.m_activeMask & effectBit) != 0);
+				effectBit <<= 1;
 			}
 			for (int j = 0; j < this.m_specialEffects.Count; j++)
 			{
-				this.m_specialEffects[j].Emit = ((this.m_activeMask & num) != 0);
-				num <<= 1;
+				this.m_specialEffects[j].Emit = ((this.m_activeMask & effectBit) != 0);
+				effectBit <<= 1;
 			}
 		}
 	}
@@ -419,15 +419,15 @@ public class ParticleEffects : MonoBehaviour
 			{
 				this.DeactivateActiveEffect();
 			}
-			int num = 0;
+			int offTarmacSurfaces = 0;
 			for (int i = 0; i < surfaces.Length; i++)
 			{
 				if (surfaces[i] != SurfaceType.SurfaceID.Tarmac_Surface)
 				{
-					num++;
+					offTarmacSurfaces++;
 				}
 			}
-			if (num == 0)
+			if (offTarmacSurfaces == 0)
 			{
 				this.DeactivateActiveEffect();
 			}
@@ -502,9 +502,9 @@ public class ParticleEffects : MonoBehaviour
 
 	private static bool CheckWallHit(SpecialEffect effect, SurfaceType.SurfaceID[] surfaces)
 	{
-		float num = effect.m_tweakables[0];
-		float num2 = effect.m_tweakables[1] * 0.44694445f;
-		bool result = effect.ParticleEffects.m_collisionDir > num && effect.ParticleEffects.m_collisionSpeed > num2;
+		float minCollisionDir = effect.m_tweakables[0];
+		float minCollisionSpeed = effect.m_tweakables[1] * c_MPH_to_mps;
+		bool result = effect.ParticleEffects.m_collisionDir > minCollisionDir && effect.ParticleEffects.m_collisionSpeed > minCollisionSpeed;
 		effect.ParticleEffects.m_collisionSpeed = 0f;
 		return result;
 	}

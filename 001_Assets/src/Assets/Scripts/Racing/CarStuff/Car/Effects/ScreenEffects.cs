@@ -44,12 +44,12 @@ public class ScreenEffects : MonoBehaviour
 		}
 		if (this.m_motionBlur)
 		{
-			float num = this.m_carPhysics.Speed * 2.2369f;
-			if (num > this.m_motionBlurTriggerSpeed)
+			float speedMph = this.m_carPhysics.Speed * c_metersPerSecondToMPerHour;
+			if (speedMph > this.m_motionBlurTriggerSpeed)
 			{
 				this.m_motionBlur.enabled = true;
-				float num2 = Mathf.Min((num - this.m_motionBlurTriggerSpeed) * this.m_motionBlurMax / this.m_motionBlurSpeedRange, this.m_motionBlurMax);
-				this.m_motionBlur.blurAmount = num2;
+				float blurAmount = Mathf.Min((speedMph - this.m_motionBlurTriggerSpeed) * this.m_motionBlurMax / this.m_motionBlurSpeedRange, this.m_motionBlurMax);
+				this.m_motionBlur.blurAmount = blurAmount;
 			}
 			else
 			{
