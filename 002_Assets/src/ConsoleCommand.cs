@@ -106,23 +106,23 @@ public sealed class ConsoleCommand
 
 		int min = cmds[0].Method.GetParameters().Length;
 		int max = min + cmds.Count - 1;
-		int num = args.Length - 1;
+		int argCount = args.Length - 1;
 
 		// check bounds
-		if (num < min)
+		if (argCount < min)
 		{
 			error = name + ": Too few arguments";
 			return false;
 		}
 
-		if (num > max)
+		if (argCount > max)
 		{
 			error = name + ": Too many arguments";
 			return false;
 		}
 	
 		// get command method and parameters
-		Cmd cmd = cmds[num - min];
+		Cmd cmd = cmds[argCount - min];
 		ParameterInfo[] parameters = cmd.Method.GetParameters();
 
 		// fill argument array from command input

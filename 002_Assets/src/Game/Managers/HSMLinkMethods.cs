@@ -105,17 +105,17 @@ public class HSMLinkMethods
 
 	public bool CallStateExit()
 	{
-		bool flag = true;
+		bool canExit = true;
 		foreach (Func<bool> current in this.stateExits)
 		{
-			bool flag2 = current();
-			flag = (flag2 && flag);
+			bool stateCanExit = current();
+			canExit = (stateCanExit && canExit);
 		}
-		if (flag && this.stateExitNotification != null)
+		if (canExit && this.stateExitNotification != null)
 		{
 			this.stateExitNotification();
 		}
-		return flag;
+		return canExit;
 	}
 
 	public void CallStateLoaded()

@@ -18,8 +18,8 @@ namespace HSMEditor
 				','
 			});
 			Vector2 result = default(Vector2);
-			int num = Mathf.Min(array.Length, 4);
-			for (int i = 0; i < num; i++)
+			int count = Mathf.Min(array.Length, 4);
+			for (int i = 0; i < count; i++)
 			{
 				result[i] = float.Parse(array[i]);
 			}
