@@ -15,7 +15,7 @@ public abstract class HSMLoadableBase
 	
 	protected List<HSMStateBehaviour> m_attachedBehaviours = new List<HSMStateBehaviour>(1);
 	
-	protected List<HSMStateSlave> m_attachedSlaves = new List<HSMStateSlave>(8);
+	protected List<HSMStateSlave> m_attachedSlaves = new List<HSMStateSlave>(c_reserveAttachedSlaves);
 
 	protected BundleProxy.InstanceCreatedDelegate m_instanceCreatedDelegate;
 	
