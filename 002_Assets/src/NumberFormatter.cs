@@ -5,11 +5,11 @@ public class NumberFormatter
   private const string c_simpleNumberNoDecimal = "0";
   private const string c_simpleNumberNoDecimalGrouped = "0,0";
   private const string c_decimalNumber1Place = "0.0";
-  private const string c_decimalNumber1PlaceGrouped = "0,0.0";
+  private const string c_decimalNumber1PlaceGrouped = "#,0.0";
   private const string c_decimalNumber2Place = "0.00";
-  private const string c_decimalNumber2PlaceGrouped = "0,0.00";
+  private const string c_decimalNumber2PlaceGrouped = "#,0.00";
   private const string c_decimalNumber3Place = "0.000";
-  private const string c_decimalNumber3PlaceGrouped = "0,0.000";
+  private const string c_decimalNumber3PlaceGrouped = "#,0.000";
 
   public NumberFormatter()
   {
@@ -32,29 +32,28 @@ public class NumberFormatter
     switch (format)
     {
       case NumberFormatter.Format.SimpleNumberNoDecimalGrouped:
-        long num = Convert.ToInt64((object) number);
-        bool flag = num < 10L && num > -10L;
-        return flag ? "0" : "0,0";
+        long value = Convert.ToInt64(number);
+        return value < 10L && value > -10L ? c_simpleNumberNoDecimal : c_simpleNumberNoDecimalGrouped;
       case NumberFormatter.Format.DecimalNumber1Place:
-        return "0.0";
+        return c_decimalNumber1Place;
       case NumberFormatter.Format.DecimalNumber1PlaceGrouped:
-        return "0,0.0";
+        return c_decimalNumber1PlaceGrouped;
       case NumberFormatter.Format.DecimalNumber2Place:
-        return "0.00";
+        return c_decimalNumber2Place;
       case NumberFormatter.Format.DecimalNumber2PlaceGrouped:
-        return "0,0.00";
+        return c_decimalNumber2PlaceGrouped;
       case NumberFormatter.Format.DecimalNumber3Place:
-        return "0.000";
+        return c_decimalNumber3Place;
       case NumberFormatter.Format.DecimalNumber3PlaceGrouped:
-        return "0,0.000";
+        return c_decimalNumber3PlaceGrouped;
       default:
-        return "0";
+        return c_simpleNumberNoDecimal;
     }
   }
 
   public static string GetCultureFormattedNumber<T>(T number, NumberFormatter.Format format) where T : IFormattable
   {
-    return number.ToString(NumberFormatter.GetNumberFormatString<T>(number, format), (IFormatProvider) Localiser.Instance.CurrentCulture);
+    return number.ToString(NumberFormatter.GetNumberFormatString<T>(number, format), Localiser.Instance.CurrentCulture);
   }
 
   public static string GetCultureFormattedNumber<T>(T number) where T : IFormattable

@@ -161,14 +161,14 @@ public sealed class Localiser
     if (language == this.m_currentLanguage)
       return;
     this.m_currentLanguage = language;
-    List<string> list = new List<string>((IEnumerable<string>) this.m_loadedTableNames);
+    List<string> list = new List<string>(this.m_loadedTableNames);
     this.ClearStringtables();
     using (List<string>.Enumerator enumerator = list.GetEnumerator())
     {
       while (enumerator.MoveNext())
       {
-        string str = enumerator.Current.Substring(enumerator.Current.IndexOf("_") + 1);
-        this.LoadLanguageStringTable(str);
+        string tableName = enumerator.Current.Substring(enumerator.Current.IndexOf("_") + 1);
+        this.LoadLanguageStringTable(tableName);
       }
     }
     if (Localiser.DEBUG_RefreshText == null)
@@ -201,7 +201,7 @@ public sealed class Localiser
       return;
     TextAsset tableAsset = Resources.Load(Path.Combine(Localiser.s_localisationTablePath, tableName)) as TextAsset;
     DebugUtils.Assert(tableAsset != null, "TextAsset does not exist: {0}", new System.Object[]{System.IO.Path.Combine(Localiser.s_localisationTablePath, tableName)});
-    if ((UnityEngine.Object) tableAsset != (UnityEngine.Object) null)
+    if (tableAsset != null)
     {
       LanguageStringTable languageStringTable = LanguageStringTable.LoadTable(tableAsset.text);
       this.m_stringTables.Insert(0, languageStringTable);
@@ -224,9 +224,9 @@ public sealed class Localiser
       for (int index = 0; index < this.m_stringTables.Count; ++index)
       {
         Dictionary<string, string> textStrings = this.m_stringTables[index].TextStrings;
-        string str;
-        if (textStrings.TryGetValue(stringID, out str) && str != string.Empty)
-          return str;
+        string text;
+        if (textStrings.TryGetValue(stringID, out text) && text != string.Empty)
+          return text;
       }
     }
     if (this.DisplayInvalidHashes)
@@ -240,7 +240,7 @@ public sealed class Localiser
     {
       string text = this.GetString(stringID);
       if (text != this.m_invalidString && text != stringID)
-        text = string.Format((IFormatProvider) this.CurrentCulture, text, args);
+        text = string.Format(this.CurrentCulture, text, args);
       return text;
     }
     return stringID;

@@ -325,8 +325,8 @@ public class CarPhysicsNew : MonoBehaviour, INormalisedGroundSpeedSource, ICarMe
 
 	public float GetTheoreticalNormalisedAcceleration( CarPhysicsProperties.Data data )
 	{
-		float maxTorqueWithMaxEngine = m_gearRatio[0] * GetFinalTorqueRatio( 0.0f ) * m_engineMaxBHP;
-		float minTorqueWithMinEngine = m_gearRatio[0] * GetFinalTorqueRatio( 1.0f ) * m_engineMinBHP;
+		float maxTorqueWithMaxEngine = m_gearRatio[0] * GetFinalTorqueRatio( 1.0f ) * m_engineMaxBHP;
+		float minTorqueWithMinEngine = m_gearRatio[0] * GetFinalTorqueRatio( 0.0f ) * m_engineMinBHP;
 
 		float currentTorque = m_gearRatio[0] * GetFinalTorqueRatio( data.GearboxLength ) * 
 								( data.EnginePower * (m_engineMaxBHP-m_engineMinBHP) + m_engineMinBHP );
@@ -1214,7 +1214,7 @@ public class CarPhysicsNew : MonoBehaviour, INormalisedGroundSpeedSource, ICarMe
 		
 		m_metrics.RPM = m_engineRPM;
 		m_metrics.SpeedMS = m_carSpeed;
-		m_metrics.SpeedMPH = m_carSpeed * 2.2369f;
+		m_metrics.SpeedMPH = m_carSpeed * c_metersPerSecondToMPerHour;
 		m_metrics.SpeedKMH = m_carSpeed * c_metersPerSecondToKmPerHour;
 	}
 

@@ -7,13 +7,13 @@ using UnityEngine;
 
 namespace Generated
 {
-	public static class TutorialStage_ChallengeBarOpenSerializer
+	public static class TutorialStage_FirstTimeinGarageSerializer
 	{
-		public static void Serialize(TutorialStage_ChallengeBarOpen x, StringBuilder sb, bool embedType)
+		public static void Serialize(TutorialStage_FirstTimeinGarage x, StringBuilder sb, bool embedType)
 		{
 			if(embedType)
 			{
-				sb.Append("\"TutorialStage_ChallengeBarOpen\":");
+				sb.Append("\"TutorialStage_FirstTimeinGarage\":");
 			}
 
 			if(x == null)
@@ -35,7 +35,7 @@ namespace Generated
 			sb.Append("}");
 		}
 
-		public static TutorialStage_ChallengeBarOpen Deserialize(JsonTextReader reader)
+		public static TutorialStage_FirstTimeinGarage Deserialize(JsonTextReader reader)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -47,12 +47,12 @@ namespace Generated
 				return null;
 			}
 			
-			TutorialStage_ChallengeBarOpen ret = new TutorialStage_ChallengeBarOpen();
+			TutorialStage_FirstTimeinGarage ret = new TutorialStage_FirstTimeinGarage();
 			
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;

@@ -7,13 +7,13 @@ using UnityEngine;
 
 namespace Generated
 {
-	public static class TutorialStage_FirstTimeinGarageSerializer
+	public static class TutorialStage_TutorialCompleteSerializer
 	{
-		public static void Serialize(TutorialStage_FirstTimeinGarage x, StringBuilder sb, bool embedType)
+		public static void Serialize(TutorialStage_TutorialComplete x, StringBuilder sb, bool embedType)
 		{
 			if(embedType)
 			{
-				sb.Append("\"TutorialStage_FirstTimeinGarage\":");
+				sb.Append("\"TutorialStage_TutorialComplete\":");
 			}
 
 			if(x == null)
@@ -35,7 +35,7 @@ namespace Generated
 			sb.Append("}");
 		}
 
-		public static TutorialStage_FirstTimeinGarage Deserialize(JsonTextReader reader)
+		public static TutorialStage_TutorialComplete Deserialize(JsonTextReader reader)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -47,12 +47,12 @@ namespace Generated
 				return null;
 			}
 			
-			TutorialStage_FirstTimeinGarage ret = new TutorialStage_FirstTimeinGarage();
+			TutorialStage_TutorialComplete ret = new TutorialStage_TutorialComplete();
 			
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;

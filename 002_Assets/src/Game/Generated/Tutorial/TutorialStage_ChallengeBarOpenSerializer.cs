@@ -7,13 +7,13 @@ using UnityEngine;
 
 namespace Generated
 {
-	public static class Game_FacebookLogoutClickedSerializer
+	public static class TutorialStage_ChallengeBarOpenSerializer
 	{
-		public static void Serialize(Game_FacebookLogoutClicked x, StringBuilder sb, bool embedType)
+		public static void Serialize(TutorialStage_ChallengeBarOpen x, StringBuilder sb, bool embedType)
 		{
 			if(embedType)
 			{
-				sb.Append("\"Game_FacebookLogoutClicked\":");
+				sb.Append("\"TutorialStage_ChallengeBarOpen\":");
 			}
 
 			if(x == null)
@@ -35,7 +35,7 @@ namespace Generated
 			sb.Append("}");
 		}
 
-		public static Game_FacebookLogoutClicked Deserialize(JsonTextReader reader)
+		public static TutorialStage_ChallengeBarOpen Deserialize(JsonTextReader reader)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -47,12 +47,12 @@ namespace Generated
 				return null;
 			}
 			
-			Game_FacebookLogoutClicked ret = new Game_FacebookLogoutClicked();
+			TutorialStage_ChallengeBarOpen ret = new TutorialStage_ChallengeBarOpen();
 			
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;

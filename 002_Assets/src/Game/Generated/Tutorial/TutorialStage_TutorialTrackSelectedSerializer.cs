@@ -7,13 +7,13 @@ using UnityEngine;
 
 namespace Generated
 {
-	public static class TutorialStage_TutorialCompleteSerializer
+	public static class TutorialStage_TutorialTrackSelectedSerializer
 	{
-		public static void Serialize(TutorialStage_TutorialComplete x, StringBuilder sb, bool embedType)
+		public static void Serialize(TutorialStage_TutorialTrackSelected x, StringBuilder sb, bool embedType)
 		{
 			if(embedType)
 			{
-				sb.Append("\"TutorialStage_TutorialComplete\":");
+				sb.Append("\"TutorialStage_TutorialTrackSelected\":");
 			}
 
 			if(x == null)
@@ -35,7 +35,7 @@ namespace Generated
 			sb.Append("}");
 		}
 
-		public static TutorialStage_TutorialComplete Deserialize(JsonTextReader reader)
+		public static TutorialStage_TutorialTrackSelected Deserialize(JsonTextReader reader)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -47,12 +47,12 @@ namespace Generated
 				return null;
 			}
 			
-			TutorialStage_TutorialComplete ret = new TutorialStage_TutorialComplete();
+			TutorialStage_TutorialTrackSelected ret = new TutorialStage_TutorialTrackSelected();
 			
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;

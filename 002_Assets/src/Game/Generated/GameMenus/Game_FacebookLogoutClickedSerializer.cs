@@ -7,13 +7,13 @@ using UnityEngine;
 
 namespace Generated
 {
-	public static class TutorialStage_TutorialTrackLoadedSerializer
+	public static class Game_FacebookLogoutClickedSerializer
 	{
-		public static void Serialize(TutorialStage_TutorialTrackLoaded x, StringBuilder sb, bool embedType)
+		public static void Serialize(Game_FacebookLogoutClicked x, StringBuilder sb, bool embedType)
 		{
 			if(embedType)
 			{
-				sb.Append("\"TutorialStage_TutorialTrackLoaded\":");
+				sb.Append("\"Game_FacebookLogoutClicked\":");
 			}
 
 			if(x == null)
@@ -35,7 +35,7 @@ namespace Generated
 			sb.Append("}");
 		}
 
-		public static TutorialStage_TutorialTrackLoaded Deserialize(JsonTextReader reader)
+		public static Game_FacebookLogoutClicked Deserialize(JsonTextReader reader)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -47,12 +47,12 @@ namespace Generated
 				return null;
 			}
 			
-			TutorialStage_TutorialTrackLoaded ret = new TutorialStage_TutorialTrackLoaded();
+			Game_FacebookLogoutClicked ret = new Game_FacebookLogoutClicked();
 			
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;

@@ -7,13 +7,13 @@ using UnityEngine;
 
 namespace Generated
 {
-	public static class TutorialStage_TutorialTrackSelectedSerializer
+	public static class TutorialStage_UserSelectedTeamSerializer
 	{
-		public static void Serialize(TutorialStage_TutorialTrackSelected x, StringBuilder sb, bool embedType)
+		public static void Serialize(TutorialStage_UserSelectedTeam x, StringBuilder sb, bool embedType)
 		{
 			if(embedType)
 			{
-				sb.Append("\"TutorialStage_TutorialTrackSelected\":");
+				sb.Append("\"TutorialStage_UserSelectedTeam\":");
 			}
 
 			if(x == null)
@@ -35,7 +35,7 @@ namespace Generated
 			sb.Append("}");
 		}
 
-		public static TutorialStage_TutorialTrackSelected Deserialize(JsonTextReader reader)
+		public static TutorialStage_UserSelectedTeam Deserialize(JsonTextReader reader)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -47,12 +47,12 @@ namespace Generated
 				return null;
 			}
 			
-			TutorialStage_TutorialTrackSelected ret = new TutorialStage_TutorialTrackSelected();
+			TutorialStage_UserSelectedTeam ret = new TutorialStage_UserSelectedTeam();
 			
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value != null ? reader.Value.ToString() : null;
 			reader.Read();//endobject
 			
 			return ret;

@@ -7,13 +7,13 @@ using UnityEngine;
 
 namespace Generated
 {
-	public static class TutorialStage_UserSelectedTeamSerializer
+	public static class TutorialStage_TutorialTrackLoadedSerializer
 	{
-		public static void Serialize(TutorialStage_UserSelectedTeam x, StringBuilder sb, bool embedType)
+		public static void Serialize(TutorialStage_TutorialTrackLoaded x, StringBuilder sb, bool embedType)
 		{
 			if(embedType)
 			{
-				sb.Append("\"TutorialStage_UserSelectedTeam\":");
+				sb.Append("\"TutorialStage_TutorialTrackLoaded\":");
 			}
 
 			if(x == null)
@@ -35,7 +35,7 @@ namespace Generated
 			sb.Append("}");
 		}
 
-		public static TutorialStage_UserSelectedTeam Deserialize(JsonTextReader reader)
+		public static TutorialStage_TutorialTrackLoaded Deserialize(JsonTextReader reader)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{
@@ -47,12 +47,12 @@ namespace Generated
 				return null;
 			}
 			
-			TutorialStage_UserSelectedTeam ret = new TutorialStage_UserSelectedTeam();
+			TutorialStage_TutorialTrackLoaded ret = new TutorialStage_TutorialTrackLoaded();
 			
 			reader.Read();//startobject
 			reader.Read();
 			
-			ret.Timestamp = reader.Value.ToString();
+			ret.Timestamp = reader.Value == null ? null : reader.Value.ToString();
 			reader.Read();//endobject
 			
 			return ret;
