@@ -15,4 +15,9 @@ public class SetRaceGreenLight : HSMStateBehaviour
             StateRequestExit();
         }
     }
+
+    private void StateUpdate()
+    {
+        StateEnter();
+    }
 }
