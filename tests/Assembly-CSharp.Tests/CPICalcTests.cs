@@ -32,5 +32,6 @@ public class CPICalcTests
         Assert.Equal(1, cpi.Value);
         Assert.True(CPICalc.ClassMaskContains(CPIClass.A, ComponentType.Tyres));
         Assert.False(CPICalc.ClassMaskContains(CPIClass.C, ComponentType.Tyres));
+        Assert.True(CPICalcUnitTest.Run()); // the calculator's own cases, these cars among them
     }
 }

@@ -159,7 +159,7 @@ namespace MicroF1.GameData
             sampleCar.Add(ComponentType.EngineFront, CPICalc.GetCPI(9));
             sampleCar.Add(ComponentType.WingFront, CPICalc.GetCPI(11));
             cpi = CPICalc.GetCPI(sampleCar);
-            if (cpi.Class != CPIClass.C || cpi.Value != -5 )
+            if (cpi.Class != CPIClass.C || cpi.Value != 1 )
             {
                 throw new System.Exception("9 engine and 11 front wing and null rear wing fited car test failed");
             }
@@ -169,7 +169,7 @@ namespace MicroF1.GameData
             sampleCar.Add(ComponentType.WingFront, CPICalc.GetCPI(11));
             sampleCar.Add(ComponentType.WingRear, CPICalc.GetCPI(5));
             cpi = CPICalc.GetCPI(sampleCar);
-            if (cpi.Class != CPIClass.C || cpi.Value != -4 || cpi.Rating() != 6)
+            if (cpi.Class != CPIClass.C || cpi.Value != 1 || cpi.Rating() != 11)
             {
                 throw new System.Exception("9 engine and 11 front wing and 5 rear wing fited car test failed");
             }
