@@ -694,13 +694,12 @@ bool GetAimPointFromCarOrientation(out Vector2 result)
                 if (diff > 10)
                 {
                     diff -= 10;
-                    brake = 0.05f * Mathf.Min(diff, 20);
+                    brake = Mathf.Max(brake, 0.05f * Mathf.Min(diff, 20));
                     accel = 0;
                 }
                 else
                 {
-                    accel = 0.3f + 0.035f * Mathf.Min(diff, 10);
-                    brake = 0;
+                    accel = Mathf.Clamp(0.3f - 0.035f * Mathf.Min(diff, 10), 0, accel);
                 }
             }
         }
